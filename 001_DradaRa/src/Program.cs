@@ -1,0 +1,32 @@
+using System;
+
+namespace DradaRa
+{
+#if WINDOWS || LINUX
+    /// <summary>
+    /// The main class.
+    /// </summary>
+    public static class Program
+    {
+        #region Private Fields
+        //==========================================================================
+        private static SFMAGame game;
+        #endregion
+
+        #region Private Methods
+        //==========================================================================
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            using (SFMAGame game = new SFMAGame())
+            {
+                game.Run();
+            }
+        }
+        #endregion
+    }
+#endif
+}

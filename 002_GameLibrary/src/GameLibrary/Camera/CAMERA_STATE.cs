@@ -1,0 +1,10 @@
+namespace GameLibrary.Camera
+{
+    public enum CAMERA_STATE
+    {
+        NORMAL,
+        SHAKE,
+        FOCUS,
+        ZOOM
+    }
+}

@@ -1,0 +1,9 @@
+namespace GameLibrary.Camera
+{
+    public enum FocussedItemState
+    {
+        NONE,
+        INTRO,
+        OUTRO
+    }
+}

@@ -1,0 +1,9 @@
+namespace GameLibrary.Effects
+{
+    public enum TransitionType
+    {
+        ON,
+        BOUNCE,
+        OFF
+    }
+}

@@ -1,0 +1,10 @@
+ 
+namespace GameLibrary.LowLevel
+{
+    public enum Displacement
+	{
+		NONE,
+		MOVING
+	}
+	
+}

@@ -1,0 +1,8 @@
+namespace GameLibrary.LowLevel
+{
+    enum PORTRAIT_STATE
+    {
+        UP,
+        DOWN
+    }
+}

@@ -1,0 +1,8 @@
+ 
+namespace GameLibrary.LowLevel
+{
+    public enum SFX_EFT_TYPE
+	{
+		FADE
+	}
+}

@@ -1,0 +1,13 @@
+namespace RalteRel
+{
+    public enum LEADERBOARD_VIEW
+    {
+        TOP,
+        PLAYER,
+        FRIENDS,
+        /// <summary>
+        /// NB is the count of views, for sizing arrays and looping.
+        /// </summary>
+        NB
+    }
+}
