@@ -430,7 +430,7 @@ namespace DradaRa
 		/// Frees the objects owned here. Each reference is set to null so a later Dispose or draw
 		/// cannot reuse it.
 		/// </summary>
-		protected override void OnExiting(object sender, EventArgs args)
+		protected override void OnExiting(object sender, ExitingEventArgs args)
 		{
 
 			if (m_spriteBatch != null)
@@ -2102,7 +2102,7 @@ namespace DradaRa
 		}
 
 		/// <summary>
-		/// Aborts any registered worker thread, releases the audio bank, then wakes the audio
+		/// Lets any registered worker thread end with the process, releases the audio bank, then wakes the audio
 		/// thread so it can exit.
 		/// </summary>
 		public new void Dispose()
@@ -2110,7 +2110,8 @@ namespace DradaRa
 			m_disposed = true;
 			if (m_threadToAbortIfDisposed != null)
 			{
-				m_threadToAbortIfDisposed.Abort();
+				if (m_threadToAbortIfDisposed.IsAlive) // .NET has no Thread.Abort: the thread ends with the process
+					m_threadToAbortIfDisposed.IsBackground = true;
 				m_threadToAbortIfDisposed = null;
 			}
 			

@@ -10,13 +10,8 @@ using HELLYEAH_Shared;
 
 using DradaRa.GAME;
 using DradaRa.GAME.WorldObjects;
-using DradaRa.GAME.WorldObjects.Collidable;
-using DradaRa.GAME.WorldObjects.Tiles;
 using DradaRa.GAME.WorldObjects.Actors;
-using DradaRa.GAME.WorldObjects.GameSpecific;
 using DradaRa.GAME.WorldObjects.Actors.Actions;
-using DradaRa.GAME.WorldObjects.Shots;
-using DradaRa.GAME.GameInterface;
 
 
 namespace DradaRa

@@ -2,17 +2,14 @@ using DradaRa;
 using DradaRa.PCONLY;
 using GameLibrary.LowLevel;
 using GameLibrary;
-using GameLibrary.GameState;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using GameLibrary.PCONLY;
 
 //-------------------------------------------
 //! GameState to deal with the splash screens etc.

@@ -1,6 +1,3 @@
-using CORE;
-using MENUS.Programmed_Elements;
-using TEXTS;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

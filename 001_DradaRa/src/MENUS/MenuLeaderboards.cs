@@ -5,7 +5,6 @@ using GameLibrary.LowLevel;
 
 using RalteRel;
 using DradaRa.PCONLY;
-using DradaRa.SPRITES;
 using DradaRa.GUI;
 
 namespace DradaRa.MENUS

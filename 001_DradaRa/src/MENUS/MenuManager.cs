@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using GameLibrary.LowLevel;
-using GameLibrary.MiscDef;
-using WingsOfSteel;
 
 
 namespace DradaRa.MENUS

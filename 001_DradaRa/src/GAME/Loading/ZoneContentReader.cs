@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Input;
 using DradaRa.GAME.Patterns;
-using DradaRa.GAME.Managers;
 using DradaRa.GAME.WORLD;
 using DradaRa.GAME.WorldObjects;
 using DradaRa.GAME.WorldObjects.Actors.Enemies;

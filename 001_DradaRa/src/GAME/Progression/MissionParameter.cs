@@ -2,15 +2,9 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using xTile;
-using xTile.Layers;
-using xTile.ObjectModel;
-using xTile.Tiles;
-using DradaRa.GAME.Progression.GUI;
 using HELLYEAH_Shared;
 
 namespace DradaRa.GAME.Progression

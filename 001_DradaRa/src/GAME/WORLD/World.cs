@@ -18,9 +18,7 @@ using DradaRa.GAME.ZONE;
 using DradaRa.GAME.WorldObjects;
 using DradaRa.PCONLY;
 using DradaRa.GAME.WorldObjects.Actors.Player;
-using DradaRa.GAME.WorldObjects.Actors.Player.Weapon;
 using DradaRa.GAME.WorldObjects.Actors;
-using DradaRa.GAME.WorldObjects.Obstacles;
 using DradaRa.GAME.Progression;
 
 using Poof.GAME.Progression;

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using GameLibrary.LowLevel;
 using HELLYEAH_Shared;
-using DradaRa.PARTS;
 namespace DradaRa.GAME.WorldObjects
 {
     /// <summary>

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Audio;
 
 using GameLibrary.LowLevel;
-using GameLibrary.LowLevel.Events;
 
 using DradaRa.GAME.WORLD;
 using DradaRa.GAME.WorldObjects.Actors;

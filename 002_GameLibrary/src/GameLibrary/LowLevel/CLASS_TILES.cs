@@ -9,10 +9,7 @@ using Microsoft.Xna.Framework.Audio;
 using GameLibrary;
 using GameLibrary.Camera;
 
-using MemLib;
-using TextureHelper;
 
-using HELLYEAH_SHARED.HELPER;
 
 namespace GameLibrary.LowLevel
 {

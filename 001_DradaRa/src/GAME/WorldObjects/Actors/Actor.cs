@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using GameLibrary.MiscDef;
 using GameLibrary.LowLevel;
 using DradaRa.GAME.ZONE;
 using DradaRa.GAME.WorldObjects.Actors.Actions;

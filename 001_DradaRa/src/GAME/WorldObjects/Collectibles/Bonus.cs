@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using DradaRa.GAME.WorldObjects.Actors;
 using DradaRa.GAME.WorldObjects.Actors.Player;
-using DradaRa.GAME.WorldObjects.Actors.Bosses;
 
 namespace DradaRa.GAME.WorldObjects.Collectibles
 {

@@ -14,19 +14,9 @@ using DradaRa.GAME.WORLD;
 using DradaRa.GAME.ZONE;
 using DradaRa.GAME.WorldObjects.Actors;
 using DradaRa.GAME.WorldObjects.Actors.Actions;
-using DradaRa.GAME.WorldObjects.Actors.Actors;
-using DradaRa.GAME.WorldObjects.Actors.Boss;
-using DradaRa.GAME.WorldObjects.Actors.Campfire;
 using DradaRa.GAME.WorldObjects.Actors.Enemies;
 using DradaRa.GAME.WorldObjects.Actors.Player;
-using DradaRa.GAME.WorldObjects.Aps;
 using DradaRa.GAME.WorldObjects.Collectibles;
-using DradaRa.GAME.WorldObjects.Platforms;
-using DradaRa.GAME.WorldObjects.Spot;
-using DradaRa.GAME.GUI;
-using DradaRa.GAME.Tuto;
-using DradaRa.GAME.MENU;
-using Poof_XNA_GameLibrary;
 
 
 

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using DradaRa.GAME.ZONE;
 using GameLibrary.LowLevel;
-using GameLibrary.MiscDef;
 
 
 

@@ -1,4 +1,3 @@
-using HELLYEAH_Shared.XNA;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

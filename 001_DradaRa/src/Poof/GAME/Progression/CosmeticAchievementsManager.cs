@@ -9,7 +9,6 @@ using GameLibrary.LowLevel;
 using HELLYEAH_Shared;
 using Poof;
 using Poof.GAME;
-using Poof.MENU;
 using RalteRel.Helper;
 using DradaRa;
 

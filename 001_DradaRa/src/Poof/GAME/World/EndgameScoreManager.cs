@@ -5,13 +5,10 @@ using DradaRa.MENUS;
 using DradaRa.PCONLY;
 using GameLibrary;
 using GameLibrary.LowLevel;
-using GameLibrary.GameState;
-using GameLibrary.PCONLY;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using GameLibrary.LowLevel;
 using HELLYEAH_Shared;
-using DradaRa.GAME.WorldObjects.Actors.Enemy;
 
 namespace DradaRa.GAME.WorldObjects.Actors.Actions
 {

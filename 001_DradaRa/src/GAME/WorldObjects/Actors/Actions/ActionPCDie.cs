@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using RalteRel.Constants;
 
 
 namespace DradaRa.GAME.WorldObjects.Actors.Actions

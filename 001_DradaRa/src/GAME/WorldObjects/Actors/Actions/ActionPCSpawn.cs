@@ -5,7 +5,6 @@ using DradaRa.GAME.WorldObjects.Actors.Player;
 using DradaRa.GUI;
 using Poof.GAME.Progression;
 using HELLYEAH_Shared;
-using DradaRa.PARTICLES;
 
 namespace DradaRa.GAME.WorldObjects.Actors.Actions
 {

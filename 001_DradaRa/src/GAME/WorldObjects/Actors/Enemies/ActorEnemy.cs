@@ -12,13 +12,10 @@ using DradaRa.GAME.WorldObjects.Actors;
 using DradaRa.GAME.WorldObjects.Actors.Actions;
 using GameLibrary.LowLevel;
 using GameLibrary.Helper;
-using DradaRa.GAME.DATA.FICHIER;
-using DradaRa.GAME.WorldObjects.Actors.Objects.Mecanisms;
 using DradaRa.GAME.WORLD;
 using DradaRa.GAME.WorldObjects.Actors.Traps;
 using HELLYEAH_Shared;
 using Microsoft.Xna.Framework.Input;
-using SFMA;
 
 namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 {

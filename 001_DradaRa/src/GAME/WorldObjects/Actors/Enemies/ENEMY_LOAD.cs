@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using HELLYEAH_Shared;
-using HELLYEAH_Shared.XNA;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
