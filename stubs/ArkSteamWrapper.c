@@ -279,12 +279,16 @@ EXPORT int ArkDownloadLeaderboard(int iLeaderboardView, int offset)
     pthread_mutex_lock(&s_lock);
     int n = ReadScores(rows), me = RankOf(rows, n, ArkGetPlayerId()), start = offset - 1, end;
     if (iLeaderboardView == 1 && me >= 0)
+    {
         start = me - PAGE_ROWS / 2;
-    if (start > n - PAGE_ROWS)
-        start = n - PAGE_ROWS;
+        if (start > n - PAGE_ROWS)
+            start = n - PAGE_ROWS;
+    }
     if (start < 0)
         start = 0;
     end = start + PAGE_ROWS < n ? start + PAGE_ROWS : n;
+    if (end < start)
+        end = start;
     if (iLeaderboardView == 2)
     {
         start = me < 0 ? 0 : me;
