@@ -116,10 +116,11 @@ static int RankOf(const Row *rows, int n, unsigned id)
     return -1;
 }
 
-EXPORT int ArkStandInGrantLicence(void)
+/* The one way through the gate, for tests only (through their own DllImport): the next
+   ArkSteamInit, and only that one, answers 0. Nothing in the program or the stand-ins calls it. */
+EXPORT void ArkStandInGrantLicence(void)
 {
     s_licenceGranted = 1;
-    return 0;
 }
 
 EXPORT int ArkSteamInit(int32_t iAppId, int32_t iFullAppId)
