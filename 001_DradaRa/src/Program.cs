@@ -23,7 +23,9 @@ namespace DradaRa
         {
             using (SFMAGame game = new SFMAGame())
             {
-                game.Run();
+                // MonoGame's Run needs the graphics device that a refused store check never makes.
+                if (game.isSteamOk)
+                    game.Run();
             }
         }
         #endregion
