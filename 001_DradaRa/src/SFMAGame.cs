@@ -372,7 +372,7 @@ namespace DradaRa
 			s_contentGlobal = new CLASS_CONTENTMANAGER(Services, "Content");
 			s_audioBank = new ARKAUDIO(Content);
 			
-			s_audioBank.LoadSoundBank(SOUND_BANKS.ZONE_0, "Content/GAME/ZONES/0");
+			s_audioBank.LoadSoundBank(SOUND_BANKS.GLOBAL, "Content/GAME/ZONES/0");
 			
 			s_graphicsDevice = GraphicsDevice;			
 			

@@ -870,7 +870,7 @@ public class CLASS_GEN : IDisposable
 			// Example: start 0, stop 90, step 10 goes up to 90, then back down to 0.
 			if((m_genFlg & FLG_GEN.SEQPONG)!=0)
 			{
-				if(m_genAngInc > ConstHY.DZERO)
+				if(m_genAngInc > HY_CONST.DZERO)
 				{
 					if(m_genAngCur > m_genAngStop)
 					{
@@ -878,7 +878,7 @@ public class CLASS_GEN : IDisposable
 						m_genAngInc = -m_genAngInc;
 					}
 				} 
-				else if(m_genAngInc < ConstHY.DZERO)
+				else if(m_genAngInc < HY_CONST.DZERO)
 				{
 					if(m_genAngCur < m_genAngStart)
 					{
@@ -892,7 +892,7 @@ public class CLASS_GEN : IDisposable
 				// Without SEQPONG, the angle jumps back to the opposite end once it passes the
 				// limit. Example: start 0, stop 90, step 10, and 100 becomes 0. Start above stop
 				// is handled with the ends swapped.
-				if(m_genAngInc > ConstHY.DZERO)
+				if(m_genAngInc > HY_CONST.DZERO)
 				{
 					if(m_genAngStart < m_genAngStop)
 					{
@@ -909,7 +909,7 @@ public class CLASS_GEN : IDisposable
 						}
 					}
 				} 
-				else if(m_genAngInc < ConstHY.DZERO)
+				else if(m_genAngInc < HY_CONST.DZERO)
 				{
 					if(m_genAngStart < m_genAngStop)
 					{
@@ -1078,7 +1078,7 @@ public class CLASS_GEN : IDisposable
 				}
 	
 				m_genTimeCur -= elapsed;
-				if(m_genTimeCur <= ConstHY.DZERO)
+				if(m_genTimeCur <= HY_CONST.DZERO)
 				{
 					m_genFreqCur -= elapsed;
 					// In the last active frame, bursts are emitted only while their due point
@@ -1109,7 +1109,7 @@ public class CLASS_GEN : IDisposable
 					
 					// A negative pause time means a single active phase, after which the generator
 					// is killed instead of paused.
-					if( m_genTimePause < -ConstHY.DZERO )
+					if( m_genTimePause < -HY_CONST.DZERO )
 					{
 						if( m_genCallback != null )
 						{
@@ -1127,7 +1127,7 @@ public class CLASS_GEN : IDisposable
 				else
 				{
 					m_genFreqCur -= elapsed;
-					while(m_genFreqCur < ConstHY.DZERO)
+					while(m_genFreqCur < HY_CONST.DZERO)
 					{
 						backtimer = -(m_genFreqCur / m_genGlobSpeed) * CLASS_PARTICULE.m_partFrameTimeRef;
 						Ak_GenProcessGeneratorRotation();
@@ -1142,7 +1142,7 @@ public class CLASS_GEN : IDisposable
 			else
 			{
 				m_genTimeCur -= elapsed;
-				if(m_genTimeCur <= ConstHY.DZERO)
+				if(m_genTimeCur <= HY_CONST.DZERO)
 				{
 					// Restart detection with oldest bullet available
 					if( m_genCallback != null )
@@ -1157,7 +1157,7 @@ public class CLASS_GEN : IDisposable
 		else
 		{
 			m_genFreqCur -= elapsed;
-			while(m_genFreqCur < ConstHY.DZERO)
+			while(m_genFreqCur < HY_CONST.DZERO)
 			{
 				backtimer = -(m_genFreqCur / m_genGlobSpeed) * CLASS_PARTICULE.m_partFrameTimeRef;
 				Ak_GenProcessGeneratorRotation();
@@ -1200,7 +1200,7 @@ public class CLASS_GEN : IDisposable
 					{
 						// Bullets re-processed here get zero elapsed time, so recursion-started
 						// bullets are handled this frame without moving them.
-						m_genBoul[gen].Ark_BoulProcess( ConstHY.DZERO );
+						m_genBoul[gen].Ark_BoulProcess( HY_CONST.DZERO );
 					}
 					if(m_genBoulCount > m_genBoulCountMax)
 					{
@@ -1271,7 +1271,7 @@ public class CLASS_GEN : IDisposable
 		for( boulct = 0; boulct < m_genBoulCurMax; boulct++)
 		{
 			// Vivant ?
-			if(m_genBoul[boulct].m_boulLife > ConstHY.DZERO)
+			if(m_genBoul[boulct].m_boulLife > HY_CONST.DZERO)
 			{
 				m_genBoul[boulct].m_boulGph.Ark_GphDisplayToZSort();
 			}
@@ -1290,7 +1290,7 @@ public class CLASS_GEN : IDisposable
 		for( boulct = 0; boulct < m_genBoulCurMax; boulct++)
 		{
 			// Vivant ?
-			if(m_genBoul[boulct].m_boulLife > ConstHY.DZERO)
+			if(m_genBoul[boulct].m_boulLife > HY_CONST.DZERO)
 			{
 				m_genBoul[boulct].m_boulGph.Ark_GphDisplayToZSort();
 			}
@@ -1449,7 +1449,7 @@ public class CLASS_GEN : IDisposable
 
 		if(m_genRef.m_genBoulCount > 0)
 		{
-			if( m_genRadius > ConstHY.DZERO )
+			if( m_genRadius > HY_CONST.DZERO )
 			{
 				for(int boul=0; boul < m_genRef.m_genBoulCurMax; boul++)
 				{

@@ -188,7 +188,7 @@ namespace RalteRel.LowLevel
             }
         }
 
-        public ID_SOUND_INSTANCE PlaySound(string _soundName, AudioEmitter _emitter)
+        public ID_SOUND_INSTANCE PlaySound(string _soundName, AudioEmitter _emitter = null)
         {
             ID_SOUND_INSTANCE id = new ID_SOUND_INSTANCE();
             int idx = -1;

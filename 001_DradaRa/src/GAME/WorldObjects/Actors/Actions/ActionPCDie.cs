@@ -70,7 +70,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 			else
 			{
 				Stop();
-				return ACTION_PRIORITY.PRIORITY_NONE;
+				return ACTION_PRIORITY.NONE;
 			}
 		}
 

@@ -81,7 +81,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 
                 Stop();
 
-                return ACTION_PRIORITY.UNDEF;
+                return ACTION_PRIORITY.NONE;
             }
         }
 

@@ -101,7 +101,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
             else
             {
                 Stop();
-                return ACTION_PRIORITY.NULL;
+                return ACTION_PRIORITY.NONE;
             }
         }
 

@@ -89,7 +89,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
             if (type != COLLECTIBLE_REWARD_TYPE.FREEZE && !m_actionStarted)
             {
                 Stop();
-                return ACTION_PRIORITY.NULL;
+                return ACTION_PRIORITY.NONE;
             }
 
             return base.CheckEvent(_elapsed);

@@ -56,7 +56,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 
             Stop();
 
-            return ACTION_PRIORITY.UNDEF;
+            return ACTION_PRIORITY.NONE;
         }
 
         public override void Start()

@@ -170,7 +170,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 
       // Calling Stop when idle is harmless because Stop logs the height only for a started action.
       Stop();
-      return ACTION_PRIORITY.NO_ACTION;
+      return ACTION_PRIORITY.NONE;
     }
 
     /// -------------------------------------------------------------------------------------------------

@@ -144,7 +144,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         // Stopping here ends a running shot as soon as the trap is unbuilt or no enemy is left in
         // range, not only when it first fails to start.
         Stop();
-        return ACTION_PRIORITY.NO_ACTION;
+        return ACTION_PRIORITY.NONE;
       }
 
       // Only a constructed trap with an enemy in range reaches the base priority check.
