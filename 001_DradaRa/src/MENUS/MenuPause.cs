@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using GameLibrary.LowLevel;
 using HELLYEAH_Shared;
+using RalteRel.LowLevel;
 using FNT_ALIGNMENT = GameLibrary.LowLevel.FNT_ALIGNMENT;
 using DradaRa.GAME;
 using DradaRa.PCONLY;
