@@ -197,7 +197,7 @@ namespace DradaRa.GAME.ZONE
         #region CALLBACK_SPECIALES
         public short PartShotSoundSpecialCb(CLASS_GEN _gen, CLASS_BOUL _boul, int _idxGen, int _idxBoul, EVENT_CB_GEN _event, int _param)
         {
-            if (_event == EVENT_CB_GEN.DIE)
+            if (_event == EVENT_CB_GEN.DEAD_TIME)
             {
                 // The handler numbers checked here match the generator indices hooked in
                 // LoadContent.

@@ -60,7 +60,7 @@ namespace GameLibrary.LowLevel
         /// </summary>
         private Vector2 m_boulOldCoordXY;
         /// <summary>
-        /// Homing blend weight for HOMI_S. It starts at 100 and drops 0.8 per sub-step, down to 0.
+        /// Homing blend weight for HOMI_5. It starts at 100 and drops 0.8 per sub-step, down to 0.
         /// </summary>
         float                     m_boulHomFact;
         int                       m_boulUserInt = 0;
@@ -780,7 +780,7 @@ namespace GameLibrary.LowLevel
             long _elapsed;
             float resx=0,resxx=0,resyy=0;
 
-            if ((m_boulFlg2 & (uint)FLG_PARTFLG.FLAG2_COLLISION_ENABLE) != 0)
+            if ((m_boulFlg2 & (uint)FLG_GEN2.MSK2PART_TILE) != 0)
             {
                 vfCircleX = m_boulGph.m_gphX;
                 vfCircleY = m_boulGph.m_gphY;
@@ -809,7 +809,7 @@ namespace GameLibrary.LowLevel
                 // degrees. _colX/_colY (vfCircleX/Y) now hold the contact point.
                 if (vfDistance > -1)
                 {
-                    if ((m_boulFlg2 & (uint)FLG_PARTFLG.FLAG2_COLLISION_TYPE) == (uint)FLG_PARTFLG.FLAG2_COLLISION_BOUNCE)
+                    if ((m_boulFlg2 & (uint)FLG_GEN2.MSK2PART_TILE) == (uint)FLG_GEN2.FLG2PART_REBTILE)
                     {
                         if (m_boulGen.m_genGravForce > 0)
                         {
@@ -908,7 +908,7 @@ namespace GameLibrary.LowLevel
                         }
                     }
                     else
-                    if ((m_boulFlg2 & (uint)FLG_PARTFLG.FLAG2_COLLISION_TYPE) == (uint)FLG_PARTFLG.FLAG2_COLLISION_DEAD)
+                    if ((m_boulFlg2 & (uint)FLG_GEN2.MSK2PART_TILE) == (uint)FLG_GEN2.FLG2PART_DEADTILE)
                     {
                             Test = 0;
                         if (m_boulGen.m_genCallback != null)
@@ -1163,19 +1163,19 @@ namespace GameLibrary.LowLevel
                     {
                         switch (m_boulFlg & (uint)FLG_GEN.HOMING)
                         {
-                            // HOMI snaps straight onto the target.
-                            case (uint)FLG_GEN.HOMI:
+                            // HOMI_3 snaps straight onto the target.
+                            case (uint)FLG_GEN.HOMI_3:
                                 m_boulGph.m_gphX = m_boulGen.m_genGphTarget.m_gphX;
                                 m_boulGph.m_gphY = m_boulGen.m_genGphTarget.m_gphY;
                                 break;
-                            case (uint)FLG_GEN.HOMI_D:
+                            case (uint)FLG_GEN.HOMI_4:
                                 {
                                     n = m_boulGen.m_genGphTarget.m_gphX - m_boulGph.m_gphX;
                                     o = m_boulGen.m_genGphTarget.m_gphY - m_boulGph.m_gphY;
                                     p = (float)(Math.Atan2(-o, n));
                                     q = (float)(Math.Cos(p)) * m_boulGph.m_gphSpeed / 20;
                                     r = -(float)(Math.Sin(p)) * m_boulGph.m_gphSpeed / 20;
-                                    // HOMI_D keeps 80% of the current direction and adds 20% of a
+                                    // HOMI_4 keeps 80% of the current direction and adds 20% of a
                                     // target vector of length speed/20, then scales the result by
                                     // 1.2.
                                     m_boulGph.m_gphVectX = (m_boulGph.m_gphVectX * 80 + q * 20) / 100;
@@ -1184,14 +1184,14 @@ namespace GameLibrary.LowLevel
                                     m_boulGph.m_gphVectY += m_boulGph.m_gphVectY / 5;
                                 }
                                 break;
-                            case (uint)FLG_GEN.HOMI_S:
+                            case (uint)FLG_GEN.HOMI_5:
                                 {
                                     n = m_boulGen.m_genGphTarget.m_gphX - m_boulGph.m_gphX;
                                     o = m_boulGen.m_genGphTarget.m_gphY - m_boulGph.m_gphY;
                                     p = (float)(Math.Atan2(-o, n));
                                     q = (float)(Math.Cos(p)) * m_boulGph.m_gphSpeed / 8;
                                     r = -(float)(Math.Sin(p)) * m_boulGph.m_gphSpeed / 8;
-                                    // HOMI_S moves weight from the own direction to the target
+                                    // HOMI_5 moves weight from the own direction to the target
                                     // over 125 sub-steps. The target vector has length speed/8,
                                     // and the result is scaled by 8/7.
                                     m_boulHomFact -= 0.8f;
@@ -1207,7 +1207,7 @@ namespace GameLibrary.LowLevel
                         // Target contact uses squared distances against m_genRadius. Returning
                         // here also skips the sub-steps still to run and the m_genBoulCount
                         // increments at the end.
-                        if ((m_boulFlg & (uint)FLG_GEN.HOMICOL) != 0)
+                        if ((m_boulFlg & (uint)FLG_GEN.AUTOKILLTARGET) != 0)
                         {
                             n = m_boulGen.m_genGphTarget.m_gphX - m_boulGph.m_gphX;
                             o = m_boulGen.m_genGphTarget.m_gphY - m_boulGph.m_gphY;
@@ -1270,9 +1270,9 @@ namespace GameLibrary.LowLevel
                     }
 
                     // Rotation
-                    if ((m_boulFlg & (uint)FLG_GEN.ORIENTATED)!=0)
+                    if ((m_boulFlg & (uint)FLG_GEN.ORIENT)!=0)
                     {
-                        // ORIENTATED faces the travel direction (in polar mode, the polar angle)
+                        // ORIENT faces the travel direction (in polar mode, the polar angle)
                         // plus m_genAngDelta. Otherwise the particle spins at m_boulRotate per
                         // unit.
                         if ((m_boulFlg & (uint)FLG_GEN.ONEILLTHG) != 0)
@@ -1306,11 +1306,11 @@ namespace GameLibrary.LowLevel
                     Ark_BoulProcessColisionTile(0, Elapsed);
 
                     // test sortie ecran
-                    if ((m_boulFlg2 & (uint)FLG_PARTFLG.FLAG2_IN_SCREEN) != 0)
+                    if ((m_boulFlg2 & (uint)FLG_GEN2.FLG2PART_INSCREEN) != 0)
                     {
                         // Screen limits may be scaled and scrolled. Leaving them ends the particle
-                        // unless SCRPRIO is set, in which case it bounces.
-                        if ((m_boulFlg2 & (uint)FLG_PARTFLG.FLAG2_SCALE) != 0)
+                        // unless REBOUND is set, in which case it bounces.
+                        if ((m_boulFlg2 & (uint)FLG_GEN2.FLG2PART_SCALESCREEN) != 0)
                         {
                             a = m_boulGen.m_genScrLimitDown * CLASS_PARTICULE.m_partScaleY;
                             b = m_boulGen.m_genScrLimitUp * CLASS_PARTICULE.m_partScaleY;
@@ -1324,7 +1324,7 @@ namespace GameLibrary.LowLevel
                             e = m_boulGen.m_genScrLimitLeft;
                             c = m_boulGen.m_genScrLimitRight;
                         }
-                        if ((m_boulFlg2 & (uint)FLG_PARTFLG.FLAG2_ISSCROLL) != 0)
+                        if ((m_boulFlg2 & (uint)FLG_GEN2.FLG2PART_SCROLLSCREEN) != 0)
                         {
                             a += CLASS_PARTICULE.m_partScrollY;
                             b += CLASS_PARTICULE.m_partScrollY;
@@ -1333,7 +1333,7 @@ namespace GameLibrary.LowLevel
                         }
                         if (m_boulGph.m_gphY > a || m_boulGph.m_gphY < b || m_boulGph.m_gphX < e || m_boulGph.m_gphX > c)
                         {
-                            if ((m_boulFlg & (uint)FLG_GEN.SCRPRIO) == 0)
+                            if ((m_boulFlg & (uint)FLG_GEN.REBOUND) == 0)
                             {
                                 res = 0;
                                 if (m_boulGen.m_genCallback != null)
@@ -1565,14 +1565,6 @@ namespace GameLibrary.LowLevel
             return -1;
         }
         #region Collision Tuiles
-        /// <summary>
-        /// Edge types in the per-tile collision list. BALL is a round obstacle tested as a circle.
-        /// </summary>
-        const int OBJECT_COL_TILE_TOP = 1;
-        const int OBJECT_COL_TILE_DOWN = 2;
-        const int OBJECT_COL_TILE_LEFT = 3;
-        const int OBJECT_COL_TILE_RIGHT = 4;
-        const int OBJECT_COL_TILE_BALL = 5;
 
         public int Ark_BoulColTileKill(float _offset, ARKPOINTER _world)
         {
@@ -1884,7 +1876,7 @@ namespace GameLibrary.LowLevel
             {
                 switch (CLASS_PARTICULE.m_partTiles.m_mapPtrColList[z].m_mcoList[i].m_mooType)
                 {
-                    case OBJECT_COL_TILE_DOWN:
+                    case (int)OBJECT_WALL_TYPE.DOWN:
                         val2 = CLASS_PARTICULE.m_partTiles.m_mapPtrColList[z].m_mcoList[i].m_mooCoord1Y - _offset;
                         if (_colY >= val2)
                         {
@@ -1906,7 +1898,7 @@ namespace GameLibrary.LowLevel
                             }
                         }
                         break;
-                    case OBJECT_COL_TILE_TOP:
+                    case (int)OBJECT_WALL_TYPE.TOP:
                         val2 = CLASS_PARTICULE.m_partTiles.m_mapPtrColList[z].m_mcoList[i].m_mooCoord1Y + _offset;
                         if (_colY <= val2)
                         {
@@ -1924,7 +1916,7 @@ namespace GameLibrary.LowLevel
                             }
                         }
                         break;
-                    case OBJECT_COL_TILE_RIGHT:
+                    case (int)OBJECT_WALL_TYPE.RIGHT:
                         val2 = CLASS_PARTICULE.m_partTiles.m_mapPtrColList[z].m_mcoList[i].m_mooCoord1X + _offset;
                         if (_colX <= val2)
                         {
@@ -1942,7 +1934,7 @@ namespace GameLibrary.LowLevel
                             }
                         }
                         break;
-                    case OBJECT_COL_TILE_LEFT:
+                    case (int)OBJECT_WALL_TYPE.LEFT:
                         val2 = CLASS_PARTICULE.m_partTiles.m_mapPtrColList[z].m_mcoList[i].m_mooCoord1X - _offset;
                         if (_colX >= val2)
                         {
@@ -1960,7 +1952,7 @@ namespace GameLibrary.LowLevel
                             }
                         }
                         break;
-                    case OBJECT_COL_TILE_BALL:
+                    case (int)OBJECT_WALL_TYPE.BALL:
                         a = _colX;
                         b = _colY;
                         c = Ak_ColVectToCircle(_oldx, _oldy, ref a, ref b,

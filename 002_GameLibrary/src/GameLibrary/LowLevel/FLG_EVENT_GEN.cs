@@ -5,6 +5,7 @@ namespace GameLibrary.LowLevel
     public enum FLG_GEN
     {
         SEQPONG = 0x000001,  // Flaag pour avoir un cycle de frame en pong 
+        NOVARIANCE = 0x000002, // flag pour que les particules commencent leur ondulation sans phase aleatoire
         /// <summary>
         /// 0x8000000 is bit 27, above the bits used by the other flags listed before it.
         /// </summary>
@@ -12,6 +13,8 @@ namespace GameLibrary.LowLevel
         ACTIVE = 0x000004,  // Flaaf pour mettre le generateur en status actif
         TOKILL = 0x000008,  // Flaag qui met en attente le generateur pour sa destruction
         GENREF = 0x000010, // flag pour faire que le generateur prenne les coordonnées du generateur precedent
+        ETERNAL = 0x000020, // flag pour des particules sans fin de vie (elles ne vieillissent pas)
+        ONEILLTHG = 0x000040, // flag pour des trajectoires polaires autour du generateur (rayon, angle)
         NOTIME = 0x000080,  // flag pour pouvoir avoir un generateur sans temps de vie 
         NOCOUNT = 0x000100, // flag pour pouvoir avoir un generateur sans temps de count 
         REBOUND = 0x000400, // flag pour inverser la course de chaque particule en cas de collision latérale 
@@ -78,6 +81,7 @@ namespace GameLibrary.LowLevel
         MSK2PART_SHADER = 0x00600, //mask du shader flag
         FLG2PART_SHADERGLOBAL = 0x00200, // flag pour placer les boulets dans la pile des effet globaux
         FLG2PART_SHADERDISTO = 0x00400, // flag pour placer les boulets dans la pile des effet de distortion
+        FLG2PART_INSCREEN = 0x00800, // flag pour tester la sortie des limites ecran de chaque boulet
         
     }
 }

@@ -112,7 +112,7 @@ namespace DradaRa.GAME.WorldObjects.Items
 
             m_updateSprite = true;
             // A fixed 32 by 32 static box at the slot position.
-            m_collision = new CLASS_COL(m_position, 32, 32, Displacement.Static);
+            m_collision = new CLASS_COL(m_position, 32, 32, Displacement.NONE);
 
             m_Z = _loadParam.m_Z;
             

@@ -104,7 +104,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 			LoadAdditionalSprites(GameMain.Singleton.HudContent, _spriteBatch);
 
 			// Setup Collision
-			m_collision = new CLASS_COL(m_position, 32, 32, Displacement.RECTANGLE);
+			m_collision = new CLASS_COL(m_position, 32, 32, Displacement.MOVING);
 			SetNewCollision();
 
 			m_startComboPartCb = new CLASS_GEN.TYPE_GEN_CALLBACK(StartComboCb);
@@ -405,7 +405,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 		public short PartShotSoundCb(CLASS_GEN _gen, CLASS_BOUL _boul, int _idxGen, int _idxBoul,
 									EVENT_CB_GEN _event, int _param)
 		{
-			if (_event == EVENT_CB_GEN.CBGEN_PARTICULE_END)
+			if (_event == EVENT_CB_GEN.GENCREATE_BOUL)
 			{
 				// Generator handler 21 is the axe shot and 24 the bomb shot.
 				if (_gen.m_genHandler == 21) // Axe
@@ -433,9 +433,9 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 		/// <returns>Always 1</returns>
 		public short StartComboCb(CLASS_GEN _gen, CLASS_BOUL _boul, int _idxGen, int _idxBoul, EVENT_CB_GEN _event, int _param)
 		{
-			// Acts only at the end of a particle whose graphic has exactly 100 frames. The frame
+			// Acts only at the creation of a particle whose graphic has exactly 100 frames. The frame
 			// shown is the combo count, with 0 and 100 swapped for frames 1 and 0.
-			if (_event == EVENT_CB_GEN.CBGEN_PARTICULE_END && _param == 1 && _boul.m_boulGph.m_gphFrmNb == 100)
+			if (_event == EVENT_CB_GEN.GENCREATE_BOUL && _param == 1 && _boul.m_boulGph.m_gphFrmNb == 100)
 			{
 				TheWorld.IncrementScore(m_rewardValue);
 				short newFrame = (short)TheWorld.Combo;

@@ -102,7 +102,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
 
             // The 32x32 box is only a starting shape. When the action list holds an IDLE action,
             // Initialize replaces it with a box taken from that action's sprite.
-            m_collision = new CLASS_COL(m_position, 32, 32, Displacement.CONSTRAINED);
+            m_collision = new CLASS_COL(m_position, 32, 32, Displacement.MOVING);
 
             Initialize(_loadParam);
             // This is only valid when the load data lists a FALL action. That case is the only one
@@ -126,7 +126,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
             m_position.X = _loadParam.m_X;
             m_position.Y = _loadParam.m_Y;
 
-            m_collision = new CLASS_COL(m_position, 32, 32, Displacement.CONSTRAINED);
+            m_collision = new CLASS_COL(m_position, 32, 32, Displacement.MOVING);
 
             Initialize(_loadParam);
             m_actionCur.Start(false, false, false);
@@ -514,7 +514,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
         /// </summary>
         public short StartComboCb(CLASS_GEN _gen, CLASS_BOUL _boul, int _idxGen, int _idxBoul, EVENT_CB_GEN _event, int _param)
         {
-            if (_event == EVENT_CB_GEN.ACTIVE_BOUL && _param == 1 && _boul.m_boulGph.m_gphFrmNb == 100)
+            if (_event == EVENT_CB_GEN.GENCREATE_BOUL && _param == 1 && _boul.m_boulGph.m_gphFrmNb == 100)
             {
                 TheWorld.IncrementScoreWithCurCombo(_gen.m_genForce);
                 short frame = (short)TheWorld.Combo;
