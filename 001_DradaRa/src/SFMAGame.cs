@@ -603,7 +603,7 @@ namespace DradaRa
 			s_speedFactor = s_differentSpeeds[s_currentSpeedIdx];
 			
 			
-			PostProcessing.m_blackScreenCoord = Vector4.Zero;
+			ArkPostProcess.m_blackScreenCoord = Vector4.Zero;
 			
 			s_postProcessShader.ResetSettings(BloomSettings.PresetSettings[0]);
             s_camera.ReInit();

@@ -99,7 +99,7 @@ namespace GameLibrary.Camera
             CLASS_SPR.m_sprCamera = Matrix.Identity;
             CLASS_FNT.m_fntCamera = Matrix.Identity;
             CLASS_TILES.m_mapCamera = Matrix.Identity;
-            Effects.PostProcessing.m_viewMatrix = Matrix.Identity;
+            RalteRel.Effects.ArkPostProcess.m_viewMatrix = Matrix.Identity;
 
             m_camItemFocussed = false;
 
@@ -847,7 +847,7 @@ namespace GameLibrary.Camera
             CLASS_SPR.m_sprCamera = transform;
             CLASS_FNT.m_fntCamera = transform;
             CLASS_TILES.m_mapCamera = transform;
-            Effects.PostProcessing.m_viewMatrix = transform;
+            RalteRel.Effects.ArkPostProcess.m_viewMatrix = transform;
             base.Update(gameTime);
             //set back the camera to false for the next frame request
             CameraOn = false;

@@ -4,6 +4,7 @@ namespace GameLibrary.Effects
     {
         ON,
         BOUNCE,
-        OFF
+        OFF,
+        SWITCH
     }
 }

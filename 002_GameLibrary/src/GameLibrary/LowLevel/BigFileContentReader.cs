@@ -113,7 +113,7 @@ namespace GameLibrary.LowLevel
             return bigfile;
         }
 
-        static List<string> m_bigfileSprites;
+        internal static List<string> m_bigfileSprites;
         static public bool m_bigfileSelect=false;
 
         protected BIG_FILE ReadSelect(ContentReader _input)

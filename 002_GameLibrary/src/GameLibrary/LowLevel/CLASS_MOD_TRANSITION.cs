@@ -9,6 +9,8 @@ namespace GameLibrary.LowLevel
     /// Static iris transition: a scaled mask sprite centred on a 1280x720 screen, with four black
     /// quads covering everything outside it. All state is static, so only one transition exists at
     /// a time.
+    /// The screen fade lives here too: one instance, m_fadeCurrent, built by Mod_FadeInit around a
+    /// full-screen quad whose alpha its Update steps and its Draw queues.
     /// </summary>
     public class CLASS_MOD_TRANSITION : DrawableGameComponent
     {
@@ -17,6 +19,23 @@ namespace GameLibrary.LowLevel
         private static float m_scaleMax;
         private static float m_scale;
         private static float m_scaleInc;
+
+        public static CLASS_MOD_TRANSITION m_fadeCurrent;
+        private static CLASS_SPR m_sprFade;
+        /// <summary>
+        /// Fade cover from 0 (clear) to 255 (fully covered), and its step per Update call:
+        /// negative while fading in, positive while fading out.
+        /// </summary>
+        private static float m_fadeAlpha;
+        private static float m_fadeAlphaInc;
+
+        public static bool m_fadeIsFading { get { return m_fadeAlphaInc != 0; } }
+        public static bool m_fadeIsFadingIn { get { return m_fadeAlphaInc < 0; } }
+        public static bool m_fadeIsFadingOut { get { return m_fadeAlphaInc > 0; } }
+        /// <summary>
+        /// True once a fade out has finished and the screen stays covered.
+        /// </summary>
+        public static bool m_fadeHasFadedOut { get { return m_fadeAlphaInc == 0 && m_fadeAlpha >= 255; } }
 
 
         /// <summary>
@@ -35,7 +54,26 @@ namespace GameLibrary.LowLevel
         private CLASS_MOD_TRANSITION(Game game, string _sprite, ContentManager _content, SpriteBatch _spriteBatch)
             : base(game)
         {
-            
+            m_sprFade = new CLASS_SPR(_sprite, _content, _spriteBatch);
+            m_sprFade.m_sprZ = 0;
+            m_sprFade.m_sprCameraOn = false;
+            m_sprFade.m_sprShaderType = SHADER_TYPE.NONE;
+        }
+
+        /// <summary>
+        /// Builds the fade instance around the black quad, stretched over _width x _height. The
+        /// screen starts clear.
+        /// </summary>
+        public static void Mod_FadeInit(Game _game, ContentManager _content, SpriteBatch _spriteBatch, int _width, int _height)
+        {
+            m_fadeCurrent = new CLASS_MOD_TRANSITION(_game, "QuadNoir", _content, _spriteBatch);
+            // The quad pivots on its centre, so it is centred and scaled to the whole screen.
+            m_sprFade.m_sprX = _width / 2;
+            m_sprFade.m_sprY = _height / 2;
+            m_sprFade.m_sprScaleX = (float)_width / m_sprFade.m_sprFrmWidth;
+            m_sprFade.m_sprScaleY = (float)_height / m_sprFade.m_sprFrmHeight;
+            m_fadeAlpha = 0;
+            m_fadeAlphaInc = 0;
         }
 
         public static void Mod_TransInit(Game _game, ContentManager _content, SpriteBatch _spriteBatch, float _scaleMax)
@@ -71,21 +109,34 @@ namespace GameLibrary.LowLevel
         }
 
         #region BLACK/WHITE FADE
+        /// <summary>
+        /// Like the transition, _duree counts Update calls. A fade in uncovers the screen from
+        /// fully covered; a fade out covers it from clear. A duration of zero takes one call.
+        /// </summary>
         public static void Mod_FadeStartFadeInBlack(int _duree)
         {
+            m_sprFade.Ark_SprSetShader(SPR_SHADER.SHADER_NONE);
+            m_fadeAlpha = 255;
+            m_fadeAlphaInc = -255f / Math.Max(_duree, 1);
         }
 
         public static void Mod_FadeStartFadeOutBlack(int _duree)
         {
+            m_sprFade.Ark_SprSetShader(SPR_SHADER.SHADER_NONE);
+            m_fadeAlpha = 0;
+            m_fadeAlphaInc = 255f / Math.Max(_duree, 1);
         }
         //FAde WHITE
         public static void Mod_FadeStartFadeInWhite(int _duree)
         {
-            
+            Mod_FadeStartFadeInBlack(_duree);
+            m_sprFade.Ark_SprSetShader(SPR_SHADER.SHADER_WHITE);
         }
 
         public static void Mod_FadeStartFadeOutWhite(int _duree)
         {
+            Mod_FadeStartFadeOutBlack(_duree);
+            m_sprFade.Ark_SprSetShader(SPR_SHADER.SHADER_WHITE);
         }
         #endregion
 
@@ -201,14 +252,31 @@ namespace GameLibrary.LowLevel
             }
         }
 
+        /// <summary>
+        /// Steps the fade once, stopping at clear or fully covered.
+        /// </summary>
         public override void Update(GameTime gameTime)
         {
+            m_fadeAlpha += m_fadeAlphaInc;
+            if (m_fadeAlpha <= 0 || m_fadeAlpha >= 255)
+            {
+                m_fadeAlpha = MathHelper.Clamp(m_fadeAlpha, 0, 255);
+                m_fadeAlphaInc = 0;
+            }
             base.Update(gameTime);
         }
 
+        /// <summary>
+        /// Queues the fade quad for z-sorted drawing while the screen is not clear.
+        /// </summary>
         public override void Draw(GameTime gameTime)
         {
             base.Update(gameTime);
+            if (m_fadeAlpha > 0)
+            {
+                m_sprFade.m_sprRGBA = new Color(255, 255, 255, (int)m_fadeAlpha);
+                m_sprFade.Ark_SprDisplayToZSort();
+            }
         }
 
         

@@ -114,7 +114,12 @@ namespace RalteRel.Effects
         /// <summary>
         /// Empty Rect for distortion
         /// </summary>
-        private Vector4 m_blackScreenCoord = Vector4.Zero;
+        public static Vector4 m_blackScreenCoord = Vector4.Zero;
+
+        /// <summary>
+        /// Camera view matrix, set by Camera2D each frame
+        /// </summary>
+        public static Matrix m_viewMatrix = Matrix.Identity;
 
         #region BloomSetting
 
