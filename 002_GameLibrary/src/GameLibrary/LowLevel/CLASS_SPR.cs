@@ -286,9 +286,9 @@ namespace GameLibrary.LowLevel
             m_sprRotation = 0.0f;
             m_sprRGBAHexa = 0xFFFFFFFF;
             m_sprRGBAPreMult = Color.White;
-            // Sprites start visible, with animation, effects and automatic playback and effects
-            // all enabled. The blend and texture-addressing bits are then reset just below.
-            m_sprFlg |= FLG_GPH.VISIBLE | FLG_GPH.ANMPLAY | FLG_GPH.EFFECT | FLG_GPH.AUTOPLAY | FLG_GPH.AUTOEFFECT;
+            // Sprites start visible, with automatic playback and effects enabled. The blend and
+            // texture-addressing bits are then reset just below.
+            m_sprFlg |= FLG_GPH.VISIBLE | FLG_GPH.AUTOPLAY | FLG_GPH.AUTOEFFECT;
             m_sprAdditive = false;
             m_sprTexRepeat = false;
             m_sprTexMirror = false;
@@ -472,7 +472,7 @@ namespace GameLibrary.LowLevel
             m_sprScaleY = 1.0f;
             m_sprRotation = 0.0f;
             m_sprRGBAHexa = 0xFFFFFFFF;
-            m_sprFlg |= FLG_GPH.VISIBLE | FLG_GPH.ANMPLAY | FLG_GPH.EFFECT | FLG_GPH.AUTOPLAY | FLG_GPH.AUTOEFFECT;
+            m_sprFlg |= FLG_GPH.VISIBLE | FLG_GPH.AUTOPLAY | FLG_GPH.AUTOEFFECT;
             m_sprAdditive = false;
             m_sprTexRepeat = false;
             m_sprTexMirror = false;
