@@ -148,7 +148,7 @@ namespace DradaRa
 
 				if (m_isFading)
 				{
-					CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
+					CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(30);
 				}
 
 				// A fresh manager per load, so UnloadContent or Dispose releases exactly this

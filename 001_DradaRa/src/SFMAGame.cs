@@ -281,7 +281,7 @@ namespace DradaRa
 			
 			CLASS_SPR.Ark_SprInitCustomRenderStates(BackBufferWidth, BackBufferHeight, GraphicsDevice);
 			
-			CLASS_MOD_FADE.Mod_FadeInit(this, Content, m_spriteBatch, BackBufferWidth, BackBufferHeight);		
+			CLASS_MOD_TRANSITION.Mod_FadeInit(this, Content, m_spriteBatch, BackBufferWidth, BackBufferHeight);		
 			CLASS_MOD_TRANSITION.Mod_TransInit(this, Content, m_spriteBatch, 6);			
 			
 			CLASS_TOOLS.Ark_ToolsRandomInit();
@@ -645,7 +645,7 @@ namespace DradaRa
 			// Gameplay does not get the automatic fade and transition in; the other states do.
 			if (m_curGameState != GAME_STATE.GAME)
 			{
-				CLASS_MOD_FADE.Mod_FadeStartFadeIn(20);
+				CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack(20);
 				CLASS_MOD_TRANSITION.Mod_TransStartTransIn(60);
 			}
 			
@@ -1204,14 +1204,14 @@ namespace DradaRa
         		m_sprDummyPath.m_gphScaleX = m_sprDummyPath.m_gphScaleY = m_pathTest.Ark_PthGetCurKeyScale(m_tstPath);
 
 				if (m_pathTest.Ak_PthGetCurFlipHKey(m_tstPath))
-					m_sprDummyPath.m_sprFlg |= FLG_GPH.FLG_FLIP_HORIZONTAL;
+					m_sprDummyPath.m_sprFlg |= FLG_GPH.FLIPH;
 				else
-					m_sprDummyPath.Ark_SprResetFlg(FLG_GPH.FLG_FLIP_HORIZONTAL);
+					m_sprDummyPath.Ark_SprResetFlg(FLG_GPH.FLIPH);
 				
 				if (m_pathTest.Ak_PthGetCurFlipVKey(m_tstPath))
-					m_sprDummyPath.m_sprFlg |= FLG_GPH.FLG_FLIP_VERTICAL;
+					m_sprDummyPath.m_sprFlg |= FLG_GPH.FLIPV;
 				else
-					m_sprDummyPath.Ark_SprResetFlg(FLG_GPH.FLG_FLIP_VERTICAL);
+					m_sprDummyPath.Ark_SprResetFlg(FLG_GPH.FLIPV);
 				
 				m_sprDummyPath.Ark_SprDisplayToZSort();
             } 
@@ -1230,7 +1230,7 @@ namespace DradaRa
 		{
 			if (m_curGameComponent != null)
 			{
-				CLASS_MOD_FADE.m_fadeCurrent.Update(_gameTime);
+				CLASS_MOD_TRANSITION.m_fadeCurrent.Update(_gameTime);
 				CLASS_MOD_TRANSITION.Update();
 				
 				m_curGameComponent.Display(_elapsed);				
@@ -1272,7 +1272,7 @@ namespace DradaRa
 			if (s_displayParticules)
 				CLASS_PARTICULE.ArkPartDisplayAllGroups();
 			
-			CLASS_MOD_FADE.m_fadeCurrent.Display();			
+			CLASS_MOD_TRANSITION.m_fadeCurrent.Draw(gameTime);			
 			
 			//Display Sprites
 			CLASS_ZSORT.Ark_ZSortDisplay(m_elapsedTimeMagneto, GraphicsDevice, s_resolveTarget);
@@ -2014,8 +2014,8 @@ namespace DradaRa
 				
 				m_sprBackgroundBigPC.AddEffect(new CLASS_EFT_SCROLL(m_sprBackgroundBigPC));
 				
-				((CLASS_EFT_SCROLL)m_sprBackgroundBigPC.GetEffect(EFFECT_TYPE.EFT_SCROLL)).SetScroll(1f, 0f);
-				m_sprBackgroundBigPC.StartEffect(EFFECT_TYPE.EFT_SCROLL);
+				((CLASS_EFT_SCROLL)m_sprBackgroundBigPC.GetEffect(EFFECT_TYPE.SCROLL)).SetScroll(1f, 0f);
+				m_sprBackgroundBigPC.StartEffect(EFFECT_TYPE.SCROLL);
 				
 				m_sprBackgroundBigPC.Ark_SprRecalcOneFrameAnim();
 				
@@ -2260,8 +2260,8 @@ namespace DradaRa
 			
 			m_sprBackground.AddEffect(new CLASS_EFT_SCROLL(m_sprBackground));
 			
-			((CLASS_EFT_SCROLL)m_sprBackground.GetEffect(EFFECT_TYPE.EFT_SCROLL)).SetScroll(1f, 0f);
-			m_sprBackground.StartEffect(EFFECT_TYPE.EFT_SCROLL);
+			((CLASS_EFT_SCROLL)m_sprBackground.GetEffect(EFFECT_TYPE.SCROLL)).SetScroll(1f, 0f);
+			m_sprBackground.StartEffect(EFFECT_TYPE.SCROLL);
 			
 			m_sprBackground.Ark_SprRecalcOneFrameAnim();
 			

@@ -130,13 +130,13 @@ namespace DradaRa.LOGO
              {
                     // A 90-unit fade-in, in whatever unit the fade module counts; the logo timer
                     // starts only after it ends.
-                    CLASS_MOD_FADE.Mod_FadeStartFadeIn( 90 );
+                    CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack( 90 );
             }
             break;
 
          // Entering this state starts a 20-unit fade to black; Update waits for it to finish
          // before leaving.
-         case (int)LOGO_STATE.FENDEVIA_FADE: { CLASS_MOD_FADE.Mod_FadeStartFadeOutBlack( 20 ); } break;
+         case (int)LOGO_STATE.FENDEVIA_FADE: { CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack( 20 ); } break;
          }
       }
 
@@ -189,7 +189,7 @@ namespace DradaRa.LOGO
          case (int)LOGO_STATE.FENDEVIA:{ 
 
              // Allow to update logo timers when not fade on
-             if( !CLASS_MOD_FADE.m_fadeIsFading ) 
+             if( !CLASS_MOD_TRANSITION.m_fadeIsFading ) 
              { 
                 // Start sound
                 if( !m_soundStarted )
@@ -214,7 +214,7 @@ namespace DradaRa.LOGO
 
              // m_retour is set only once the fade-out is over, so the world map never shows a
              // half-faded logo.
-             if( !CLASS_MOD_FADE.m_fadeIsFading)
+             if( !CLASS_MOD_TRANSITION.m_fadeIsFading)
              {
 
                  m_retour = GAME_RETOUR.RESULT_WORLD_MAP;

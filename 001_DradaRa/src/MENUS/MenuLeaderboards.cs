@@ -332,19 +332,19 @@ namespace DradaRa.MENUS
             {
                 // Rows are 70 px apart starting at Y 287; text sits 5 px above the cartouche
                 // centre and 5 units nearer in Z so it draws over it.
-                m_sprCartouche[i].m_sprX = 660; m_sprCartouche[i].m_sprY = 287 + i*70; m_sprCartouche[i].m_sprZ = 40.0f; m_sprCartouche[i].Ark_SprResetFlg(FLG_GPH.GPH_FLAG_CENTERED); m_sprCartouche[i].m_sprCameraOn = false;
+                m_sprCartouche[i].m_sprX = 660; m_sprCartouche[i].m_sprY = 287 + i*70; m_sprCartouche[i].m_sprZ = 40.0f; m_sprCartouche[i].Ark_SprResetFlg(FLG_GPH.CENTERED); m_sprCartouche[i].m_sprCameraOn = false;
                 m_sprCartouche[i].m_sprShaderGlobalOn = false;
 
                 m_fntRank[i].m_fntX = 640; m_fntRank[i].m_fntY = m_sprCartouche[i].m_sprY - 5; m_fntRank[i].m_fntZ = m_sprCartouche[i].m_sprZ - 5.0f; m_fntRank[i].m_fntRGBA = (i%2 == 0 ? RankColor0 : RankColor1);
-                m_fntRank[i].Ark_FntSetEffectOmbre(3, 3, Color.Black); m_fntRank[i].m_fntEftOmbreOn = true; m_fntRank[i].Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.FNT_ALIGNMENT_HORIZ_CENTRED); m_fntRank[i].m_fntCameraOn = false;
+                m_fntRank[i].Ark_FntSetEffectOmbre(3, 3, Color.Black); m_fntRank[i].m_fntEftOmbreOn = true; m_fntRank[i].Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_CENTER); m_fntRank[i].m_fntCameraOn = false;
                 m_fntRank[i].m_fntShaderGlobalOn = false;
 
                 m_fntGamertag[i].m_fntX = 320; m_fntGamertag[i].m_fntY = m_sprCartouche[i].m_sprY - 5; m_fntGamertag[i].m_fntZ = m_sprCartouche[i].m_sprZ - 5.0f; m_fntGamertag[i].m_fntRGBA = (i%2 == 0 ? IDColor0 : IDColor1);
-                m_fntGamertag[i].Ark_FntSetEffectOmbre(3, 3, Color.Black); m_fntGamertag[i].Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.FNT_ALIGNMENT_HORIZ_LEFT); m_fntGamertag[i].m_fntCameraOn = false;
+                m_fntGamertag[i].Ark_FntSetEffectOmbre(3, 3, Color.Black); m_fntGamertag[i].Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_LEFT); m_fntGamertag[i].m_fntCameraOn = false;
                 m_fntGamertag[i].m_fntShaderGlobalOn = false;
                 
                 m_fntScore[i].m_fntX = 980; m_fntScore[i].m_fntY = m_sprCartouche[i].m_sprY - 5; m_fntScore[i].m_fntZ = m_sprCartouche[i].m_sprZ - 5.0f; m_fntScore[i].m_fntScaleX = m_fntScore[i].m_fntScaleY = 0.75f; m_fntScore[i].m_fntRGBA = ScoreColor;
-                m_fntScore[i].Ark_FntSetEffectOmbre(3, 3, Color.Black); m_fntScore[i].Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.FNT_ALIGNMENT_HORIZ_RIGHT); m_fntScore[i].m_fntCameraOn = false;
+                m_fntScore[i].Ark_FntSetEffectOmbre(3, 3, Color.Black); m_fntScore[i].Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_RIGHT); m_fntScore[i].m_fntCameraOn = false;
                 m_fntScore[i].m_fntShaderGlobalOn = false;
             }
 
@@ -358,7 +358,7 @@ namespace DradaRa.MENUS
             m_fntBack.m_fntY = 666;
             m_fntBack.m_fntZ = 40.0f;
             m_fntBack.m_fntRGBA = new Color(255, 51, 152, 255);
-            m_fntBack.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.FNT_ALIGNMENT_HORIZ_LEFT);
+            m_fntBack.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_LEFT);
             m_fntBack.m_fntSymbolScaleFactor = 0.75f;
             m_fntBack.Ark_FntSetText("[B]");
             m_fntBack.m_fntCameraOn = false;
@@ -369,7 +369,7 @@ namespace DradaRa.MENUS
             m_fntSwitch.m_fntZ = 40.0f;
             m_fntSwitch.m_fntScaleX = m_fntSwitch.m_fntScaleY = 0.9f;
             m_fntSwitch.m_fntRGBA = new Color(255, 51, 152, 255);
-            m_fntSwitch.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.FNT_ALIGNMENT_HORIZ_RIGHT);
+            m_fntSwitch.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_RIGHT);
             m_fntSwitch.m_fntSymbolScaleFactor = 0.75f;
             m_fntSwitch.Ark_FntSetText("[BK]");
             m_fntSwitch.m_fntCameraOn = false;
@@ -392,7 +392,7 @@ namespace DradaRa.MENUS
             m_fntPrevious2.m_fntY = 112;
             m_fntPrevious2.m_fntZ = 38.0f;
             m_fntPrevious2.m_fntScaleX = m_fntPrevious2.m_fntScaleY = 0.7f;
-            m_fntPrevious2.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.FNT_ALIGNMENT_HORIZ_LEFT);
+            m_fntPrevious2.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_LEFT);
             m_fntPrevious2.m_fntSymbolScaleFactor = 1.0f;
             m_fntPrevious2.Ark_FntSetText("[LB]");
             m_fntPrevious2.m_fntCameraOn = false;
@@ -401,7 +401,7 @@ namespace DradaRa.MENUS
             m_fntNext2.m_fntY = 112;
             m_fntNext2.m_fntZ = 38.0f;
             m_fntNext2.m_fntScaleX = m_fntNext2.m_fntScaleY = 0.7f;
-            m_fntNext2.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.FNT_ALIGNMENT_HORIZ_RIGHT);
+            m_fntNext2.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_RIGHT);
             m_fntNext2.m_fntSymbolScaleFactor = 1.0f;
             m_fntNext2.Ark_FntSetText("[RB]");
             m_fntNext2.m_fntCameraOn = false;
@@ -552,11 +552,11 @@ namespace DradaRa.MENUS
                                                 tempName = SteamWrapper.ArkGetLeaderboardItemName(i);
 
                                                 m_strRank = CLASS_TOOLS.Ark_ToolsToCharArray(SteamWrapper.ArkGetLeaderboardItemRank(i),
-                                                    m_strRank, 0, 0, IntToCharType.TYPE_ZERO);
+                                                    m_strRank, 0, 0, IntToCharType.DEFAULT);
                                                 m_fntRank[i].Ark_FntSetText(m_strRank);
                                                 m_fntGamertag[i].Ark_FntSetText(tempName);
                                                 m_strScore = CLASS_TOOLS.Ark_ToolsToCharArray(SteamWrapper.ArkGetLeaderboardItemScore(i),
-                                                    m_strScore, 15, 0);
+                                                    m_strScore, 15, 0, IntToCharType.DEFAULT);
                                                 m_fntScore[i].Ark_FntSetText(m_strScore);
 
                                                 // The player's row gets its own colours, larger rank

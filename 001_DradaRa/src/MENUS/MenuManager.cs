@@ -179,13 +179,13 @@ namespace DradaRa.MENUS
                         m_menus[(int)m_currentMenu].UpdateLoading(_timeElapsed);
                         // Waits for both the load and any running fade before the menu becomes
                         // interactive.
-                        if ((m_menus[(int)m_currentMenu].Loaded) && (!CLASS_MOD_FADE.m_fadeIsFading))
+                        if ((m_menus[(int)m_currentMenu].Loaded) && (!CLASS_MOD_TRANSITION.m_fadeIsFading))
                         {
                             CLASS_GAMEPAD.ShowCursorPC(m_menus[(int)m_currentMenu].ShowCursorPC);
                             CLASS_GAMEPAD.ForceRelativeMouseMode(!m_menus[(int)m_currentMenu].ShowCursorPC);
                             m_menus[(int)m_currentMenu].Initialize();
                             m_state = MENU_MANAGER_STATE.IN_MENU;
-                            CLASS_MOD_FADE.Mod_FadeStartFadeIn(30);
+                            CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack(30);
                         }
                         break;
                     case MENU_MANAGER_STATE.IN_MENU:

@@ -227,7 +227,7 @@ namespace DradaRa.MENUS
             fntMissionRecapSource.m_fntShaderGlobalOn = false;
             fntMissionRecapSource.m_fntCameraOn = false;
             fntMissionRecapSource.m_fntX = 480;
-            fntMissionRecapSource.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.LEFT_TOP);
+            fntMissionRecapSource.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_LEFT);
 
             for (int i = 0; i < m_fntMissionRecap.Length; i++)
             {

@@ -267,7 +267,7 @@ namespace DradaRa.GAME.Progression
 		public void SetNbTokens(int _nbTokens)
 		{
 			// Fills the reusable char buffer with the count, so no new string is allocated.
-			m_charNbToken = CLASS_TOOLS.Ark_ToolsToCharArray(_nbTokens, m_charNbToken, 1, 0, IntToCharType.INTTOCHAR_ZERO_FULL);
+			m_charNbToken = CLASS_TOOLS.Ark_ToolsToCharArray(_nbTokens, m_charNbToken, 1, 0, IntToCharType.DEFAULT);
 			m_fntNbToken.Ark_FntSetText(m_charNbToken);
 		}
 
@@ -301,7 +301,7 @@ namespace DradaRa.GAME.Progression
 			// Checks start at scale 2 and pop down to 2/3 over half a second when started.
 			sprCheck.m_sprScaleY	= sprCheck.m_sprScaleX = 2f;
 			sprCheck.AddEffect(new CLASS_EFT_SCALE(sprCheck));
-			(sprCheck.GetEffect(EFFECT_TYPE.E_EFT_SCALE) as CLASS_EFT_SCALE).SetScale(0.5f, 2f/3f);
+			(sprCheck.GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.5f, 2f/3f);
 
 			m_sprCheckMission[0] = new CLASS_SPR(sprCheck);
 			sprCheck.m_sprY += 50f;
@@ -319,8 +319,8 @@ namespace DradaRa.GAME.Progression
 			sprCheck.m_sprScaleY = sprCheck.m_sprScaleX = 2f/3f;
 
 			sprCheck.AddEffect(new CLASS_EFT_ALPHA(sprCheck));
-			(sprCheck.GetEffect(EFFECT_TYPE.E_EFT_ALPHA)as CLASS_EFT_ALPHA).Ark_EftSet(0, 255, 2f);
-			sprCheck.StartEffect(EFFECT_TYPE.E_EFT_ALPHA);
+			(sprCheck.GetEffect(EFFECT_TYPE.ALPHA)as CLASS_EFT_ALPHA).Ark_EftSet(0, 255, 2f);
+			sprCheck.StartEffect(EFFECT_TYPE.ALPHA);
 			m_sprNotCheckedMission[0] = new CLASS_SPR(sprCheck);
 			sprCheck.m_sprY += 50f;	
 			m_sprNotCheckedMission[1] = new CLASS_SPR(sprCheck);
@@ -355,7 +355,7 @@ namespace DradaRa.GAME.Progression
 			m_sprOverlayGetSkills.m_sprCameraOn = false;
 			m_sprOverlayGetSkills.m_sprZ = WORLD.Z.Z_INTERFACE - 12f;
 			m_sprOverlayGetSkills.AddEffect(new CLASS_EFT_BOUNCE(m_sprOverlayGetSkills));
-			(m_sprOverlayGetSkills.GetEffect(EFFECT_TYPE.E_EFT_BOUNCE) as CLASS_EFT_BOUNCE).SetBounce(2f, 0.01f, 0.01f, -1f);
+			(m_sprOverlayGetSkills.GetEffect(EFFECT_TYPE.BOUNCE) as CLASS_EFT_BOUNCE).SetBounce(2f, 0.01f, 0.01f, -1f);
 
 			m_sprOverlayGetSkills.Ark_SprRecalcOneFrameAnim();
 
@@ -380,8 +380,8 @@ namespace DradaRa.GAME.Progression
 			m_sprCartouchePlay.m_sprCameraOn = false;
 			m_sprCartouchePlay.m_sprZ = 20f;
 			m_sprCartouchePlay.AddEffect(new CLASS_EFT_MOVE(m_sprCartouchePlay));
-			(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).SetMovement(0.5f, -315f, 0f);
-			(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).MoveIn();
+			(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).SetMovement(0.5f, -315f, 0f);
+			(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).MoveIn();
 			m_sprCartouchePlay.Ark_SprRecalcOneFrameAnim();
 
 
@@ -395,8 +395,8 @@ namespace DradaRa.GAME.Progression
 			m_sprCartoucheSpend.m_sprCameraOn = false;
 			m_sprCartoucheSpend.m_sprZ = WORLD.Z.Z_INTERFACE - 16f;
 			m_sprCartoucheSpend.AddEffect(new CLASS_EFT_MOVE(m_sprCartoucheSpend));
-			(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).SetMovement(0.5f, -315f, 0f);  
-			(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).MoveIn();
+			(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).SetMovement(0.5f, -315f, 0f);  
+			(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).MoveIn();
 			m_sprCartoucheSpend.Ark_SprRecalcOneFrameAnim();
 
 
@@ -418,8 +418,8 @@ namespace DradaRa.GAME.Progression
 			m_sprSousBackground.m_sprCameraOn = false;
 			m_sprSousBackground.m_sprZ = WORLD.Z.Z_INTERFACE + 6f;
 			m_sprSousBackground.AddEffect(new CLASS_EFT_SCROLL(m_sprSousBackground));
-			(m_sprSousBackground.GetEffect(EFFECT_TYPE.E_EFT_GPH_SCROLL) as CLASS_EFT_SCROLL).SetScroll(75, 0);
-			m_sprSousBackground.StartEffect(EFFECT_TYPE.E_EFT_GPH_SCROLL);
+			(m_sprSousBackground.GetEffect(EFFECT_TYPE.SCROLL) as CLASS_EFT_SCROLL).SetScroll(75, 0);
+			m_sprSousBackground.StartEffect(EFFECT_TYPE.SCROLL);
 			m_sprSousBackground.m_sprTexRepeat = true;
 			m_sprSousBackground.Ark_SprRecalcOneFrameAnim();
 
@@ -481,7 +481,7 @@ namespace DradaRa.GAME.Progression
 			}
 
 			m_sprToken.AddEffect(new CLASS_EFT_SCALE(m_sprToken));
-			(m_sprToken.GetEffect(EFFECT_TYPE.E_EFT_SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, 2f / 3f);
+			(m_sprToken.GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, 2f / 3f);
 
 			m_sprNoToken = new CLASS_SPR("GAME/HUD/ProgressionTree/no_token",_content, _spriteBatch);
 			m_sprNoToken.m_sprShaderGlobalOn = false;
@@ -500,8 +500,8 @@ namespace DradaRa.GAME.Progression
 			m_sprSelection.m_sprScaleX = 2f/3f;
 			m_sprSelection.m_sprScaleY = 2f/3f;
 			m_sprSelection.AddEffect(new CLASS_EFT_ROTATION(m_sprSelection));
-			(m_sprSelection.GetEffect(EFFECT_TYPE.E_EFT_ROTATION) as CLASS_EFT_ROTATION).SetRotation(25);
-			m_sprSelection.StartEffect(EFFECT_TYPE.E_EFT_ROTATION);
+			(m_sprSelection.GetEffect(EFFECT_TYPE.ROTATION) as CLASS_EFT_ROTATION).SetRotation(25);
+			m_sprSelection.StartEffect(EFFECT_TYPE.ROTATION);
 
 			m_sprEndGame = new CLASS_SPR("GAME/HUD/ProgressionTree/screen_de_fin",_content, _spriteBatch);
 			m_sprEndGame.m_sprShaderGlobalOn = false;
@@ -571,7 +571,7 @@ namespace DradaRa.GAME.Progression
                     m_sprUnlockScreens[j].m_sprScaleX = m_sprUnlockScreens[j].m_sprScaleY = 0f;
 
                     m_sprUnlockScreens[j].AddEffect(new CLASS_EFT_SCALE(m_sprUnlockScreens[j]));
-			        (m_sprUnlockScreens[j].GetEffect(EFFECT_TYPE.E_EFT_SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, 2f / 3f);
+			        (m_sprUnlockScreens[j].GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, 2f / 3f);
                 }
             }
 
@@ -632,7 +632,7 @@ namespace DradaRa.GAME.Progression
 			fnt.m_fntZ = WORLD.Z.Z_INTERFACE - 12f;
 			fnt.m_fntRGBA = new Color(61, 54, 46);
 			fnt.m_fntScaleX = fnt.m_fntScaleY = 0.8f;
-			fnt.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.FNT_ALIGNMENT_CENTER);
+			fnt.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_CENTER);
 			fnt.m_fntX = 485f;
 			fnt.m_fntY = 120f;
 			// The three mission texts are copies of one template, 50 pixels apart and starting at
@@ -670,8 +670,8 @@ namespace DradaRa.GAME.Progression
 			// reset arrows
 			m_sprCartouchePlay.m_sprX = 1515f;
 			m_sprCartoucheSpend.m_sprX = 1515f;
-			(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).SetMovement(0.5f, -315f, 0f);  
-			(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).SetMovement(0.5f, -315f, 0f);  
+			(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).SetMovement(0.5f, -315f, 0f);  
+			(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).SetMovement(0.5f, -315f, 0f);  
 
             m_timerShowScreens = 2f;
             m_sprCurrentTier.m_sprX = m_tierUpgradesHud[m_progressionTree.CurrentTier].Choices[0].m_sprX;
@@ -679,8 +679,8 @@ namespace DradaRa.GAME.Progression
             if (m_sprToken.m_sprScaleY != 3)
             {
                 m_sprToken.m_sprScaleX = m_sprToken.m_sprScaleY = 3;
-                m_sprToken.ResetEffect(EFFECT_TYPE.E_EFT_SCALE);
-                (m_sprToken.GetEffect(EFFECT_TYPE.E_EFT_SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, (2f / 3f));
+                m_sprToken.ResetEffect(EFFECT_TYPE.SCALE);
+                (m_sprToken.GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, (2f / 3f));
             }
 		}
 
@@ -757,7 +757,7 @@ namespace DradaRa.GAME.Progression
                             {
                                 PRITARAGame.AudioBank.PlaySound("UNLOCK_FULLSCREEN", null);
                                 m_state = PROGRESSION_TREE_STATE.SHOW_SCREEN;
-                                m_sprUnlockScreens[(int)m_currentScreenToShow].StartEffect(EFFECT_TYPE.E_EFT_SCALE);
+                                m_sprUnlockScreens[(int)m_currentScreenToShow].StartEffect(EFFECT_TYPE.SCALE);
                                 m_timerShowScreens = 2f;
                             }
 						}
@@ -768,14 +768,14 @@ namespace DradaRa.GAME.Progression
                     if (m_sprCartouchePlay.m_gphDecX == 0 &&
 						m_progressionTree.NbSkillPoints == 0 && TierUpgradeHud.TierBeingUnlocked == -1)
 					{
-						(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).MoveIn();
-						m_sprCartouchePlay.StartEffect(EFFECT_TYPE.E_EFT_MOVE);
+						(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).MoveIn();
+						m_sprCartouchePlay.StartEffect(EFFECT_TYPE.MOVE);
 					}
 					if (m_sprCartoucheSpend.m_gphDecX == 0 &&
 						m_progressionTree.NbSkillPoints > 0)
 					{
-						(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).MoveIn();
-						m_sprCartoucheSpend.StartEffect(EFFECT_TYPE.E_EFT_MOVE);
+						(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).MoveIn();
+						m_sprCartoucheSpend.StartEffect(EFFECT_TYPE.MOVE);
 					}
 
 					// Leaving or ending the game is checked only when nothing else is pending.
@@ -787,7 +787,7 @@ namespace DradaRa.GAME.Progression
 						// This holds whatever the token count.
 						if (m_progressionTree.UpgradeTiers[m_progressionTree.UpgradeTiers.Count - 1].TierComplete())
 						{
-							CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
+							CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(30);
 							m_state = PROGRESSION_TREE_STATE.COMPLETE_GAME;
 							m_gameCompleteState = GAME_COMPLETION_STATE.FADE_OUT;
 						}
@@ -843,10 +843,10 @@ namespace DradaRa.GAME.Progression
 				case PROGRESSION_TREE_STATE.OUTRO :
 					// m_isReady is set only after the fade-out has finished. The caller sees
 					// IsReady only once the screen is fully covered, and then the fade-in starts.
-					if (CLASS_MOD_FADE.m_fadeHasFadedOut)
+					if (CLASS_MOD_TRANSITION.m_fadeHasFadedOut)
 					{
 						m_isReady = true;
-                        CLASS_MOD_FADE.Mod_FadeStartFadeIn(30);
+                        CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack(30);
 					}
 					break;
 				case PROGRESSION_TREE_STATE.COMPLETE_GAME :
@@ -889,20 +889,20 @@ namespace DradaRa.GAME.Progression
 				case GAME_COMPLETION_STATE.FADE_OUT :
 					// The end screen is drawn once FADE_OUT is left, under the fade-in started
 					// here.
-					if (!CLASS_MOD_FADE.m_fadeIsFading)
+					if (!CLASS_MOD_TRANSITION.m_fadeIsFading)
 					{
 						m_gameCompleteState = GAME_COMPLETION_STATE.GET_INPUT;
-                        CLASS_MOD_FADE.Mod_FadeStartFadeIn(30);
+                        CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack(30);
 					}
 					break;
 				case GAME_COMPLETION_STATE.GET_INPUT :
-					if (!CLASS_MOD_FADE.m_fadeIsFading && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.START]&1)!=0))
+					if (!CLASS_MOD_TRANSITION.m_fadeIsFading && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.START]&1)!=0))
 					{
 						// The fade-out starts at once, but quitting waits in SAVING for the
 						// storage device to finish.
 						PRITARAGame.DoSave();
 
-                        CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
+                        CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(30);
                         m_gameCompleteState = GAME_COMPLETION_STATE.SAVING;
 					}
 					break;
@@ -937,7 +937,7 @@ namespace DradaRa.GAME.Progression
 							// particles and sound for that previous check play only then, as the
 							// pop lands.
 							if (m_ctMission == 0 || 
-							    !m_sprCheckMission[m_ctMission -1].GetEffect(EFFECT_TYPE.E_EFT_SCALE).EffectOn)
+							    !m_sprCheckMission[m_ctMission -1].GetEffect(EFFECT_TYPE.SCALE).EffectOn)
 							{
 								if (m_ctMission > 0 && m_showCheckMission[m_ctMission -1])
 								{
@@ -952,8 +952,8 @@ namespace DradaRa.GAME.Progression
 								if (m_curMissionSet.Missions[m_ctMission].IsComplete && !m_showCheckMission[m_ctMission])
 								{
 									m_sprCheckMission[m_ctMission].m_sprScaleX = m_sprCheckMission[m_ctMission].m_sprScaleY = 2f;
-									(m_sprCheckMission[m_ctMission].GetEffect(EFFECT_TYPE.E_EFT_SCALE) as CLASS_EFT_SCALE).SetScale(0.5f, 2f / 3f);
-									m_sprCheckMission[m_ctMission].StartEffect(EFFECT_TYPE.E_EFT_SCALE);
+									(m_sprCheckMission[m_ctMission].GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.5f, 2f / 3f);
+									m_sprCheckMission[m_ctMission].StartEffect(EFFECT_TYPE.SCALE);
 									
 									m_showCheckMission[m_ctMission] = true;
 
@@ -963,7 +963,7 @@ namespace DradaRa.GAME.Progression
 								m_ctMission++;
 							}
 						}
-						else if (!m_sprCheckMission[2].GetEffect(EFFECT_TYPE.E_EFT_SCALE).EffectOn)
+						else if (!m_sprCheckMission[2].GetEffect(EFFECT_TYPE.SCALE).EffectOn)
 						{
 							if (m_showCheckMission[2])
 							{
@@ -995,7 +995,7 @@ namespace DradaRa.GAME.Progression
 				case PROGRESSION_MISSION_RECAP.END_TIER_COMPLETED :
 					// update token number
 					SetNbTokens(m_progressionTree.NbSkillPoints);
-					m_sprToken.StartEffect(EFFECT_TYPE.E_EFT_SCALE);
+					m_sprToken.StartEffect(EFFECT_TYPE.SCALE);
 					GameMain.MissionManager.GetNewMissionSet(m_progressionTree.CurrentTier);
                     m_timerRewardMission = 0.5f;
                     // A token scale above 2 means it is still at the enlarged size of 3 from Init
@@ -1015,7 +1015,7 @@ namespace DradaRa.GAME.Progression
 				case PROGRESSION_MISSION_RECAP.SCALE_TOKEN :
 					// The particles and sound fire when the token has finished shrinking, not when
 					// it starts.
-					if (!m_sprToken.GetEffect(EFFECT_TYPE.E_EFT_SCALE).EffectOn)
+					if (!m_sprToken.GetEffect(EFFECT_TYPE.SCALE).EffectOn)
 					{
 						PRITARAGame.s_partLocal.Ark_PartStartGenerator(101, m_sprToken.m_sprX, m_sprToken.m_sprY);
 						PRITARAGame.AudioBank.PlaySound("INTERTOKKEN", null);
@@ -1064,7 +1064,7 @@ namespace DradaRa.GAME.Progression
 									m_curMissionTexts[i].m_fntX = 485f;
 									m_showCheckMission[i] = false;
 									m_sprCheckMission[i].m_sprScaleX = m_sprCheckMission[i].m_sprScaleY = 2f;
-									(m_sprCheckMission[i].GetEffect(EFFECT_TYPE.E_EFT_SCALE) as CLASS_EFT_SCALE).SetScale(0.5f, 2f / 3f);
+									(m_sprCheckMission[i].GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.5f, 2f / 3f);
 									m_missionRecapState = PROGRESSION_MISSION_RECAP.END;
 								}
 							}
@@ -1083,7 +1083,7 @@ namespace DradaRa.GAME.Progression
 					if (m_timerRewardMission <= 0)
 					{
 						m_state = PROGRESSION_TREE_STATE.SELECT_SKILLS;
-						m_sprOverlayGetSkills.StartEffect(EFFECT_TYPE.E_EFT_BOUNCE);
+						m_sprOverlayGetSkills.StartEffect(EFFECT_TYPE.BOUNCE);
 					}
 					break;
 			}
@@ -1198,7 +1198,7 @@ namespace DradaRa.GAME.Progression
 			{
 				PRITARAGame.ForceGarbageCollection();
 				m_state = PROGRESSION_TREE_STATE.OUTRO;
-				CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
+				CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(30);
 				PRITARAGame.AudioBank.PlaySound("INTERSTART", null);
 			}
 
@@ -1224,7 +1224,7 @@ namespace DradaRa.GAME.Progression
 						{
 							PRITARAGame.ForceGarbageCollection();
 							m_state = PROGRESSION_TREE_STATE.OUTRO;
-                            CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
+                            CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(30);
 							PRITARAGame.AudioBank.PlaySound("INTERSTART", null);
 						}
 					}
@@ -1457,7 +1457,7 @@ namespace DradaRa.GAME.Progression
 					// The [A] text appears once the slide has stopped.
 					if (m_progressionTree.NbSkillPoints == 0  && TierUpgradeHud.TierBeingUnlocked == -1)
 					{
-						if (!(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).EffectOn)
+						if (!(m_sprCartouchePlay.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).EffectOn)
 							m_fntButtonPlay.Ark_FntDisplayToZSort();
 						if (m_sprCartouchePlay.m_gphDecX < 0)
 							m_sprCartouchePlay.Ark_SprDisplayToZSort();
@@ -1467,7 +1467,7 @@ namespace DradaRa.GAME.Progression
 						m_sprCurrentTier.Ark_SprDisplayToZSort();
 						if (CLASS_GAMEPAD.GetLastUsedPad() != -1)
 						{
-							if (!(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.E_EFT_MOVE) as CLASS_EFT_MOVE).EffectOn)
+							if (!(m_sprCartoucheSpend.GetEffect(EFFECT_TYPE.MOVE) as CLASS_EFT_MOVE).EffectOn)
 								m_fntButtonPlay.Ark_FntDisplayToZSort();
 							if (m_sprCartoucheSpend.m_gphDecX < 0)
 								m_sprCartoucheSpend.Ark_SprDisplayToZSort();

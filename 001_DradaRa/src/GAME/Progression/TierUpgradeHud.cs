@@ -353,11 +353,11 @@ namespace DradaRa.GAME.Progression
         // Tiers above the player's current tier are greyed out.
         if (GameMain.ProgressionTree.CurrentTier < m_tierValue)
         {
-          m_sprChoices[i].Ark_SprSetShader(SPR_SHADER.GREY_LINEAR);
+          m_sprChoices[i].Ark_SprSetShader(SPR_SHADER.SHADER_DESATURATE);
         }
         else
         {
-          m_sprChoices[i].Ark_SprSetShader(SPR_SHADER.NORMAL);
+          m_sprChoices[i].Ark_SprSetShader(SPR_SHADER.SHADER_NONE);
         }
       }
     }

@@ -219,29 +219,29 @@ namespace DradaRa.GAME.WORLD
 
 							if (m_conditionValue == 0)
 							{
-								((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.EFFECT_SCALE)).SetScale(0.25f, 0.6666667f);
+								((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.25f, 0.6666667f);
 							}
 							else if (m_conditionValue == 1)
 							{
-								((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.EFFECT_SCALE)).SetScale(0.25f, 0.65f);
+								((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.25f, 0.65f);
 							}
 							else if (m_conditionValue == 2)
 							{
-								((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.EFFECT_SCALE)).SetScale(0.25f, 3.0f);
+								((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.25f, 3.0f);
 							}
 
-							m_graph.StartEffect(EFFECT_TYPE.EFFECT_SCALE);
+							m_graph.StartEffect(EFFECT_TYPE.SCALE);
 						}
-						else if (_params.EndGameChoice && !m_graph.GetEffect(EFFECT_TYPE.EFFECT_SCALE).EffectOn)// just the end animation (played only once)
+						else if (_params.EndGameChoice && !m_graph.GetEffect(EFFECT_TYPE.SCALE).EffectOn)// just the end animation (played only once)
 						{
-							((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.EFFECT_SCALE)).SetScale(0.25f, 0.0f);
-							m_graph.StartEffect(EFFECT_TYPE.EFFECT_SCALE);
+							((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.25f, 0.0f);
+							m_graph.StartEffect(EFFECT_TYPE.SCALE);
 						}
 
 						// Variant 0 stays visible while animating; the other variants are only
 						// drawn once their scale effect has finished, or while missions are
 						// complete.
-						if ((_params.MissionsComplete || m_graph.GetEffect(EFFECT_TYPE.EFFECT_SCALE).EffectOn) && (m_conditionValue == 0 || !m_graph.GetEffect(EFFECT_TYPE.EFFECT_SCALE).EffectOn))
+						if ((_params.MissionsComplete || m_graph.GetEffect(EFFECT_TYPE.SCALE).EffectOn) && (m_conditionValue == 0 || !m_graph.GetEffect(EFFECT_TYPE.SCALE).EffectOn))
 						{
 							m_graph.Ark_GphDisplayToZSort();
 						}
@@ -370,15 +370,15 @@ namespace DradaRa.GAME.WORLD
 					// And then here is the blink effect
 					if (_params.Life == 1)
 					{
-						m_graph.StartEffect(EFFECT_TYPE.EFFECT_LOOPED);
+						m_graph.StartEffect(EFFECT_TYPE.ALPHA);
 					}
 					else
 					{
 						// Colour is restored by hand because stopping the blink mid-loop can leave
 						// the heart tinted.
 						m_graph.m_gphRGBA = Color.White;
-						m_graph.StopEffect(EFFECT_TYPE.EFFECT_LOOPED);
-						m_graph.ResetEffect(EFFECT_TYPE.EFFECT_LOOPED);
+						m_graph.StopEffect(EFFECT_TYPE.ALPHA);
+						m_graph.ResetEffect(EFFECT_TYPE.ALPHA);
 					}
 
 					break;
@@ -406,8 +406,8 @@ namespace DradaRa.GAME.WORLD
 						{
 							m_graph.m_gphScaleX = m_graph.m_gphScaleY = 0.0f;
 
-							((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.EFFECT_SCALE)).SetScale(0.25f, 0.6666667f);
-							m_graph.StartEffect(EFFECT_TYPE.EFFECT_SCALE);
+							((CLASS_EFT_SCALE)m_graph.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.25f, 0.6666667f);
+							m_graph.StartEffect(EFFECT_TYPE.SCALE);
 
 							s_curBonus = _params.Bonus;
 						}
@@ -444,15 +444,15 @@ namespace DradaRa.GAME.WORLD
 					{
 						// In the last 0.2 s the fade-out runs for the time left; after a fully
 						// faded element gets a new combo it fades back in over 0.2 s.
-						if (_params.TimerCombo < 0.2f && !m_graph.GetEffect(EFFECT_TYPE.EFFECT_FADE).EffectOn)
+						if (_params.TimerCombo < 0.2f && !m_graph.GetEffect(EFFECT_TYPE.FADE).EffectOn)
 						{
-							((CLASS_EFT_FADE)m_graph.GetEffect(EFFECT_TYPE.EFFECT_FADE)).SetFadeOut(_params.TimerCombo, 0.0f);
-							m_graph.StartEffect(EFFECT_TYPE.EFFECT_FADE);
+							((CLASS_EFT_FADE)m_graph.GetEffect(EFFECT_TYPE.FADE)).SetFadeOut(_params.TimerCombo, 0.0f);
+							m_graph.StartEffect(EFFECT_TYPE.FADE);
 						}
-						else if (m_graph.m_gphRGBA.A == 0.0f && !m_graph.GetEffect(EFFECT_TYPE.EFFECT_FADE).EffectOn)
+						else if (m_graph.m_gphRGBA.A == 0.0f && !m_graph.GetEffect(EFFECT_TYPE.FADE).EffectOn)
 						{
-							((CLASS_EFT_FADE)m_graph.GetEffect(EFFECT_TYPE.EFFECT_FADE)).SetFadeIn(0.2f, 0.0f);
-							m_graph.StartEffect(EFFECT_TYPE.EFFECT_FADE);
+							((CLASS_EFT_FADE)m_graph.GetEffect(EFFECT_TYPE.FADE)).SetFadeIn(0.2f, 0.0f);
+							m_graph.StartEffect(EFFECT_TYPE.FADE);
 						}
 
 						// Combo Background

@@ -572,7 +572,7 @@ namespace DradaRa.GAME.WORLD
 
             m_hudParams = new HudParameters();
 
-            m_additionalMissionText = new ArkFontExtended("", ARK_FNT_EXTENDED_TYPE.ARK_FNT_EXT_NORMAL_LEFT, 0,25);
+            m_additionalMissionText = new ArkFontExtended("", ARK_FNT_EXTENDED_TYPE.NONE, 0,25);
         }
 
         #endregion
@@ -591,7 +591,7 @@ namespace DradaRa.GAME.WORLD
             // The score buffers hold 15 chars, which is enough for the 11-digit capped score.
             m_charScore = new char[15];
             m_charHighScore = new char[15];
-            m_charScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_score, m_charScore, 10, (int)0, IntToCharType.LEFT_ALIGN);
+            m_charScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_score, m_charScore, 10, (int)0, IntToCharType.DEFAULT);
             m_hud.SetScore(m_charScore, m_score);
 
             m_ActorBasePlayer.Initialize((int)0);
@@ -615,7 +615,7 @@ namespace DradaRa.GAME.WORLD
             m_curZone.ReInit();
 
             m_score = 0;
-            m_charScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_score, m_charScore, 10, 0, IntToCharType.LEFT_ALIGN);
+            m_charScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_score, m_charScore, 10, 0, IntToCharType.DEFAULT);
             m_hud.SetScore(m_charScore, m_score);
             m_hudParams.TimerPrompt = 0;
 
@@ -679,7 +679,7 @@ namespace DradaRa.GAME.WORLD
                 // LoadMissionSaveData and before the first INGAME frame draws the HUD.
                 case WORLD_STATE.LOADING:
                     m_highScore = SFMAGame.WorldSave.m_bestScore;
-                    m_charHighScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_highScore, m_charHighScore, 11, 0, IntToCharType.LEFT_ALIGN);
+                    m_charHighScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_highScore, m_charHighScore, 11, 0, IntToCharType.DEFAULT);
                     m_hud.SetHighScore(m_charHighScore, m_highScore);
                     break;
                 case WORLD_STATE.ACHIEVEMENTS:
@@ -696,7 +696,7 @@ namespace DradaRa.GAME.WORLD
                     break;
                 case WORLD_STATE.FADE:
                     ReInit();
-                    GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeIn(60);
+                    GameLibrary.LowLevel.CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack(60);
                     break;
                 case WORLD_STATE.END_SCORE:
                     GameLibrary.LowLevel.CLASS_GAMEPAD.ShowCursorPC(false);
@@ -776,7 +776,7 @@ namespace DradaRa.GAME.WORLD
                     GameMain.ProgressionTree.PostInitHUD();
                     break;
                 case WORLD_STATE.FADE:
-                    GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeOut(60);
+                    GameLibrary.LowLevel.CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(60);
                     break;
                 // Game over starts a 2 s timer. The INTERLOSE jingle plays when the timer is at or
                 // below 2 s, but only if s_switchJingle is false. It is set false here only when
@@ -804,7 +804,7 @@ namespace DradaRa.GAME.WORLD
                     SFMAGame.DoSave();
                     break;
                 case WORLD_STATE.TUTORIAL:
-                    GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeOut(60);
+                    GameLibrary.LowLevel.CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(60);
                     break;
                 case WORLD_STATE.PAUSE:
                     break;
@@ -1003,7 +1003,7 @@ namespace DradaRa.GAME.WORLD
             {
                 POOFGamerServices.AwardAchievement(ACHIEVEMENTS.ACH_POINTS_1);
             }
-            m_charScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_score, m_charScore, 11, 0, IntToCharType.LEFT_ALIGN);
+            m_charScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_score, m_charScore, 11, 0, IntToCharType.DEFAULT);
             m_hud.SetScore(m_charScore, m_score);
             
 
@@ -1011,7 +1011,7 @@ namespace DradaRa.GAME.WORLD
             {
                 m_highScore = m_score;
                 
-                m_charHighScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_highScore, m_charHighScore, 11, 0, IntToCharType.LEFT_ALIGN);
+                m_charHighScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_highScore, m_charHighScore, 11, 0, IntToCharType.DEFAULT);
                 m_hud.SetHighScore(m_charHighScore, m_highScore);
             }
             // The log score is an int. A score above int.MaxValue wraps when cast here.
@@ -1053,7 +1053,7 @@ namespace DradaRa.GAME.WORLD
 
             m_score += (ulong)curValue;
             SFMAGame.WorldSave.m_nbTotalPoints += curValue;
-            m_charScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_score, m_charScore, 11, 0, IntToCharType.LEFT_ALIGN);
+            m_charScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_score, m_charScore, 11, 0, IntToCharType.DEFAULT);
             // The combo is reset to 0 after scoring, so the first kill still scores at 1x.
             if (m_firstComboEnemy == true)
             {
@@ -1069,7 +1069,7 @@ namespace DradaRa.GAME.WORLD
             {
                 m_highScore = m_score;
 
-                m_charHighScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_highScore, m_charHighScore, 11, 0, IntToCharType.LEFT_ALIGN);
+                m_charHighScore = (char[])CLASS_TOOLS.Ark_ToolsToCharArray((ulong)m_highScore, m_charHighScore, 11, 0, IntToCharType.DEFAULT);
                 m_hud.SetHighScore(m_charHighScore, m_highScore);
             }
 
@@ -1301,9 +1301,9 @@ namespace DradaRa.GAME.WORLD
                 case TUTORIAL_STATE.PRE_INTRO:
                     // Each tutorial step waits for the running fade to finish before it starts the
                     // next fade. This keeps fades from overlapping.
-                    if (!GameLibrary.LowLevel.CLASS_MOD_FADE.m_fadeIsFadingOut)
+                    if (!GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFadingOut)
                     {
-                        GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeIn(60); ;
+                        GameLibrary.LowLevel.CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack(60); ;
                         // On the last tier the intro screen is skipped.
                         if (GameMain.ProgressionTree.CurrentTier == GameMain.ProgressionTree.UpgradeTiers.Count-1)
                         {
@@ -1318,33 +1318,33 @@ namespace DradaRa.GAME.WORLD
                 case TUTORIAL_STATE.INTRO:
                     // Input is ignored until the fade-in has finished, so a held button cannot
                     // skip the screen.
-                    if (!GameLibrary.LowLevel.CLASS_MOD_FADE.m_fadeIsFadingIn &&
+                    if (!GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFadingIn &&
                           ((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)EButton.BUTTON_PUSH_ANY2] & (int)EButton.BUTTON_PUSH) != 0)
                     {
                         m_tutoState = TUTORIAL_STATE.TRANSITION;
-                        GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeOut(60);
+                        GameLibrary.LowLevel.CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(60);
                     }
 
                     break;
                 case TUTORIAL_STATE.TRANSITION:
-                    if (!GameLibrary.LowLevel.CLASS_MOD_FADE.m_fadeIsFadingOut)
+                    if (!GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFadingOut)
                     {
-                        GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeIn(60);
+                        GameLibrary.LowLevel.CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack(60);
                         m_tutoState = TUTORIAL_STATE.TUTORIAL;
                     }
                     break;
                 case TUTORIAL_STATE.TUTORIAL:
-                    if (!GameLibrary.LowLevel.CLASS_MOD_FADE.m_fadeIsFadingIn &&
+                    if (!GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFadingIn &&
                         ((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)EButton.BUTTON_PUSH_ANY2] & (int)EButton.BUTTON_PUSH) != 0)
                     {
-                        GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeOut(60);
+                        GameLibrary.LowLevel.CLASS_MOD_TRANSITION.Mod_FadeStartFadeOutBlack(60);
                         m_tutoState = TUTORIAL_STATE.TRANSITION_2;
                     }
                     break;
                 case TUTORIAL_STATE.TRANSITION_2:
-                    if (!GameLibrary.LowLevel.CLASS_MOD_FADE.m_fadeIsFadingOut)
+                    if (!GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFadingOut)
                     {
-                        GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeIn(60);
+                        GameLibrary.LowLevel.CLASS_MOD_TRANSITION.Mod_FadeStartFadeInBlack(60);
                         // The state change to INGAME is only requested here. The fade-in continues
                         // over the start of play.
                         m_newWorldState = WORLD_STATE.INGAME;
@@ -1357,7 +1357,7 @@ namespace DradaRa.GAME.WORLD
         {
             // The player resets and play resumes only once the fade-in started at the end of FADE
             // has fully finished.
-            if (!GameLibrary.LowLevel.CLASS_MOD_FADE.m_fadeIsFading)
+            if (!GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFading)
             {
                 m_ActorBasePlayer.ActorPlayer.ReInit();
                 StopGameOver();

@@ -86,7 +86,7 @@ namespace DradaRa.GAME.WORLD
             m_sprSpeed.m_sprZ = 100f;
             m_sprSpeed.m_sprCameraOn = false;
             m_sprSpeed.m_sprShaderGlobalOn = false;
-            m_sprSpeed.Ark_SprResetFlg(FLG_GPH.FLG_GPH_END);
+            m_sprSpeed.Ark_SprResetFlg(FLG_GPH.AUTOPLAY);
             // The speed sprite is both kept in a field, for the per-frame frame update, and put in
             // the INGAME list, for drawing.
             this.m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(m_sprSpeed));
@@ -99,7 +99,7 @@ namespace DradaRa.GAME.WORLD
             l_sprScoreCard.m_sprZ = 100f;
             l_sprScoreCard.m_sprCameraOn = false;
             l_sprScoreCard.m_sprShaderGlobalOn = false;
-            l_sprScoreCard.Ark_SprResetFlg(FLG_GPH.FLG_GPH_END);
+            l_sprScoreCard.Ark_SprResetFlg(FLG_GPH.AUTOPLAY);
             this.m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(l_sprScoreCard));
             // The same sprite instance goes into two state lists, so a change made while in one
             // state carries over to the other. Dispose walks every list and therefore reaches
@@ -120,9 +120,9 @@ namespace DradaRa.GAME.WORLD
                 l_sprHearts[i].m_sprZ = 100f;
                 l_sprHearts[i].m_sprCameraOn = false;
                 l_sprHearts[i].m_sprShaderGlobalOn = false;
-                l_sprHearts[i].Ark_SprResetFlg(FLG_GPH.FLG_GPH_END);
+                l_sprHearts[i].Ark_SprResetFlg(FLG_GPH.AUTOPLAY);
                 l_sprHearts[i].AddEffect(new CLASS_EFT_ALPHA(l_sprHearts[i]));
-                ((CLASS_EFT_ALPHA)l_sprHearts[i].GetEffect(EFFECT_TYPE.FADE)).Ark_EftSet(0, 255, 0.5f);
+                ((CLASS_EFT_ALPHA)l_sprHearts[i].GetEffect(EFFECT_TYPE.ALPHA)).Ark_EftSet(0, 255, 0.5f);
                 // The condition value is i + 1, so heart n is tied to a life count of n, from 1 to
                 // 5; only five hearts exist, so a higher count shows no more.
                 this.m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(l_sprHearts[i], GRAPH_GROUP_HUD_CONDITION.LIFE, i + 1));
@@ -430,10 +430,10 @@ namespace DradaRa.GAME.WORLD
             l_sprMissionCompleteRay.AddEffect(new CLASS_EFT_SCALE(l_sprMissionCompleteRay));
             ((CLASS_EFT_SCALE)l_sprMissionCompleteRay.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.5f, 3f);
             l_sprMissionCompleteRay.AddEffect(new CLASS_EFT_ROTATION(l_sprMissionCompleteRay));
-            ((CLASS_EFT_ROTATION)l_sprMissionCompleteRay.GetEffect(EFFECT_TYPE.ROTATE)).SetRotation(150f);
+            ((CLASS_EFT_ROTATION)l_sprMissionCompleteRay.GetEffect(EFFECT_TYPE.ROTATION)).SetRotation(150f);
             // Rotation starts at load time and keeps running, but the rays only become visible
             // once their scale effect lifts them from zero.
-            l_sprMissionCompleteRay.StartEffect(EFFECT_TYPE.ROTATE);
+            l_sprMissionCompleteRay.StartEffect(EFFECT_TYPE.ROTATION);
             this.m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(l_sprMissionCompleteRay,
                 GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 2));
             this.m_listGphInHud[(int)WORLD_STATE.END_ROUND].Add(new GraphGroupHudElement(l_sprMissionCompleteRay,
@@ -577,7 +577,7 @@ namespace DradaRa.GAME.WORLD
             // The color is given as a packed value; the keep-playing text has none set and keeps
             // its default.
             l_fntSkipToUpgradesText.m_fntRGBAHexa = 0xFFFF00FF;
-            l_fntSkipToUpgradesText.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.CENTER);
+            l_fntSkipToUpgradesText.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_CENTER);
             l_fntSkipToUpgradesText.Ark_FntSetText("[ST] SKIP TO UPGRADES");
             l_fntSkipToUpgradesText.AddEffect(new CLASS_EFT_SCALE(l_fntSkipToUpgradesText));
             ((CLASS_EFT_SCALE)l_fntSkipToUpgradesText.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.5f, 0.65f);
@@ -592,7 +592,7 @@ namespace DradaRa.GAME.WORLD
             l_fntKeepPlayingText.m_fntSymbolScaleFactor = 0.7f;
             l_fntKeepPlayingText.m_fntCameraOn = false;
             l_fntKeepPlayingText.m_fntShaderGlobalOn = false;
-            l_fntKeepPlayingText.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.CENTER);
+            l_fntKeepPlayingText.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_CENTER);
             l_fntKeepPlayingText.Ark_FntSetText("[BK] Keep playing");
             l_fntKeepPlayingText.AddEffect(new CLASS_EFT_SCALE(l_fntKeepPlayingText));
             ((CLASS_EFT_SCALE)l_fntKeepPlayingText.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.5f, 0.65f);

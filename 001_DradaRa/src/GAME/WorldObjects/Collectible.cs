@@ -190,7 +190,7 @@ namespace DradaRa.GAME.WorldObjects
         {
             if (IsUnlocked() == false)
             {
-                m_sprite.Ark_SprResetFlg(FLG_GPH.SPRITE_HIDED);
+                m_sprite.m_sprFlg |= FLG_GPH.VISIBLE;
                 m_sprite.Ark_SprSetShader(SPR_SHADER.ZONE_PIZZA);
 
                 m_initialDelayCur = 0.0f;
@@ -199,8 +199,8 @@ namespace DradaRa.GAME.WorldObjects
             }
             else
             {
-                m_sprite.m_sprFlg |= FLG_GPH.SPRITE_HIDED;
-                m_sprite.Ark_SprSetShader(SPR_SHADER.NONE);
+                m_sprite.Ark_SprResetFlg(FLG_GPH.VISIBLE);
+                m_sprite.Ark_SprSetShader(SPR_SHADER.SHADER_NONE);
                 m_sprite.m_sprZ = this.m_Z;
             }
 

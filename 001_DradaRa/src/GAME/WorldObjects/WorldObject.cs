@@ -292,13 +292,13 @@ namespace DradaRa.GAME.WorldObjects
 			m_sprite.m_sprScaleX =										m_scale;
 			m_sprite.m_sprScaleY =										m_scale;
 			if (m_isRandomFrame) {
-				m_sprite.Ark_SprResetFlg (FLG_GPH.GPH_FLG_ONESHOT);
+				m_sprite.Ark_SprResetFlg (FLG_GPH.ONESHOT);
 				// Picks a random start frame; the modulo needs m_sprFrmNb to be non-zero.
 				m_sprite.m_sprFrmCur =									(Int16)(CLASS_TOOLS.m_random.Next() % m_sprite.m_sprFrmNb);
 			}
 
 			// The flash effect is pointed at the current sprite so it follows sprite swaps.
-			CLASS_EFT_SHD_FLASH flash = (CLASS_EFT_SHD_FLASH)(m_sprite.GetEffect(EFFECT_TYPE.EFT_SHD_FLASH));
+			CLASS_EFT_SHD_FLASH flash = (CLASS_EFT_SHD_FLASH)(m_sprite.GetEffect(EFFECT_TYPE.SHD_FLASH));
 			if (flash != null) {
 				flash.Graph = m_sprite;
 			}
@@ -812,7 +812,7 @@ namespace DradaRa.GAME.WorldObjects
 				if (m_partShots[i] != null && m_partShots[i].m_genHandler == m_partShotsIdx[i]) {
 					// When the sprite is mirrored the X offset is subtracted, so shots follow the
 					// flipped side.
-					m_partShots[i].Ark_GenSetCoordXY((m_sprite.m_sprFlg & (int)FLG_GPH.GPH_FLG_TRANS_MIRROR) != 0 ? (Position.X - m_partShotsDec[i].X) :
+					m_partShots[i].Ark_GenSetCoordXY((m_sprite.m_sprFlg & FLG_GPH.FLIPH) != 0 ? (Position.X - m_partShotsDec[i].X) :
 						(Position.X + m_partShotsDec[i].X), (Position.Y + m_partShotsDec[i].Y));
 				}
 			}

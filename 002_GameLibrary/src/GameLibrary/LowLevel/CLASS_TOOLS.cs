@@ -402,7 +402,7 @@ namespace GameLibrary.LowLevel
             }
             return false;
         }
-        public static bool Ark_ToolsValueInRange(float _nb, float _lower, float _upper)
+        public static bool Ark_ToolsValueInRange(this float _nb, float _lower, float _upper)
         {
             return (_nb >= _lower && _nb <= _upper);
         }

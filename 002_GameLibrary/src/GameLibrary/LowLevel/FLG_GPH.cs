@@ -13,6 +13,8 @@ namespace GameLibrary.LowLevel
         CLAMP =     0x00000040, // flag pour bloquer sur une frame sur le ping pong au lieu de la faire boucler 
         ANM_PONG =  0x00000080,  // flag pour bloquer sur une frame sur le ping pong au lieu de la faire boucler 
         DXT =       0x00000100,  // flag pour texture DXT (mode haute resolution comprimé)
+        ONESHOT =   0x00000200,  // animation played once (nothing reads it yet)
+        CENTERED =  0x00000400,  // graph drawn centred on its position (nothing reads it yet)
         /// <summary>
         /// Lies above the TEX_MASK bits, so the wrap mode and the additive flag never overlap.
         /// </summary>

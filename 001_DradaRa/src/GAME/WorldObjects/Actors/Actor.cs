@@ -325,11 +325,11 @@ namespace DradaRa.GAME.WorldObjects.Actors
             {
                 if (m_facingDir == DIRECTION.LEFT)
                 {
-                    m_sprite.m_sprFlg |= FLG_GPH.FLG_X_FLIP;
+                    m_sprite.m_sprFlg |= FLG_GPH.FLIPH;
                 }
                 else
                 {
-                    m_sprite.Ark_SprResetFlg(FLG_GPH.FLG_X_FLIP);
+                    m_sprite.Ark_SprResetFlg(FLG_GPH.FLIPH);
                 }
             }           
         }

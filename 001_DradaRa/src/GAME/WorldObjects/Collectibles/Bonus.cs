@@ -122,13 +122,13 @@ namespace DradaRa.GAME.WorldObjects.Collectibles
                 m_sprite = new CLASS_SPR(tmSource.m_sprite);
                 m_sprite.m_sprZ = 810.0f;
                 m_sprite.AddEffect(new CLASS_EFT_MOVESIN(m_sprite));
-                (m_sprite.GetEffect(EFFECT_TYPE.EFT_MOVE_SIN) as CLASS_EFT_MOVESIN).SetMoveSin(50, 0, 25);
-                m_sprite.StartEffect(EFFECT_TYPE.EFT_MOVE_SIN);
+                (m_sprite.GetEffect(EFFECT_TYPE.MOVESIN) as CLASS_EFT_MOVESIN).SetMoveSin(50, 0, 25);
+                m_sprite.StartEffect(EFFECT_TYPE.MOVESIN);
                 // The scale starts at 0 so the scale effect grows the icon in over 0.5 seconds
                 // when UpdateNextPos starts it.
                 m_sprite.m_sprScaleX = m_sprite.m_sprScaleY = 0;
                 m_sprite.AddEffect(new CLASS_EFT_SCALE(m_sprite));
-                (m_sprite.GetEffect(EFFECT_TYPE.EFT_SCALE) as CLASS_EFT_SCALE).SetScaleIn(0.5f);
+                (m_sprite.GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScaleIn(0.5f);
             }
             m_listPointsToGoTo = new List<Vector2>(20);
             m_type = tmSource.m_type;
@@ -142,7 +142,7 @@ namespace DradaRa.GAME.WorldObjects.Collectibles
         public void ReInit(IArkPoolObject _source)
         {
             m_sprite.m_sprScaleX = m_sprite.m_sprScaleY = 0;
-            (m_sprite.GetEffect(EFFECT_TYPE.EFT_SCALE) as CLASS_EFT_SCALE).SetScaleIn(0.5f);
+            (m_sprite.GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScaleIn(0.5f);
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace DradaRa.GAME.WorldObjects.Collectibles
             m_destination = _position;
             m_sprite.m_sprX = m_position.X;
             m_sprite.m_sprY = m_position.Y;
-            m_sprite.StartEffect(EFFECT_TYPE.EFT_SCALE);
+            m_sprite.StartEffect(EFFECT_TYPE.SCALE);
         }
 
         public void Update(float _elapsed)

@@ -138,14 +138,14 @@ namespace DradaRa.GAME.WorldObjects.Decorations
                 m_sprite.m_sprScaleX = m_sprite.m_sprScaleY = _loadParam.m_scale;
 
                 if (_loadParam.m_isFlipped)
-                    m_sprite.m_sprFlg |= FLG_GPH.GPH_FLG_FLIPX;
+                    m_sprite.m_sprFlg |= FLG_GPH.FLIPH;
 
                 if (_loadParam.m_rotation != 0)
                 {
                     // A nonzero load-data rotation adds a running rotation effect. This is
                     // separate from the fixed orientation angle copied into m_rotation.
                     m_sprite.AddEffect(new CLASS_EFT_ROTATION(m_sprite, _loadParam.m_rotation));
-                    m_sprite.StartEffect(EFFECT_TYPE.EFFECT_ROTATE);
+                    m_sprite.StartEffect(EFFECT_TYPE.ROTATION);
                 }
             }
             // Scenery gets one life point so it counts as alive in the base-class logic.

@@ -87,7 +87,7 @@ namespace DradaRa.GAME.WorldObjects.Decorations
             m_sprPipeGaugeA.m_sprZ = _loadParam.m_Z - 2f;
             // Gauge A is the filled bar; its bottom-to-top scissor is later scaled by the
             // remaining time ratio.
-            m_sprPipeGaugeA.Ark_SprSetEffectScissor(SCISSOR_TYPE.BOTTOM_TOP, 19, 164, 0, (int)m_sprPipeGaugeA.m_texHeight);
+            m_sprPipeGaugeA.Ark_SprSetEffectScissor(SCISSOR_TYPE.BOTTOM_TO_TOP, 19, 164, 0, (int)m_sprPipeGaugeA.m_texHeight);
             m_sprPipeGaugeA.Ark_SprAdjustEffectScissor(1f);
             m_sprPipeGaugeB = new CLASS_SPR("GAME/HUD/IngameHud/PipeHud/jauge_tuyaux_vide", GameMain.Singleton.HudContent, _spriteBatch);
             m_sprPipeGaugeB.m_sprX = m_position.X;

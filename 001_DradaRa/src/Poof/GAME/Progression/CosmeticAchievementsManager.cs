@@ -266,7 +266,7 @@ namespace Poof.GAME.Progression
                 //iterates throught each text per source and creates a CLASS_FNT for each of them
                 for (int i = 0; i < m_fntExtAchTexts.Length; i++)
                 {
-                    m_fntExtAchTexts[i] = new ArkFontExtended(m_xpBonusTexts[i], ARK_FNT_EXTENDED_TYPE.VALUE, 0, 9999);
+                    m_fntExtAchTexts[i] = new ArkFontExtended(m_xpBonusTexts[i], ARK_FNT_EXTENDED_TYPE.ADD_ITEM, 0, 9999);
                     m_fntAchTexts[i] = new CLASS_FNT("FONTS/UI/UI_(Shark_Random_Funnyness_2)", _content, _spriteBatch);
                     m_fntAchTexts[i].m_fntShaderGlobalOn = false;
                     m_fntAchTexts[i].m_fntCameraOn = false;
@@ -319,7 +319,7 @@ namespace Poof.GAME.Progression
                 m_sprAchGaugeFull.m_sprShaderGlobalOn = false;
                 // The scissor covers the horizontal range 180 to 592 of the texture.
                 // Ark_SprAdjustEffectScissor takes a 0 to 1 fraction of that range.
-                m_sprAchGaugeFull.Ark_SprSetEffectScissor(SCISSOR_TYPE.HORIZONTAL, 180, 592, 0, (int)m_sprAchGaugeFull.m_texHeight);
+                m_sprAchGaugeFull.Ark_SprSetEffectScissor(SCISSOR_TYPE.LEFT_TO_RIGHT, 180, 592, 0, (int)m_sprAchGaugeFull.m_texHeight);
                 // Saved XP divided by this rank's threshold in stored units gives the starting
                 // fill of the gauge.
                 m_currentXPPercentage = (float)SFMAGame.WorldSave.m_curXP / (float)(m_xpPerLevel[SFMAGame.WorldSave.m_curLevel] * c_xpMultFactor);

@@ -168,7 +168,7 @@ namespace Poof.GAME.World
 		    m_fntLastGameScore.Ark_FntSetEffectOmbre( 1, 2, Color.Black );
 		    m_fntLastGameScore.m_fntEftOmbreOn = true;
 		    m_fntLastGameScore.m_fntRGBA = Color.White;
-		    m_fntLastGameScore.Ark_FntSetAlignmentHoriz( FNT_ALIGNMENT.RIGHT );
+		    m_fntLastGameScore.Ark_FntSetAlignmentHoriz( FNT_ALIGNMENT.H_RIGHT );
 
             m_fntWorldRank = new CLASS_FNT( "FONTS/UI/UI_(Shark_Random_Funnyness_2)", _content, _spriteBatch );
 		    m_fntWorldRank.m_fntX = VAL.SCREEN_WIDTH * 0.5f + 215;
@@ -178,7 +178,7 @@ namespace Poof.GAME.World
 		    m_fntWorldRank.m_fntCameraOn = false;
 		    m_fntWorldRank.m_fntShaderGlobalOn = false;
 		    m_fntWorldRank.m_fntRGBA = Color.Yellow;
-		    m_fntWorldRank.Ark_FntSetAlignmentHoriz( FNT_ALIGNMENT.RIGHT );
+		    m_fntWorldRank.Ark_FntSetAlignmentHoriz( FNT_ALIGNMENT.H_RIGHT );
 
             m_fntGoToLeaderboards = new CLASS_FNT("FONTS/UI/UI_(Shark_Random_Funnyness_2)", _content, _spriteBatch);
             m_fntGoToLeaderboards.m_fntX = VAL.SCREEN_WIDTH * 0.5f - 115;
@@ -189,7 +189,7 @@ namespace Poof.GAME.World
             m_fntGoToLeaderboards.m_fntCameraOn = false;
             m_fntGoToLeaderboards.m_fntShaderGlobalOn = false;
             m_fntGoToLeaderboards.m_fntRGBA = Color.White;
-            m_fntGoToLeaderboards.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.CENTER);
+            m_fntGoToLeaderboards.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_CENTER);
 
             m_fntGoToLeaderboards.Ark_FntSetText(Poof.TEXTS.GENERAL.ENDGAME_SCORE_GOTOLEADERBOARDS);
 
@@ -202,7 +202,7 @@ namespace Poof.GAME.World
             m_fntReplay.m_fntCameraOn = false;
             m_fntReplay.m_fntShaderGlobalOn = false;
             m_fntReplay.m_fntRGBA = Color.White;
-            m_fntReplay.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.CENTER);
+            m_fntReplay.Ark_FntSetAlignmentHoriz(FNT_ALIGNMENT.H_CENTER);
 
             m_fntReplay.Ark_FntSetText(Poof.TEXTS.GENERAL.ENDGAME_SCORE_RETRY);
 		}
@@ -227,7 +227,7 @@ namespace Poof.GAME.World
 
             // Writes the score zero-padded to 11 digits; ulong scores longer than that are not
             // fitted to the width here.
-            m_charLastScore = CLASS_TOOLS.Ark_ToolsToCharArray( _score, m_charLastScore, 11, 0, IntToCharType.INT_2_CHAR_PAD);
+            m_charLastScore = CLASS_TOOLS.Ark_ToolsToCharArray( _score, m_charLastScore, 11, 0, IntToCharType.DEFAULT);
             
             m_fntLastGameScore.Ark_FntSetText( m_charLastScore );
         }
@@ -371,7 +371,7 @@ namespace Poof.GAME.World
                     {            
                            // The Steam ranking is zero-based, so adding 1 turns it into a shown
                            // place, e.g. 0 becomes 1st.
-                           m_charRank = CLASS_TOOLS.Ark_ToolsToCharArray( SteamWrapper.ArkGetPlayerNewRanking( ) + 1, m_charRank, 0, 0, IntToCharType.INT_2_CHAR_ORDINAL );
+                           m_charRank = CLASS_TOOLS.Ark_ToolsToCharArray( SteamWrapper.ArkGetPlayerNewRanking( ) + 1, m_charRank, 0, 0, IntToCharType.RANK );
                            m_fntWorldRank.Ark_FntSetText( m_charRank );
                                        
                         m_state = ENDGAME_SCORE_STATE.SCALE_RANK;                                          

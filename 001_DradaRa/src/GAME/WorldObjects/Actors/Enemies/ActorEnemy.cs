@@ -159,7 +159,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 			m_sprLifeGaugeFull.AddEffect(new CLASS_EFT_FADE(m_sprLifeGaugeFull));
 			m_sprLifeGaugeFull.m_sprRGBA = new Color((float)m_sprLifeGaugeFull.m_sprRGBA.R, (float)m_sprLifeGaugeFull.m_sprRGBA.G,
 													(float)m_sprLifeGaugeFull.m_sprRGBA.B, 0);
-            m_sprLifeGaugeFull.Ark_SprSetEffectScissor(SCISSOR_TYPE.SCISSOR_VERTICAL, 35, 153, 0, (int)m_sprLifeGaugeFull.m_texHeight);
+            m_sprLifeGaugeFull.Ark_SprSetEffectScissor(SCISSOR_TYPE.LEFT_TO_RIGHT, 35, 153, 0, (int)m_sprLifeGaugeFull.m_texHeight);
 			m_sprLifeGaugeEmpty.m_sprZ = 151;
 			m_sprLifeGaugeEmpty.m_sprShaderGlobalOn = false;
             m_sprLifeGaugeEmpty.m_sprEftScissorOn = true;
@@ -266,7 +266,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 			if (_loadParam.m_rotationSpeed != 0f)
 			{
 				m_sprite.AddEffect(new GameLibrary.LowLevel.CLASS_EFT_ROTATION(m_sprite, _loadParam.m_rotationSpeed));
-				m_sprite.StartEffect(EFFECT_TYPE.EFT_ROTATION);
+				m_sprite.StartEffect(EFFECT_TYPE.ROTATION);
 			}
 
 			// Actions
@@ -296,7 +296,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 				if (_loadParam.m_rotationSpeed != 0f && m_actionList[i].Sprite != null)
 				{
 					m_actionList[i].Sprite.AddEffect(new GameLibrary.LowLevel.CLASS_EFT_ROTATION(m_actionList[i].Sprite, _loadParam.m_rotationSpeed));
-					m_actionList[i].Sprite.StartEffect(EFFECT_TYPE.EFT_ROTATION);
+					m_actionList[i].Sprite.StartEffect(EFFECT_TYPE.ROTATION);
 				}
 				if (m_actionList[i].Sprite != null)
 				{
@@ -368,7 +368,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 		{
 			// Resets and stops the flash left over from the last life of this pooled instance, so
 			// it does not keep running after respawn.
-			CLASS_EFFECT effect = m_sprite.GetEffect(EFFECT_TYPE.EFT_FLASH);
+			CLASS_EFFECT effect = m_sprite.GetEffect(EFFECT_TYPE.SHD_FLASH);
 			effect.Reset();
 			effect.Stop();
 
@@ -376,7 +376,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 			m_frozen = false;
 			// Makes the sprite visible again, since Freeze hides it and a pooled instance may have
 			// died while frozen.
-			m_sprite.m_sprFlg |= FLG_GPH.POOF_FLG_VISIBLE;
+			m_sprite.m_sprFlg |= FLG_GPH.VISIBLE;
 
 			// Max life is rebuilt from the loaded base on each spawn, so the life coefficient
 			// never compounds across pool reuses; for example a coefficient of 1.5 and a base of
@@ -626,7 +626,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
             m_frozen = true;
             // The frozen block sprite is drawn in place of the hidden enemy sprite until the timer
             // runs out.
-            m_sprite.Ark_SprResetFlg(FLG_GPH.POOF_FLG_VISIBLE);
+            m_sprite.Ark_SprResetFlg(FLG_GPH.VISIBLE);
             StopShoot();
         }
 
@@ -707,7 +707,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 			m_timerLastHit = 0;
 
 			// Reset Effect
-			CLASS_EFFECT effect = m_sprite.GetEffect(EFFECT_TYPE.EFT_FLASH);
+			CLASS_EFFECT effect = m_sprite.GetEffect(EFFECT_TYPE.SHD_FLASH);
 			if (!effect.EffectOn)
 			{
 				effect.Reset();
@@ -831,7 +831,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 				// Set time before fadeOut
 				SetHitTimer();
 
-				CLASS_EFFECT effect = m_sprite.GetEffect(EFFECT_TYPE.EFT_FLASH);
+				CLASS_EFFECT effect = m_sprite.GetEffect(EFFECT_TYPE.SHD_FLASH);
 				if (!effect.EffectOn)
 				{
 					effect.Reset();
@@ -862,10 +862,10 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 		/// </summary>
 		private void ShowLifeBar()
 		{
-			((CLASS_EFT_FADE)m_sprLifeGaugeEmpty.GetEffect(EFFECT_TYPE.EFT_RGBA)).SetFadeIn(0.016f, 0); // 60 fps
-			m_sprLifeGaugeEmpty.StartEffect(EFFECT_TYPE.EFT_RGBA);
-			((CLASS_EFT_FADE)m_sprLifeGaugeFull.GetEffect(EFFECT_TYPE.EFT_RGBA)).SetFadeIn(0.016f, 0); // 60 fps
-			m_sprLifeGaugeFull.StartEffect(EFFECT_TYPE.EFT_RGBA);
+			((CLASS_EFT_FADE)m_sprLifeGaugeEmpty.GetEffect(EFFECT_TYPE.FADE)).SetFadeIn(0.016f, 0); // 60 fps
+			m_sprLifeGaugeEmpty.StartEffect(EFFECT_TYPE.FADE);
+			((CLASS_EFT_FADE)m_sprLifeGaugeFull.GetEffect(EFFECT_TYPE.FADE)).SetFadeIn(0.016f, 0); // 60 fps
+			m_sprLifeGaugeFull.StartEffect(EFFECT_TYPE.FADE);
 		}
 
 		/// <summary>
@@ -879,10 +879,10 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 				m_genTarget.Ark_GenKill();
 				m_genTarget = null;
 			}
-			((CLASS_EFT_FADE)m_sprLifeGaugeEmpty.GetEffect(EFFECT_TYPE.EFT_RGBA)).SetFadeOut(_timeRemaining, 0);
-			m_sprLifeGaugeEmpty.StartEffect(EFFECT_TYPE.EFT_RGBA);
-			((CLASS_EFT_FADE)m_sprLifeGaugeFull.GetEffect(EFFECT_TYPE.EFT_RGBA)).SetFadeOut(_timeRemaining, 0);
-			m_sprLifeGaugeFull.StartEffect(EFFECT_TYPE.EFT_RGBA);
+			((CLASS_EFT_FADE)m_sprLifeGaugeEmpty.GetEffect(EFFECT_TYPE.FADE)).SetFadeOut(_timeRemaining, 0);
+			m_sprLifeGaugeEmpty.StartEffect(EFFECT_TYPE.FADE);
+			((CLASS_EFT_FADE)m_sprLifeGaugeFull.GetEffect(EFFECT_TYPE.FADE)).SetFadeOut(_timeRemaining, 0);
+			m_sprLifeGaugeFull.StartEffect(EFFECT_TYPE.FADE);
 		}
 
 		#endregion
@@ -1148,7 +1148,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 					m_frozen = false;
 					m_slowed = false;
 
-					m_sprite.m_sprFlg |= FLG_GPH.POOF_FLG_VISIBLE;
+					m_sprite.m_sprFlg |= FLG_GPH.VISIBLE;
 					Zone.Paths.Ark_PthSetSpeedFactor(m_path, 1f);
 				}
 				else if (m_timerSlowed <= TIMER_BEFORE_FADEOUT + TIMER_BEFORE_FADEOUT)
@@ -1197,11 +1197,11 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 		{
 			if (Zone.Paths.Ak_PthGetCurFlipHKey(m_path))
 			{
-				m_sprite.m_sprFlg |= FLG_GPH.FLG_FLIP_H;
+				m_sprite.m_sprFlg |= FLG_GPH.FLIPH;
 			}
 			else
 			{
-				m_sprite.Ark_SprResetFlg(FLG_GPH.FLG_FLIP_H);
+				m_sprite.Ark_SprResetFlg(FLG_GPH.FLIPH);
 			}
 		}
 

@@ -99,7 +99,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Traps
 			// Both gauges start fully transparent and only become visible through the fade effect
 			// added just above, which ShowLifeBar later starts.
 			m_sprLifeGaugeFull.m_sprRGBA = new Color(m_sprLifeGaugeFull.m_sprRGBA.R, m_sprLifeGaugeFull.m_sprRGBA.G, m_sprLifeGaugeFull.m_sprRGBA.B, 0.0f);
-			m_sprLifeGaugeFull.Ark_SprSetEffectScissor(SCISSOR_TYPE.RATIO, 35, 153, 0, (int)m_sprLifeGaugeFull.m_texHeight );
+			m_sprLifeGaugeFull.Ark_SprSetEffectScissor(SCISSOR_TYPE.LEFT_TO_RIGHT, 35, 153, 0, (int)m_sprLifeGaugeFull.m_texHeight );
 			
 			m_sprLifeGaugeEmpty.m_sprZ = 11.0f;
 			m_sprLifeGaugeEmpty.m_sprShaderGlobalOn = false;
