@@ -157,10 +157,6 @@ namespace DradaRa.GUI
 		public override void UpdateBoundingBox()
 		{
 			base.UpdateBoundingBox();
-			if(m_label == null)
-			{
-				return;
-			}
 			m_label.UpdateBoundingBox();
 			m_boundingBox = Rectangle.Union(m_boundingBox, m_label.m_boundingBox);
 			if(m_fnt2 != null)
