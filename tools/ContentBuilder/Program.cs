@@ -47,6 +47,7 @@ static class Program
 			}
 			catch (Exception e) { Console.Error.WriteLine(args[0] + ":" + lineNo + ": " + e.Message); return 1; }
 		}
+		if (big != null) { Console.Error.WriteLine(args[0] + ": big file " + big.Name + " has no end"); return 1; }
 		Console.WriteLine("ContentBuilder: " + s_total + " files, " + s_written + " written to " + s_out);
 		return 0;
 	}
