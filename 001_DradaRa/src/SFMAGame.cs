@@ -1018,7 +1018,7 @@ namespace DradaRa
 
 				PCSpecificUpdate (_elapsed, _gameTime);
 				
-				if (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_INPUTS.SELECT] == GAMEPAD_STATE.IS_PRESSED)
+				if (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_BACK] != GAMEPAD_STATE.UP)
 					m_pathTest.Ark_PthSetSpeedFactor(m_tstPath, 0.25f);
 				else
 					m_pathTest.Ark_PthSetSpeedFactor(m_tstPath, 1);
@@ -2466,7 +2466,7 @@ namespace DradaRa
 				{
 					// Listening for a new binding starts only after the ACTION button is released;
 					// otherwise the press that opened the popup would be captured.
-					if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsPressedTimer [(int)GPAD_INPUTS.ACTION] < 0)
+					if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsPressedTimer [(int)GAMEPAD_BUTTONS.GPAD_MENU_VALIDATE] < 0)
 					m_startRedefineKey = true;
 				}
 				

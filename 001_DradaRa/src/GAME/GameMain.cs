@@ -415,16 +415,16 @@ namespace DradaRa.GAME
             if (World.WorldState == WORLD_STATE.INGAME)
             {
                 // Start takes priority over the speed buttons on the same frame.
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON_ID.START] & INPUT_STATE.INPUT_PRESSED) != 0)
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_PAUSE] & GAMEPAD_STATE.PRESSED) != 0)
                 {
                     SFMAGame.s_singleton.MenuManager.GoToMenu(MENU_NAME.PAUSE, false);
                     SFMAGame.AudioBank.PlaySound("INTERPAUSE");
                 }
-                else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON_ID.LB] & INPUT_STATE.INPUT_PRESSED) != 0
-                    || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON_ID.RB] & INPUT_STATE.INPUT_PRESSED) != 0
+                else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_RB_2] & GAMEPAD_STATE.PRESSED) != 0
+                    || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_RB_1] & GAMEPAD_STATE.PRESSED) != 0
                     || ((SFMAGame.SlowMoTimer <= 0f && SFMAGame.SpeedFactorIndex == 0))
-                    || (((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON_ID.LT] & INPUT_STATE.INPUT_PRESSED) != 0
-                    || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON_ID.RT] & INPUT_STATE.INPUT_PRESSED) != 0)
+                    || (((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_LB] & GAMEPAD_STATE.PRESSED) != 0
+                    || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_RS] & GAMEPAD_STATE.PRESSED) != 0)
                     && SFMAGame.SpeedFactorIndex == 0))
                 {
                     bool hasChanged = SFMAGame.IncSpeedFactor();
@@ -455,8 +455,8 @@ namespace DradaRa.GAME
                         SFMAGame.AudioBank.SetSongFadeSpeed(3.0f);
                     }
                 }
-                else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON_ID.LT] & INPUT_STATE.INPUT_PRESSED) != 0
-                    || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON_ID.RT] & INPUT_STATE.INPUT_PRESSED) != 0)
+                else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_LB] & GAMEPAD_STATE.PRESSED) != 0
+                    || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_RS] & GAMEPAD_STATE.PRESSED) != 0)
                 {
                     bool hasChanged = SFMAGame.DecSpeedFactor();
                     if (hasChanged && SFMAGame.SpeedFactorIndex == 0)

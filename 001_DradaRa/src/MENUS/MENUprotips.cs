@@ -72,7 +72,7 @@ namespace DradaRa.MENUS
         {
             // Bit 1 of the button state is tested, so holding Back only reacts on the frames where
             // that bit is set.
-            if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEBUTTONS.GBUT_BACK] & 1) != 0)
+            if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_BACK] & 1) != 0)
             {
                 // Plays the back sound before leaving so it is heard during the menu change.
                 SFMAGame.AudioBank.PlaySound("INTERBACK");

@@ -65,7 +65,7 @@ namespace DradaRa.MENUS
         protected override void GetInput()
         {
             // Bit 0 of the button state marks a press, so the back action fires on that bit alone.
-            if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTONS.MENU_BACK] & 1) != 0)
+            if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_BACK] & 1) != 0)
             {
                 SFMAGame.AudioBank.PlaySound("INTERBACK", null);
                 SFMAGame.s_singleton.MenuManager.GoToPreviousMenu();

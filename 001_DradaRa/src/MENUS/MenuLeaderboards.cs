@@ -618,10 +618,10 @@ namespace DradaRa.MENUS
             {
                 switch (SFMAGame.s_singleton.m_fakeButtonsLayout.GetClickedButtonCode())
                 {
-                    case 0: CLASS_GAMEPAD.m_gpad.SimulateButtonPress((int)VJOY_Buttons.VJ_B); break;
-                    case 1: CLASS_GAMEPAD.m_gpad.SimulateButtonPress((int)VJOY_Buttons.VJ_RB); break;
-                    case 2: CLASS_GAMEPAD.m_gpad.SimulateButtonPress((int)VJOY_Buttons.VJ_DPadUp); break;
-                    case 3: CLASS_GAMEPAD.m_gpad.SimulateButtonPress((int)VJOY_Buttons.VJ_DPadDown); break;
+                    case 0: CLASS_GAMEPAD.m_gpad.SimulateButtonPress((int)GAMEPAD_BUTTONS.GPAD_MENU_CANCEL); break;
+                    case 1: CLASS_GAMEPAD.m_gpad.SimulateButtonPress((int)GAMEPAD_BUTTONS.GPAD_MENU_NEXT_PAGE); break;
+                    case 2: CLASS_GAMEPAD.m_gpad.SimulateButtonPress((int)GAMEPAD_BUTTONS.GPAD_MENU_UP); break;
+                    case 3: CLASS_GAMEPAD.m_gpad.SimulateButtonPress((int)GAMEPAD_BUTTONS.GPAD_MENU_DOWN); break;
                     default: break;
                 }
                 SFMAGame.s_singleton.m_fakeButtonsLayout.ClearClickedButtonCode();
@@ -635,7 +635,7 @@ namespace DradaRa.MENUS
                         if (CLASS_GAMERSERVICES.LeaderboardWriteState == CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_LOCALCHECK)
                         {
                             // if DPadUp
-                            if (m_leaderboardView == LEADERBOARD_VIEW.LVIEW_TOP100 && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)VJOY_Buttons.VJ_DPadUp] & GPS.GPS_FLAGS_INSTANT_PRESS) != 0)
+                            if (m_leaderboardView == LEADERBOARD_VIEW.LVIEW_TOP100 && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_UP] & GAMEPAD_STATE.PRESSED) != 0)
                             {
                                 // realistically, should always enter
                                 if (CLASS_GAMERSERVICES.m_currentPageOffset - 6 >= 0)
@@ -652,7 +652,7 @@ namespace DradaRa.MENUS
                                 }
                             }
                             // if DPadDown
-                            else if (m_leaderboardView == LEADERBOARD_VIEW.LVIEW_TOP100 && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)VJOY_Buttons.VJ_DPadDown] & GPS.GPS_FLAGS_INSTANT_PRESS) != 0)
+                            else if (m_leaderboardView == LEADERBOARD_VIEW.LVIEW_TOP100 && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_DOWN] & GAMEPAD_STATE.PRESSED) != 0)
                             {
                                 // realistically, should always enter
                                 if (CLASS_GAMERSERVICES.m_currentPageOffset + 6 < SteamWrapper.ArkGetLeaderboardTotalCount())
@@ -665,7 +665,7 @@ namespace DradaRa.MENUS
                                     CLASS_GAMERSERVICES.LeaderboardWriteState = CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_READDATA;
                                 }
                             }
-                            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)VJOY_Buttons.VJ_RB] & GPS.GPS_FLAGS_INSTANT_PRESS) != 0)
+                            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_NEXT_PAGE] & GAMEPAD_STATE.PRESSED) != 0)
                             {
                                 SFMAGame.AudioBank.PlaySound("INTERBACK");
                                 // The view wraps after the third value back to LVIEW_TOP100; the
@@ -685,7 +685,7 @@ namespace DradaRa.MENUS
             }
 
             // B
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)VJOY_Buttons.VJ_B] & GPS.GPS_FLAGS_INSTANT_PRESS) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_CANCEL] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 SFMAGame.AudioBank.PlaySound("INTERBACK");
                 SFMAGame.s_singleton.MenuManager.GoToPreviousMenu();

@@ -405,7 +405,7 @@ namespace DradaRa.MENUS
             // is set.
             int previousIdx = -1;
             bool mouseLeftButtonPressed = false;
-            if (CLASS_GAMEPAD.GetLastUsedPad() == CLASS_GAMEPAD.PLAYER_CONTROLLED_GAMEPAD.KEY_BOARD_MOUSE)
+            if (CLASS_GAMEPAD.GetLastUsedPad() == -1)
             {
                 // we have to check hovers.
                 float logicalMouseX = CLASS_GAMEPAD.GetLogicalMouseX();
@@ -454,7 +454,7 @@ namespace DradaRa.MENUS
             #region cancel
             // Cancel takes priority over Validate in the same frame; on the main list it resumes
             // the game like Resume, but without resuming the menu sound category.
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)PLAYER_SCHEME.Cancel] & CLASS_GAMEPAD.EKeyState.KEY_DOWN_IN) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_CANCEL] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 SFMAGame.AudioBank.PlaySound("INTERBACK");
 
@@ -470,9 +470,9 @@ namespace DradaRa.MENUS
             }
             #endregion
             #region validate
-            else if (((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)PLAYER_SCHEME.Validate] & CLASS_GAMEPAD.EKeyState.KEY_DOWN_IN) != 0
-            && (CLASS_GAMEPAD.GetLastUsedPad() != CLASS_GAMEPAD.PLAYER_CONTROLLED_GAMEPAD.KEY_BOARD_MOUSE
-                || CLASS_GAMEPAD.m_gpad.m_gpadKeyPressedIdx[(int)PLAYER_SCHEME.Validate] == Microsoft.Xna.Framework.Input.Keys.Enter))
+            else if (((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_VALIDATE] & GAMEPAD_STATE.PRESSED) != 0
+            && (CLASS_GAMEPAD.GetLastUsedPad() != -1
+                || CLASS_GAMEPAD.m_gpad.m_gpadKeyPressedIdx[(int)GAMEPAD_BUTTONS.GPAD_MENU_VALIDATE] == Microsoft.Xna.Framework.Input.Keys.Enter))
             || (mouseLeftButtonPressed && previousIdx != -1))
             {
                 SFMAGame.AudioBank.PlaySound("INTERVAL");
@@ -490,7 +490,7 @@ namespace DradaRa.MENUS
             #endregion
             #region down
             // Down and Up wrap around; Down wins if both are pressed in the same frame.
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)PLAYER_SCHEME.Down] & CLASS_GAMEPAD.EKeyState.KEY_DOWN_IN) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_DOWN] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 SFMAGame.AudioBank.PlaySound("INTERNAV");
 
@@ -514,7 +514,7 @@ namespace DradaRa.MENUS
             }
             #endregion
             #region up
-            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)PLAYER_SCHEME.Up] & CLASS_GAMEPAD.EKeyState.KEY_DOWN_IN) != 0)
+            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_UP] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 SFMAGame.AudioBank.PlaySound("INTERNAV");
 

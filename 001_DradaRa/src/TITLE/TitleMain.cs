@@ -584,7 +584,7 @@ namespace DradaRa.TITLE
 			}
 
 			//---------------------------------------
-			if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON.B] & 1) != 0)
+			if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_CANCEL] & 1) != 0)
 			{
 				SFMAGame.AudioBank.PlaySound("INTERBACK");
 
@@ -606,8 +606,8 @@ namespace DradaRa.TITLE
 					}
 				}
 			}
-			else if (	(((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON.A] & 1) != 0
-					&&	(CLASS_GAMEPAD.GetLastUsedPad() != -1 || CLASS_GAMEPAD.m_gpad.m_gpadKeyPressedIdx[(int)BUTTON.A] == Microsoft.Xna.Framework.Input.Keys.Enter))
+			else if (	(((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_VALIDATE] & 1) != 0
+					&&	(CLASS_GAMEPAD.GetLastUsedPad() != -1 || CLASS_GAMEPAD.m_gpad.m_gpadKeyPressedIdx[(int)GAMEPAD_BUTTONS.GPAD_MENU_VALIDATE] == Microsoft.Xna.Framework.Input.Keys.Enter))
 				||  (mouseClick && index!=-1)
 				)
 			{
@@ -630,7 +630,7 @@ namespace DradaRa.TITLE
 
 			// Down and up wrap around: past the last entry goes to 0, and below 0 goes to Count -
 			// 1. With 6 entries, up from 0 gives 5.
-			if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON.DOWN] & 1) != 0)
+			if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_DOWN] & 1) != 0)
 			{
 				SFMAGame.AudioBank.PlaySound("INTERNAV");
 
@@ -667,7 +667,7 @@ namespace DradaRa.TITLE
 				}
 
 			}
-			else if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTON.UP] & 1) != 0)
+			else if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_UP] & 1) != 0)
 			{
 				SFMAGame.AudioBank.PlaySound("INTERNAV");
 

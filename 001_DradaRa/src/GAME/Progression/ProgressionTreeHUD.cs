@@ -833,7 +833,7 @@ namespace DradaRa.GAME.Progression
 
                         // Bit 0 of the pad button state is tested, in the same way as every other
                         // button check in this class.
-                        if (goNext || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.A]&1)!=0)
+                        if (goNext || ((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_VALIDATE]&1)!=0)
                         {
 				            m_state = PROGRESSION_TREE_STATE.SELECT_SKILLS;
                         }
@@ -896,7 +896,7 @@ namespace DradaRa.GAME.Progression
 					}
 					break;
 				case GAME_COMPLETION_STATE.GET_INPUT :
-					if (!CLASS_MOD_FADE.m_fadeIsFading && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.START]&1)!=0))
+					if (!CLASS_MOD_FADE.m_fadeIsFading && (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_START]&1)!=0))
 					{
 						// The fade-out starts at once, but quitting waits in SAVING for the
 						// storage device to finish.
@@ -1194,7 +1194,7 @@ namespace DradaRa.GAME.Progression
 		{
 			// Leaving is possible only once all tokens are spent. This holds for both the gamepad
 			// X button and the mouse.
-			if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.X]&1)!=0 && GameMain.ProgressionTree.NbSkillPoints == 0)
+			if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_X]&1)!=0 && GameMain.ProgressionTree.NbSkillPoints == 0)
 			{
 				PRITARAGame.ForceGarbageCollection();
 				m_state = PROGRESSION_TREE_STATE.OUTRO;
@@ -1249,7 +1249,7 @@ namespace DradaRa.GAME.Progression
 			{
 				// X both buys here and leaves in GetLeavingInput. Buying needs tokens and leaving
 				// needs none, so one press never does both.
-				if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.X]&1)!=0 && 
+				if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_X]&1)!=0 && 
                     m_progressionTree.NbSkillPoints > 0 &&
 					!m_progressionTree.UpgradeTiers[m_selectionTierPosition].TierUpgrades[m_selectionItemPosition].Unlocked)
 				{
@@ -1265,7 +1265,7 @@ namespace DradaRa.GAME.Progression
 					}
 				}
 				
-				if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.LEFT_SHOULDER]&1)!=0)
+				if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_PREV_PAGE]&1)!=0)
 				{
 					if (m_selectionTierPosition > 0)
 					{
@@ -1279,7 +1279,7 @@ namespace DradaRa.GAME.Progression
 					}
 
 				}
-				else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.RIGHT_SHOULDER]&1)!=0)
+				else if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_NEXT_PAGE]&1)!=0)
 				{
 					if (m_selectionTierPosition < m_tierUpgradesHud.Count -1)
 					{
@@ -1290,7 +1290,7 @@ namespace DradaRa.GAME.Progression
 						SetAllVirtualPosition();
 					}
 				}
-				else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.RIGHT_TRIGGER]&1)!=0)
+				else if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_RT]&1)!=0)
 				{
 					// Item cycling is blocked while tiers are scrolling, so the selection never
 					// lands on a choice that is moving. Cycling wraps at both ends.
@@ -1309,7 +1309,7 @@ namespace DradaRa.GAME.Progression
 						PRITARAGame.AudioBank.PlaySound("INTERNAV", null);
 					}
 				}
-				else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.LEFT_TRIGGER]&1)!=0)
+				else if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_LT]&1)!=0)
 				{
 					if (!TierUpgradeHud.IsMoving)
 					{

@@ -1319,7 +1319,7 @@ namespace DradaRa.GAME.WORLD
                     // Input is ignored until the fade-in has finished, so a held button cannot
                     // skip the screen.
                     if (!GameLibrary.LowLevel.CLASS_MOD_FADE.m_fadeIsFadingIn &&
-                          ((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)EButton.BUTTON_PUSH_ANY2] & (int)EButton.BUTTON_PUSH) != 0)
+                          ((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_CONNECT] & (int)GAMEPAD_STATE.PRESSED) != 0)
                     {
                         m_tutoState = TUTORIAL_STATE.TRANSITION;
                         GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeOut(60);
@@ -1335,7 +1335,7 @@ namespace DradaRa.GAME.WORLD
                     break;
                 case TUTORIAL_STATE.TUTORIAL:
                     if (!GameLibrary.LowLevel.CLASS_MOD_FADE.m_fadeIsFadingIn &&
-                        ((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)EButton.BUTTON_PUSH_ANY2] & (int)EButton.BUTTON_PUSH) != 0)
+                        ((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_CONNECT] & (int)GAMEPAD_STATE.PRESSED) != 0)
                     {
                         GameLibrary.LowLevel.CLASS_MOD_FADE.Mod_FadeStartFadeOut(60);
                         m_tutoState = TUTORIAL_STATE.TRANSITION_2;
@@ -1385,7 +1385,7 @@ namespace DradaRa.GAME.WORLD
         {
             // With the box open, the mussel button ends the run through game over, and jump
             // resumes play with music and ambiance restored.
-            if (((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)EButton.BUTTON_MUSSEL] & (int)EButton.BUTTON_PUSH) != 0)
+            if (((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_START] & (int)GAMEPAD_STATE.PRESSED) != 0)
             {
                 SFMAGame.AudioBank.PlaySound("INTERVAL", null);
                 m_ActorBasePlayer.ActorPlayer.StopActionCur();
@@ -1394,7 +1394,7 @@ namespace DradaRa.GAME.WORLD
                 StartGameOver();
                 m_hasValidatedAfterMissions = true;
             }
-            else if (((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)EButton.BUTTON_JUMP] & (int)EButton.BUTTON_PUSH) != 0)
+            else if (((int)GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_A] & (int)GAMEPAD_STATE.PRESSED) != 0)
             {
                 SFMAGame.AudioBank.PlaySound("INTERVAL", null);
                 SFMAGame.AudioBank.ResetCurrentSongVolume();

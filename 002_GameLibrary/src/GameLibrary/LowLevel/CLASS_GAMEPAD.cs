@@ -761,27 +761,27 @@ public class CLASS_GAMEPAD : Microsoft.Xna.Framework.GameComponent
         // flags, so a bound key is ignored if a pad stick already set that direction. Each action
         // ORs its FLG_PAD bit into the sequence input. RB1, RB2 and RB3 share J1_RB, X1 and X2
         // share J1_X, and B, B1 and B2 share J1_B.
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_A, (int)ARK_Controls.JUMP_ACTION_ID, (int)FLG_PAD.J1_A, ref customA, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_B, (int)ARK_Controls.TRICK_ACTION_ID, (int)FLG_PAD.J1_B, ref customB, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_LEFT_STICK_LEFT, (int)ARK_Controls.MOVE_LEFT_ACTION_ID, (int)FLG_PAD.J1_LEFT, ref leftStickLeft, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_LEFT_STICK_RIGHT, (int)ARK_Controls.MOVE_RIGHT_ACTION_ID, (int)FLG_PAD.J1_RIGHT, ref leftStickRight, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RT, (int)ARK_Controls.RT_ACTION_ID, (int)FLG_PAD.J1_RT, ref customRT, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_LT, (int)ARK_Controls.LT_ACTION_ID, (int)FLG_PAD.J1_LT, ref customLT, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_BACK, (int)ARK_Controls.BACK_ACTION_ID, (int)FLG_PAD.J1_BACK, ref customBack, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_1, (int)ARK_Controls.RB1_ACTION_ID, (int)FLG_PAD.J1_RB, ref customRB1, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_2, (int)ARK_Controls.RB2_ACTION_ID, (int)FLG_PAD.J1_RB, ref customRB2, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_LB, (int)ARK_Controls.LB_ACTION_ID, (int)FLG_PAD.J1_LB, ref customLB, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_3, (int)ARK_Controls.RB3_ACTION_ID, (int)FLG_PAD.J1_RB, ref customRB3, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_LEFT, (int)ARK_Controls.RS_NEGATIVE_X_ACTION_ID, (int)FLG_PAD.J1_RIGHT_STICK_NEGATIVE_X, ref rightStickLeft, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_RIGHT, (int)ARK_Controls.RS_POSITIVE_X_ACTION_ID, (int)FLG_PAD.J1_RIGHT_STICK_POSITIVE_X, ref rightStickRight, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_UP, (int)ARK_Controls.RS_POSITIVE_Y_ACTION_ID, (int)FLG_PAD.J1_RIGHT_STICK_POSITIVE_Y, ref rightStickUp, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_DOWN, (int)ARK_Controls.RS_NEGATIVE_Y_ACTION_ID, (int)FLG_PAD.J1_RIGHT_STICK_NEGATIVE_Y, ref rightStickDown, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_X_1, (int)ARK_Controls.X1_ACTION_ID, (int)FLG_PAD.J1_X, ref customX1, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_X_2, (int)ARK_Controls.X2_ACTION_ID, (int)FLG_PAD.J1_X, ref customX2, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_LS, (int)ARK_Controls.LS_ACTION_ID, (int)FLG_PAD.J1_LS, ref customLS, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_B_1, (int)ARK_Controls.B1_ACTION_ID, (int)FLG_PAD.J1_B, ref customB1, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_B_2, (int)ARK_Controls.B2_ACTION_ID, (int)FLG_PAD.J1_B, ref customB2, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RS, (int)ARK_Controls.RS_ACTION_ID, (int)FLG_PAD.J1_RS, ref customRS, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_A, DradaRa.PCONLY.ARKControlActions.JUMP, (int)FLG_PAD.J1_A, ref customA, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_B, DradaRa.PCONLY.ARKControlActions.CANCEL, (int)FLG_PAD.J1_B, ref customB, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_LEFT_STICK_LEFT, DradaRa.PCONLY.ARKControlActions.MOVE_LEFT, (int)FLG_PAD.J1_LEFT, ref leftStickLeft, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_LEFT_STICK_RIGHT, DradaRa.PCONLY.ARKControlActions.MOVE_RIGHT, (int)FLG_PAD.J1_RIGHT, ref leftStickRight, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RT, DradaRa.PCONLY.ARKControlActions.RODEO2, (int)FLG_PAD.J1_RT, ref customRT, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_LT, DradaRa.PCONLY.ARKControlActions.RODEO, (int)FLG_PAD.J1_LT, ref customLT, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_BACK, DradaRa.PCONLY.ARKControlActions.MENU, (int)FLG_PAD.J1_BACK, ref customBack, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_1, DradaRa.PCONLY.ARKControlActions.SPEED_UP, (int)FLG_PAD.J1_RB, ref customRB1, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_2, DradaRa.PCONLY.ARKControlActions.SPEED_UP2, (int)FLG_PAD.J1_RB, ref customRB2, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_LB, DradaRa.PCONLY.ARKControlActions.SPEED_DOWN, (int)FLG_PAD.J1_LB, ref customLB, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_3, DradaRa.PCONLY.ARKControlActions.SPEED_DOWN2, (int)FLG_PAD.J1_RB, ref customRB3, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_LEFT, DradaRa.PCONLY.ARKControlActions.AIM_LEFT, (int)FLG_PAD.J1_RIGHT_STICK_NEGATIVE_X, ref rightStickLeft, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_RIGHT, DradaRa.PCONLY.ARKControlActions.AIM_RIGHT, (int)FLG_PAD.J1_RIGHT_STICK_POSITIVE_X, ref rightStickRight, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_UP, DradaRa.PCONLY.ARKControlActions.AIM_UP, (int)FLG_PAD.J1_RIGHT_STICK_POSITIVE_Y, ref rightStickUp, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_DOWN, DradaRa.PCONLY.ARKControlActions.AIM_DOWN, (int)FLG_PAD.J1_RIGHT_STICK_NEGATIVE_Y, ref rightStickDown, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_X_1, DradaRa.PCONLY.ARKControlActions.ACTION2, (int)FLG_PAD.J1_X, ref customX1, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_X_2, DradaRa.PCONLY.ARKControlActions.ACTION2V2, (int)FLG_PAD.J1_X, ref customX2, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_LS, DradaRa.PCONLY.ARKControlActions.JUMPV2, (int)FLG_PAD.J1_LS, ref customLS, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_B_1, DradaRa.PCONLY.ARKControlActions.ACTION, (int)FLG_PAD.J1_B, ref customB1, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_B_2, DradaRa.PCONLY.ARKControlActions.ACTIONV2, (int)FLG_PAD.J1_B, ref customB2, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RS, DradaRa.PCONLY.ARKControlActions.SLOWMO, (int)FLG_PAD.J1_RS, ref customRS, ref anyButton, ref currentInput);
 
         // Simulate moving the right analog stick with the mouse (when requested and the mouse is actually used)
         if (m_aimWithMouse && GetLastUsedPad() == -1)

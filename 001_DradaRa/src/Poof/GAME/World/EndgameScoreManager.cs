@@ -277,11 +277,11 @@ namespace Poof.GAME.World
 
             // Bit 0 of pad button 55 opens the leaderboards, and bit 0 of button 59 or a replay
             // click returns true; the leaderboard check comes first when both are set.
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[55] & 1) != 0)
+            if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[55] & 1) != 0)
             {
                 SFMAGame.s_singleton.MenuManager.GoToMenu(MENU_NAME.LEADERBOARDS, false);
             }
-            else if (_ok || ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[59] & 1) != 0))
+            else if (_ok || (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[59] & 1) != 0))
             {
                 return true;
             }

@@ -51,7 +51,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
             // the first frame even when the actor is not on the ground.
             m_minimalJumpTime = (float)MinJumpTime.TotalSeconds;
 
-            if (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTONS.A] == GAMEPAD_STATE.PRESSED)
+            if (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_A] != GAMEPAD_STATE.UP)
             {
                 GameMain.MissionManager.Log.NbHighJumps++;
 
@@ -104,7 +104,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         public override void Update(float _elapsed)
         {
             Vector2 v = Vector2.Zero;
-            v.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)BUTTONS.WALK];
+            v.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)GAMEPAD_BUTTONS.GPAD_LEFT_ANALOG_X];
 
             // The equality test holds only on the first Update after Init, since the countdown is
             // decreased every frame afterwards.
@@ -130,10 +130,10 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 
             m_actor.SetMovement(v);
 
-            if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTONS.ABILITY_PREVIOUS_RELEASED] & 1) != 0 ||
-                ((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)BUTTONS.ABILITY_NEXT_RELEASED] & 1) != 0)
+            if (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_PREV_PAGE] & 1) != 0 ||
+                ((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_NEXT_PAGE] & 1) != 0)
             {
-                // Releasing an ability button ends the bounce early, but only after the 0.25 s
+                // Pressing previous or next page ends the bounce early, but only after the 0.25 s
                 // minimum has run out.
                 if (m_minimalJumpTime <= 0.0f)
                 {

@@ -110,9 +110,9 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         {
             Vector2 mov = Vector2.Zero;
 
-            // Horizontal steering while falling comes straight from the analog RIGHT value;
+            // Horizontal steering while falling comes straight from the left analog X value;
             // vertical motion is left to gravity, and the base update is not called.
-            mov.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)PLAYER_ACTION.RIGHT];
+            mov.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)GAMEPAD_BUTTONS.GPAD_LEFT_ANALOG_X];
             mov.Y = 0;
 
             m_actor.SetMovement(mov);

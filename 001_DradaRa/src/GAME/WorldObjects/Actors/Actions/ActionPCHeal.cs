@@ -109,9 +109,9 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         public override void Update(float _elapsed)
         {
             Vector2 v2Dir = Vector2.Zero;
-            // Only the right-stick-right analog value feeds horizontal movement during the heal.
+            // Only the left stick's analog X value feeds horizontal movement during the heal.
             // Vertical movement stays at zero.
-            v2Dir.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)XBOX_BUTTONS.XBOX_LSTICK_RIGHT];
+            v2Dir.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)GAMEPAD_BUTTONS.GPAD_LEFT_ANALOG_X];
             m_actor.SetMovement(v2Dir);
 
             // The heal ends when its animation reaches the stop frame.

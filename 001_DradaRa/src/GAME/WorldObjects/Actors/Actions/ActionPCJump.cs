@@ -115,8 +115,8 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 
         bool HandleInput()
         {
-            if(CLASS_GAMEPAD.m_gpad.m_gpadButtons[26] == GAMEPAD_STATE.PRESSED
-              || CLASS_GAMEPAD.m_gpad.m_gpadButtons[27] == GAMEPAD_STATE.PRESSED
+            if(CLASS_GAMEPAD.m_gpad.m_gpadButtons[26] != GAMEPAD_STATE.UP
+              || CLASS_GAMEPAD.m_gpad.m_gpadButtons[27] != GAMEPAD_STATE.UP
               || m_minimalJumpTime > 0)
             {
                 return true;

@@ -100,7 +100,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         //
         public override void Update(float _elapsed)
         {
-			float l_Direction = GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)PLAYER_BUTTONS.VERTICAL];
+			float l_Direction = GameLibrary.LowLevel.CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)GAMEPAD_BUTTONS.GPAD_LEFT_ANALOG_X];
 			Vector2 l_inputXY;
 			l_inputXY.X = l_Direction;
 			l_inputXY.Y = 0;

@@ -62,7 +62,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 
                 if (m_actor.CanMove == true)
                 {
-                    tmInput.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)XPAD.LEFT_ANALOG_X];
+                    tmInput.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)GAMEPAD_BUTTONS.GPAD_LEFT_ANALOG_X];
                 }
 
                 if (Math.Abs(tmInput.X) > 0.3f)
@@ -82,7 +82,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         {
             Vector2 tmInput = Vector2.Zero;
 
-            tmInput.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)XPAD.LEFT_ANALOG_X];
+            tmInput.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)GAMEPAD_BUTTONS.GPAD_LEFT_ANALOG_X];
 
             m_actor.SetMovement(tmInput);
         }

@@ -913,14 +913,14 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
         }
 
         /// <summary>
-        /// Shoulders select the top carried bonus. Triggers, only with the poo upgrade, select poo.
+        /// ACTION2 (X) selects the top carried bonus. ACTION (B), only with the poo upgrade, selects poo.
         /// Either works only while carrying something and nothing is selected yet. The early return
         /// keeps both from applying on one frame.
         /// </summary>
         private void GetInput()
         {
-            bool oldActionRewardRequested = ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.LeftShoulder] & 1) != 0 || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.RightShoulder] & 1) != 0);
-            bool actionRewardRequested = ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.LeftTrigger] & 1) != 0 || (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.RightTrigger] & 1) != 0);
+            bool oldActionRewardRequested = (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_X_1] & 1) != 0 || ((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_X_2] & 1) != 0);
+            bool actionRewardRequested = (((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_B_1] & 1) != 0 || ((int)CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_PC_B_2] & 1) != 0);
 
             actionRewardRequested = actionRewardRequested && GameMain.ProgressionUpgradesData.m_upgradePoo;
             //Change Reward
