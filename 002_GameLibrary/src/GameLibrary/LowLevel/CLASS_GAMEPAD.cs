@@ -771,7 +771,7 @@ public class CLASS_GAMEPAD : Microsoft.Xna.Framework.GameComponent
         CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_1, DradaRa.PCONLY.ARKControlActions.SPEED_UP, (int)FLG_PAD.J1_RB, ref customRB1, ref anyButton, ref currentInput);
         CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_2, DradaRa.PCONLY.ARKControlActions.SPEED_UP2, (int)FLG_PAD.J1_RB, ref customRB2, ref anyButton, ref currentInput);
         CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_LB, DradaRa.PCONLY.ARKControlActions.SPEED_DOWN, (int)FLG_PAD.J1_LB, ref customLB, ref anyButton, ref currentInput);
-        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_3, DradaRa.PCONLY.ARKControlActions.SPEED_DOWN2, (int)FLG_PAD.J1_RB, ref customRB3, ref anyButton, ref currentInput);
+        CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_PC_RB_3, DradaRa.PCONLY.ARKControlActions.VALIDATE_TUTO, (int)FLG_PAD.J1_RB, ref customRB3, ref anyButton, ref currentInput);
         CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_LEFT, DradaRa.PCONLY.ARKControlActions.AIM_LEFT, (int)FLG_PAD.J1_RIGHT_STICK_NEGATIVE_X, ref rightStickLeft, ref anyButton, ref currentInput);
         CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_RIGHT, DradaRa.PCONLY.ARKControlActions.AIM_RIGHT, (int)FLG_PAD.J1_RIGHT_STICK_POSITIVE_X, ref rightStickRight, ref anyButton, ref currentInput);
         CheckCustomControl((int)GAMEPAD_BUTTONS.GPAD_RIGHT_STICK_UP, DradaRa.PCONLY.ARKControlActions.AIM_UP, (int)FLG_PAD.J1_RIGHT_STICK_POSITIVE_Y, ref rightStickUp, ref anyButton, ref currentInput);

@@ -36,7 +36,7 @@ namespace GameLibrary.LowLevel
         GPAD_PC_LB = 21,            // SPEED_DOWN
         GPAD_PC_RB_1 = 22,          // SPEED_UP
         GPAD_PC_RB_2 = 23,          // SPEED_UP2
-        GPAD_PC_RB_3 = 24,          // SPEED_DOWN2
+        GPAD_PC_RB_3 = 24,          // VALIDATE_TUTO
         GPAD_PC_RS = 25,            // SLOWMO
         GPAD_PC_A = 26,             // JUMP
         GPAD_PC_LS = 27,            // JUMPV2
