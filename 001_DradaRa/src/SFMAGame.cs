@@ -1048,27 +1048,27 @@ namespace DradaRa
 		/// </summary>
 		private void CurrentComponentUpdate(float _elapsed)
 		{
-			if (m_curGameComponent != null && m_curGameComponent.Retour != GAME_RETOUR.NONE)
+			if (m_curGameComponent != null && m_curGameComponent.Retour != GAME_RETOUR.AUCUN)
 			{				
 				switch (m_curGameState)
 				{
 					case GAME_STATE.LOGO:
-						if (m_curGameComponent.Retour == GAME_RETOUR.SELECTION1)
+						if (m_curGameComponent.Retour == GAME_RETOUR.VALIDER)
 							InitState(GAME_STATE.MAIN_MENU);
 						break;
 						
 					case GAME_STATE.MAIN_MENU:
-						if (m_curGameComponent.Retour == GAME_RETOUR.SELECTION2)
+						if (m_curGameComponent.Retour == GAME_RETOUR.GAME_NEW)
 							InitState(GAME_STATE.GAME);
 						break;
 						
 					case GAME_STATE.GAME:
-						if (m_curGameComponent.Retour == GAME_RETOUR.EXIT_TO_STEAM)
+						if (m_curGameComponent.Retour == GAME_RETOUR.EXIT)
                         {
 							SteamWrapper.ArkSteamClose ();
 							base.Exit ();
 						}
-						else if (m_curGameComponent.Retour == GAME_RETOUR.TO_MAIN_TITLE)
+						else if (m_curGameComponent.Retour == GAME_RETOUR.MAIN_MENU)
 						{
 							InitState(GAME_STATE.MAIN_MENU);
 						}
@@ -2544,5 +2544,16 @@ namespace DradaRa
         #pragma warning restore 66
         #pragma warning restore 168
         #endregion
+    }
+
+    /// <summary>
+    /// Language of the library's texts (the fonts' culture).
+    /// </summary>
+    public static class ARKLocalization
+    {
+        public static void SetLibraryLanguage(CultureInfo _culture)
+        {
+            CLASS_FNT.m_fntCulture = _culture;
+        }
     }
 }

@@ -262,7 +262,7 @@ namespace DradaRa.GAME
         public override void Update(GameTime gameTime)
         {
             float elapsedTime = SFMAGame.ElapsedTime;
-            if (loaded && m_retour == GAME_RETOUR.GAME_RETOUR_NONE)
+            if (loaded && m_retour == GAME_RETOUR.AUCUN)
             {
                 if (!SFMAGame.s_singleton.MenuManager.IsActive)
                 {

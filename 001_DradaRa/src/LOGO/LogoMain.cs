@@ -18,7 +18,7 @@ namespace DradaRa.LOGO
 {
    /// <summary>
    /// Splash-screen game state: shows the loading wheel while content loads, then the logo, then
-   /// sets m_retour to hand over to the world map.
+   /// sets m_retour to hand over to the title.
    /// </summary>
    class LogoMain: CLASS_GAMECOMPONENT
    {
@@ -77,8 +77,8 @@ namespace DradaRa.LOGO
          m_sprLoading               = new CLASS_SPR( "GAME/LOADING/LoadingWheel", m_content, m_spriteBatch );
          m_sprLoading.Ark_SprRecalcOneFrameAnim();
          // Anchored from the bottom-right corner so the wheel keeps its place at any screen size.
-         m_sprLoading.m_sprX        = VAL.SCREEN_WIDTH - 200;
-         m_sprLoading.m_sprY        = VAL.SCREEN_HEIGHT - 86;
+         m_sprLoading.m_sprX        = PC_GFX_PARAMS.m_physGameWidth - 200;
+         m_sprLoading.m_sprY        = PC_GFX_PARAMS.m_physGameHeight - 86;
          m_sprLoading.m_sprZ        = 1.0f;
          m_sprLoading.m_sprCameraOn = false;
          m_sprLoading.m_sprShaderGlobalOn = false;
@@ -96,8 +96,8 @@ namespace DradaRa.LOGO
             // state is NONE; Display draws it only in the logo states.
             m_sprFendevia             = new CLASS_SPR( "LOGO/dual_logo", m_content, m_spriteBatch );
 
-            m_sprFendevia.m_sprX        = VAL.SCREEN_WIDTH * 0.5f;
-            m_sprFendevia.m_sprY        = VAL.SCREEN_HEIGHT * 0.5f;
+            m_sprFendevia.m_sprX        = PC_GFX_PARAMS.m_physGameWidth * 0.5f;
+            m_sprFendevia.m_sprY        = PC_GFX_PARAMS.m_physGameHeight * 0.5f;
             m_sprFendevia.m_sprZ        = 5.0f;
             // Scales the logo by 640/960 (about 0.667), so a 960-pixel-wide image draws 640 pixels
             // wide.
@@ -155,14 +155,14 @@ namespace DradaRa.LOGO
             else 
             { 
                // The popup has closed: hide the cursor, reset the regional keyboard and save the
-               // config before leaving for the world map.
+               // config before leaving for the title.
                CLASS_GAMEPAD.ShowCursorPC( false );
                ARKControlActions.m_regionalKeyboard = 0;
                SFMAGame.s_singleton.SaveConfigPC();
                m_popupKeyboardEnabled = false;
 
                //  Change Logo state to terminate Logo.
-               m_retour = GAME_RETOUR.RESULT_WORLD_MAP;
+               m_retour = GAME_RETOUR.VALIDER;
                // Returns before base.Update, so the state machine does not run on the frame the
                // logo hands over.
                return;
@@ -212,12 +212,12 @@ namespace DradaRa.LOGO
          // FENDEVIA_FADE: Wait for fade over
          case (int)LOGO_STATE.FENDEVIA_FADE:{ 
 
-             // m_retour is set only once the fade-out is over, so the world map never shows a
+             // m_retour is set only once the fade-out is over, so the title never shows a
              // half-faded logo.
              if( !CLASS_MOD_FADE.m_fadeIsFading)
              {
 
-                 m_retour = GAME_RETOUR.RESULT_WORLD_MAP;
+                 m_retour = GAME_RETOUR.VALIDER;
              }
              break; }
 

@@ -428,10 +428,10 @@ namespace DradaRa.MENUS
             // Initialize adds "OK" on every call, so the list grows each time the menu is entered.
             m_msgBoxButtonListOK.Add("OK");
 
-            // Setting the offset to 0, the network state to NT_NOTCONNECTED and the write state to
+            // Setting the offset to 0, the network state to NotCreated and the write state to
             // LBS_READDATA makes the next Update start a download of the first page.
             CLASS_GAMERSERVICES.m_currentPageOffset = 0;
-            CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NT_NOTCONNECTED;
+            CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NotCreated;
             CLASS_GAMERSERVICES.LeaderboardWriteState = CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_READDATA;
 
             m_state = LEADERBOARD_STATE.LEADERBOARD;
@@ -442,7 +442,7 @@ namespace DradaRa.MENUS
             
             m_popupNotConnected = false;
 
-            m_leaderboardView = LEADERBOARD_VIEW.LVIEW_TOP100;
+            m_leaderboardView = LEADERBOARD_VIEW.TOP;
 
             // The on-screen button codes set here (0 back, 1 switch, 2 up, 3 down) are the ones
             // GetInput handles.
@@ -501,7 +501,7 @@ namespace DradaRa.MENUS
                         // if leaderboard has been received
                         switch (CLASS_GAMERSERVICES.NerworkState)
                         {
-                            case CLASS_GAMERSERVICES.NETWORK_STATE.NT_NOTCONNECTED:
+                            case CLASS_GAMERSERVICES.NETWORK_STATE.NotCreated:
                                 {
                                     // Nothing is requested until the leaderboard handle is ready,
                                     // and a new request is only sent when no load or item download
@@ -517,17 +517,17 @@ namespace DradaRa.MENUS
                                             // at 1, 7, 13 and so on.
                                             if (SteamWrapper.ArkDownloadLeaderboard((int)m_leaderboardView, CLASS_GAMERSERVICES.m_currentPageOffset + 1))
                                             {
-                                                // NT_READRUNNING makes the next frames poll for
+                                                // Creating makes the next frames poll for
                                                 // download completion; LBS_INITDATA keeps GetInput
                                                 // from accepting paging or view changes until the
                                                 // rows are filled.
-                                                CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NT_READRUNNING;
+                                                CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.Creating;
                                                 CLASS_GAMERSERVICES.LeaderboardWriteState = CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_INITDATA;
                                             }
                                         }
                                     }
                                 } break;
-                            case CLASS_GAMERSERVICES.NETWORK_STATE.NT_READRUNNING:
+                            case CLASS_GAMERSERVICES.NETWORK_STATE.Creating:
                                 {
                                     {
                                         // When the download ends, rows are rebuilt from the
@@ -536,7 +536,7 @@ namespace DradaRa.MENUS
                                         // GetInput accepts paging and view switching.
                                         if (SteamWrapper.ArkIsLeaderboardItemsDownloading() == false)
                                         {
-                                            CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NT_CONNECTED;
+                                            CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.Ready;
                                             CLASS_GAMERSERVICES.LeaderboardWriteState = CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_LOCALCHECK;
 
                                             m_initLeaderboard = true;
@@ -635,7 +635,7 @@ namespace DradaRa.MENUS
                         if (CLASS_GAMERSERVICES.LeaderboardWriteState == CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_LOCALCHECK)
                         {
                             // if DPadUp
-                            if (m_leaderboardView == LEADERBOARD_VIEW.LVIEW_TOP100 && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)VJOY_Buttons.VJ_DPadUp] & GPS.GPS_FLAGS_INSTANT_PRESS) != 0)
+                            if (m_leaderboardView == LEADERBOARD_VIEW.TOP && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)VJOY_Buttons.VJ_DPadUp] & GPS.GPS_FLAGS_INSTANT_PRESS) != 0)
                             {
                                 // realistically, should always enter
                                 if (CLASS_GAMERSERVICES.m_currentPageOffset - 6 >= 0)
@@ -644,15 +644,15 @@ namespace DradaRa.MENUS
                                     m_initLeaderboard = false;
                                     m_selection = 0;
                                     // Going back a page clears the rows and sends the fetch state
-                                    // machine back to NT_NOTCONNECTED, so Update requests the new
+                                    // machine back to NotCreated, so Update requests the new
                                     // page.
                                     CLASS_GAMERSERVICES.m_currentPageOffset -= 6;
-                                    CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NT_NOTCONNECTED;
+                                    CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NotCreated;
                                     CLASS_GAMERSERVICES.LeaderboardWriteState = CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_READDATA;
                                 }
                             }
                             // if DPadDown
-                            else if (m_leaderboardView == LEADERBOARD_VIEW.LVIEW_TOP100 && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)VJOY_Buttons.VJ_DPadDown] & GPS.GPS_FLAGS_INSTANT_PRESS) != 0)
+                            else if (m_leaderboardView == LEADERBOARD_VIEW.TOP && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)VJOY_Buttons.VJ_DPadDown] & GPS.GPS_FLAGS_INSTANT_PRESS) != 0)
                             {
                                 // realistically, should always enter
                                 if (CLASS_GAMERSERVICES.m_currentPageOffset + 6 < SteamWrapper.ArkGetLeaderboardTotalCount())
@@ -661,7 +661,7 @@ namespace DradaRa.MENUS
                                     m_initLeaderboard = false;
                                     m_selection = 0;
                                     CLASS_GAMERSERVICES.m_currentPageOffset += 6;
-                                    CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NT_NOTCONNECTED;
+                                    CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NotCreated;
                                     CLASS_GAMERSERVICES.LeaderboardWriteState = CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_READDATA;
                                 }
                             }
@@ -672,11 +672,11 @@ namespace DradaRa.MENUS
                                 // offset resets to 0 because paging only exists in that view.
                                 m_leaderboardView = (LEADERBOARD_VIEW)((int)m_leaderboardView + 1);
                                 if ((int)m_leaderboardView >= 3)
-                                    m_leaderboardView = LEADERBOARD_VIEW.LVIEW_TOP100;
+                                    m_leaderboardView = LEADERBOARD_VIEW.TOP;
                                 m_initLeaderboard = false;
                                 m_selection = 0;
                                 CLASS_GAMERSERVICES.m_currentPageOffset = 0;
-                                CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NT_NOTCONNECTED;
+                                CLASS_GAMERSERVICES.NerworkState = CLASS_GAMERSERVICES.NETWORK_STATE.NotCreated;
                                 CLASS_GAMERSERVICES.LeaderboardWriteState = CLASS_GAMERSERVICES.LEADERBOARD_STATE.LBS_READDATA;
                             }
                         }
@@ -703,7 +703,7 @@ namespace DradaRa.MENUS
 
             // Arrows are drawn only once a page has loaded in the overall view, using the same
             // bounds GetInput uses, so an arrow shows only when that paging direction would work.
-            if (m_initLeaderboard && m_leaderboardView == LEADERBOARD_VIEW.LVIEW_TOP100)
+            if (m_initLeaderboard && m_leaderboardView == LEADERBOARD_VIEW.TOP)
             {
                 if (CLASS_GAMERSERVICES.m_currentPageOffset - 6 >= 0)
                 {

@@ -90,8 +90,8 @@ namespace DradaRa.MENUS
 
         public void GoToPreviousMenu()
         {
-            // MAIN_MENU is not held by this manager, so it is neither unloaded nor exited.
-            if (m_currentMenu != MENU_NAME.MAIN_MENU)
+            // NONE (the title or the game) is not held by this manager, so it is neither unloaded nor exited.
+            if (m_currentMenu != MENU_NAME.NONE)
             {
                 UnloadMenu(m_currentMenu);
                 ExitMenu();
@@ -100,7 +100,7 @@ namespace DradaRa.MENUS
             // Only one level of history: going back twice returns to the same menu.
             m_currentMenu = m_previousMenu;
 
-            if (m_currentMenu == MENU_NAME.MAIN_MENU)
+            if (m_currentMenu == MENU_NAME.NONE)
             {
                 SFMAGame.s_displayParticules = true;
             }
@@ -110,22 +110,22 @@ namespace DradaRa.MENUS
             }
 
             // Returning to a menu that was unloaded reloads it and shows the loading screen.
-            if (m_currentMenu != MENU_NAME.MAIN_MENU && m_menus[(int)m_currentMenu].Loaded == false)
+            if (m_currentMenu != MENU_NAME.NONE && m_menus[(int)m_currentMenu].Loaded == false)
             {
                 LoadMenu(m_currentMenu);
                 m_state = MENU_MANAGER_STATE.LOADING;
             }
-            // Going back to the main menu hands control out of the manager.
-            if (m_currentMenu == MENU_NAME.MAIN_MENU)
+            // Going back to NONE (the title or the game) hands control out of the manager.
+            if (m_currentMenu == MENU_NAME.NONE)
             {
                 LeaveManager();
             }            
         }
 
-        public void GoToMenu(MENU_NAME _menuName, bool _customLoadingGraphs)
+        public void GoToMenu(MENU_NAME _menuName, bool _customLoadingGraphs = false)
         {
             
-            if (m_currentMenu != MENU_NAME.MAIN_MENU)
+            if (m_currentMenu != MENU_NAME.NONE)
             {
                 UnloadMenu(m_currentMenu);
                 ExitMenu();
@@ -159,7 +159,7 @@ namespace DradaRa.MENUS
 
         public void LeaveManager()
         {      
-            if (m_currentMenu != MENU_NAME.MAIN_MENU)
+            if (m_currentMenu != MENU_NAME.NONE)
             {
                 ExitMenu();
             }
@@ -171,7 +171,7 @@ namespace DradaRa.MENUS
 
         public virtual void Update(float _timeElapsed)
         {
-            if (m_currentMenu != MENU_NAME.MAIN_MENU)
+            if (m_currentMenu != MENU_NAME.NONE)
             {
                 switch (m_state)
                 {
@@ -201,7 +201,7 @@ namespace DradaRa.MENUS
 
         public virtual void Draw(float _timeElapsed)
         {
-            if (m_currentMenu != MENU_NAME.MAIN_MENU)
+            if (m_currentMenu != MENU_NAME.NONE)
             {
                 switch (m_state)
                 {

@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using GameLibrary.LowLevel;
 using HELLYEAH_Shared;
+using RalteRel.LowLevel;
 using FNT_ALIGNMENT = GameLibrary.LowLevel.FNT_ALIGNMENT;
 using DradaRa.GAME;
 using DradaRa.PCONLY;
@@ -178,7 +179,7 @@ namespace DradaRa.MENUS
             m_sprBackground.m_sprScaleY = 45;
             m_sprBackground.m_sprShaderGlobalOn = false;
             m_sprBackground.m_sprCameraOn = false;
-            m_sprBackground.m_sprZ = WORLD.Z.Z_INTERFACE + 6f;
+            m_sprBackground.m_sprZ = GAME.WORLD.Z.Z_INTERFACE + 6f;
 
             m_sprFrameBackground = new CLASS_SPR("GAME/MENUS/Pause/parchemin_bg_pause", m_contentManager, m_spriteBatch);
             m_sprFrameBackground.m_sprX = 640f;
@@ -188,19 +189,19 @@ namespace DradaRa.MENUS
             m_sprFrameBackground.m_sprScaleX = m_sprFrameBackground.m_sprScaleY = (float)(4.0 / 6.0);
             m_sprFrameBackground.m_sprShaderGlobalOn = false;
             m_sprFrameBackground.m_sprCameraOn = false;
-            m_sprFrameBackground.m_sprZ = WORLD.Z.Z_INTERFACE + 4f;
+            m_sprFrameBackground.m_sprZ = GAME.WORLD.Z.Z_INTERFACE + 4f;
 
             m_sprArrow = new CLASS_SPR("GAME/MENUS/Pause/Arrow", m_contentManager, m_spriteBatch);
             m_sprArrow.m_sprShaderGlobalOn = false;
             m_sprArrow.m_sprCameraOn = false;
-            m_sprArrow.m_sprZ = WORLD.Z.Z_INTERFACE + 2f;
+            m_sprArrow.m_sprZ = GAME.WORLD.Z.Z_INTERFACE + 2f;
             m_sprArrow.m_sprScaleX = m_sprArrow.m_sprScaleY = (float)(4.0 / 6.0);
             m_sprArrow.m_sprX = 640f;
             m_sprArrow.m_sprY = 410f;
             m_sprArrow.m_gphHoldCategory = HOLD_CATEGORY.MENU;
 
             CLASS_SPR sprCheckSource = new CLASS_SPR("GAME/MENUS/Pause/Check", m_contentManager, m_spriteBatch);
-            sprCheckSource.m_sprZ = WORLD.Z.Z_INTERFACE;
+            sprCheckSource.m_sprZ = GAME.WORLD.Z.Z_INTERFACE;
             sprCheckSource.m_sprScaleX = sprCheckSource.m_sprScaleY = (float)(4.0 / 6.0);
             sprCheckSource.m_sprShaderGlobalOn = false;
             sprCheckSource.m_sprCameraOn = false;
@@ -222,7 +223,7 @@ namespace DradaRa.MENUS
 
             m_fntMissionRecap = new CLASS_FNT[3];
             CLASS_FNT fntMissionRecapSource = new CLASS_FNT("FONTS/UI/UI_(Shark_Random_Funnyness_2)", m_contentManager, m_spriteBatch);
-            fntMissionRecapSource.m_fntZ = WORLD.Z.Z_INTERFACE;
+            fntMissionRecapSource.m_fntZ = GAME.WORLD.Z.Z_INTERFACE;
             fntMissionRecapSource.m_fntScaleX = fntMissionRecapSource.m_fntScaleY = (float)(4.0 / 6.0);
             fntMissionRecapSource.m_fntShaderGlobalOn = false;
             fntMissionRecapSource.m_fntCameraOn = false;
@@ -237,14 +238,14 @@ namespace DradaRa.MENUS
             // menu generation
             
             CLASS_SPR sprFrameSource = new CLASS_SPR("GAME/MENUS/Pause/Frame", m_contentManager, m_spriteBatch);
-            sprFrameSource.m_sprZ = WORLD.Z.Z_INTERFACE + 4f;
+            sprFrameSource.m_sprZ = GAME.WORLD.Z.Z_INTERFACE + 4f;
             sprFrameSource.m_sprScaleX = sprFrameSource.m_sprScaleY = (float)(4.0 / 6.0);
             sprFrameSource.m_sprShaderGlobalOn = false;
             sprFrameSource.m_sprCameraOn = false;
             sprFrameSource.Ark_SprRecalcOneFrameAnim();
 
             CLASS_FNT fntMenuSource = new CLASS_FNT("FONTS/UI/UI_(Shark_Random_Funnyness_2)", m_contentManager, m_spriteBatch);
-            fntMenuSource.m_fntZ = WORLD.Z.Z_INTERFACE;
+            fntMenuSource.m_fntZ = GAME.WORLD.Z.Z_INTERFACE;
             fntMenuSource.m_fntScaleX = fntMenuSource.m_fntScaleY = (float)(4.0 / 6.0);
             fntMenuSource.m_fntShaderGlobalOn = false;
             fntMenuSource.m_fntCameraOn = false;
@@ -346,7 +347,7 @@ namespace DradaRa.MENUS
             SFMAGame.AudioBank.StopAllSounds();
 
             m_manager.LeaveManager();
-            SFMAGame.s_singleton.SetCurrentComponentReturn(GAME_RETOUR.P_MENU);
+            SFMAGame.s_singleton.SetCurrentComponentReturn(GAME_RETOUR.MAIN_MENU);
             return 0;
         }
         public short ExitGame()

@@ -22,7 +22,7 @@ namespace DradaRa.MENUS
             // Each menu name may be added only once; adding a second entry with the same key
             // throws.
             m_menus.Add((int)MENU_NAME.PAUSE, new MenuPause(this, _game, _spriteBatch));
-            m_menus.Add((int)MENU_NAME.HOWTOPLAY, new MenuHowToPlay(this, _game, _spriteBatch));
+            m_menus.Add((int)MENU_NAME.HOW_TO_PLAY, new MenuHowToPlay(this, _game, _spriteBatch));
             m_menus.Add((int)MENU_NAME.PROTIPS, new MenuProtips(this, _game, _spriteBatch));
             m_menus.Add((int)MENU_NAME.LEADERBOARDS, new MenuLeaderboards(this, _game, _spriteBatch));
             m_menus.Add((int)MENU_NAME.CREDITS, new MenuCredits(this, _game, _spriteBatch));

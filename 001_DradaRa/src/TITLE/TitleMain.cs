@@ -25,6 +25,8 @@ namespace DradaRa.TITLE
 		private const float POS_Y_END_MAIN_MENU = 600f;
 
 		private const float SCALE_MAIN_MENU = 1f;
+		// Scale of the PC window backgrounds.
+		private const float GFX_SCALE_DEF = 1f;
 
 		private const float OFFSET_ARROW = 2f;
 
@@ -262,9 +264,9 @@ namespace DradaRa.TITLE
 
 			POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_GAMES_ON);
 
-			// Exit from the title is signalled through m_retour; the owning loop reads it to go to
-			// level select.
-			m_retour = GAME_RETOUR.LEVEL_SELECT;
+			// Exit from the title is signalled through m_retour; the owning loop reads it to start
+			// the game.
+			m_retour = GAME_RETOUR.GAME_NEW;
 			return 0;
 		}
 
@@ -293,13 +295,13 @@ namespace DradaRa.TITLE
 
 			//---------------------------------
 			CLASS_SPR mSpr = new CLASS_SPR("TITLE/Frame", m_content, m_spriteBatch);
-			mSpr.m_sprZ = WORLD.Z.Z_INTERFACE + 2f;
+			mSpr.m_sprZ = GAME.WORLD.Z.Z_INTERFACE + 2f;
 			mSpr.m_sprShaderGlobalOn = false;
 			mSpr.m_sprCameraOn = false;
 			mSpr.Ark_SprRecalcOneFrameAnim();
 
 			CLASS_FNT fnt = new CLASS_FNT("FONTS/UI/UI_(Shark_Random_Funnyness_2)", m_content, m_spriteBatch);
-			fnt.m_fntZ = WORLD.Z.Z_INTERFACE;
+			fnt.m_fntZ = GAME.WORLD.Z.Z_INTERFACE;
 			// Reduced font size for PC.
 			fnt.m_fntScaleX = fnt.m_fntScaleY = 0.75f; //exception pour le PC
 			fnt.m_fntShaderGlobalOn = false;
@@ -361,21 +363,21 @@ namespace DradaRa.TITLE
 			m_sprTitle.m_sprY = 160f;
 			// Scales are based on a 1920-wide layout. Both axes use WIDTH so the aspect ratio is
 			// kept.
-			m_sprTitle.m_sprScaleX = WORLD.WIDTH / 1920f;
-			m_sprTitle.m_sprScaleY = WORLD.WIDTH / 1920f;
+			m_sprTitle.m_sprScaleX = PC_GFX_PARAMS.m_physGameWidth / 1920f;
+			m_sprTitle.m_sprScaleY = PC_GFX_PARAMS.m_physGameWidth / 1920f;
 			m_sprTitle.m_sprShaderGlobalOn = false;
 			m_sprTitle.m_sprCameraOn = false;
 			m_sprTitle.AddEffect(new CLASS_EFT_MOVESIN(m_sprTitle));
 			((CLASS_EFT_MOVESIN)m_sprTitle.GetEffect(EFFECT_TYPE.MOVESIN)).SetMoveSin(200, 0f, 5f);
 			m_sprTitle.StartEffect(EFFECT_TYPE.MOVESIN);
-			m_sprTitle.m_sprZ = WORLD.Z.Z_INTERFACE;
+			m_sprTitle.m_sprZ = GAME.WORLD.Z.Z_INTERFACE;
 
 			//---------------------------------------
 			m_sprBackground = new CLASS_SPR("TITLE/Background", m_content, m_spriteBatch);
-			m_sprBackground.m_sprX = WORLD.WIDTH / 2f;
-			m_sprBackground.m_sprY = WORLD.HEIGHT / 2f;
-			m_sprBackground.m_sprScaleX = WORLD.WIDTH / 1920f;
-			m_sprBackground.m_sprScaleY = WORLD.WIDTH / 1920f;
+			m_sprBackground.m_sprX = PC_GFX_PARAMS.m_physGameWidth / 2f;
+			m_sprBackground.m_sprY = PC_GFX_PARAMS.m_physGameHeight / 2f;
+			m_sprBackground.m_sprScaleX = PC_GFX_PARAMS.m_physGameWidth / 1920f;
+			m_sprBackground.m_sprScaleY = PC_GFX_PARAMS.m_physGameWidth / 1920f;
 			m_sprBackground.m_sprShaderGlobalOn = false;
 			m_sprBackground.m_sprCameraOn = false;
 			m_sprBackground.AddEffect(new CLASS_EFT_SCROLL(m_sprBackground));
@@ -386,7 +388,7 @@ namespace DradaRa.TITLE
 			m_sprBackground.m_sprTexRepeat = true;
 			// Draw order by Z: background +6, foreground +3, frame +2, arrow +1, title and text at
 			// the base interface Z.
-			m_sprBackground.m_sprZ = WORLD.Z.Z_INTERFACE + 6f;
+			m_sprBackground.m_sprZ = GAME.WORLD.Z.Z_INTERFACE + 6f;
 
 			//---------------------------------------
 			if (SFMAGame.WorldSave.m_upgradesUnlocked.Count != 0 && SFMAGame.WorldSave.m_upgradesUnlocked[SFMAGame.WorldSave.m_upgradesUnlocked.Count - 1][0] == true)
@@ -394,20 +396,20 @@ namespace DradaRa.TITLE
 			else
 				m_sprForeground = new CLASS_SPR("TITLE/Foreground", m_content, m_spriteBatch);
 
-			m_sprForeground.m_sprX = WORLD.WIDTH / 2f;
-			m_sprForeground.m_sprY = WORLD.HEIGHT / 2f;
-			m_sprForeground.m_sprScaleX = WORLD.WIDTH / 1920f;
-			m_sprForeground.m_sprScaleY = WORLD.WIDTH / 1920f;
+			m_sprForeground.m_sprX = PC_GFX_PARAMS.m_physGameWidth / 2f;
+			m_sprForeground.m_sprY = PC_GFX_PARAMS.m_physGameHeight / 2f;
+			m_sprForeground.m_sprScaleX = PC_GFX_PARAMS.m_physGameWidth / 1920f;
+			m_sprForeground.m_sprScaleY = PC_GFX_PARAMS.m_physGameWidth / 1920f;
 			m_sprForeground.m_sprShaderGlobalOn = false;
 			m_sprForeground.m_sprCameraOn = false;
-			m_sprForeground.m_sprZ = WORLD.Z.Z_INTERFACE + 3f;
+			m_sprForeground.m_sprZ = GAME.WORLD.Z.Z_INTERFACE + 3f;
 
 			//---------------------------------------
 			m_sprArrow = new CLASS_SPR("TITLE/Arrow", m_content, m_spriteBatch);
 			m_sprArrow.m_sprShaderGlobalOn = false;
 			m_sprArrow.m_sprCameraOn = false;
-			m_sprArrow.m_sprScaleX = m_sprArrow.m_sprScaleY = WORLD.WIDTH / 1920f;
-			m_sprArrow.m_sprZ = WORLD.Z.Z_INTERFACE + 1f;
+			m_sprArrow.m_sprScaleX = m_sprArrow.m_sprScaleY = PC_GFX_PARAMS.m_physGameWidth / 1920f;
+			m_sprArrow.m_sprZ = GAME.WORLD.Z.Z_INTERFACE + 1f;
 			m_sprArrow.m_sprX = 880f;
 			m_sprArrow.m_sprY = 360f - OFFSET_ARROW;
 			m_sprArrow.m_gphHoldCategory = HOLD_CATEGORY.HOLD_FIX;
@@ -422,7 +424,7 @@ namespace DradaRa.TITLE
 			//---------------------------------------
 			SFMAGame.Camera.CameraOn = true;
 			SFMAGame.Camera.ReInit();
-			SFMAGame.Camera.PlayerPos = new Vector2(WORLD.HALF_WIDTH, WORLD.HALF_HEIGHT);
+			SFMAGame.Camera.PlayerPos = new Vector2(PC_GFX_PARAMS.m_physGameWidth / 2f, PC_GFX_PARAMS.m_physGameHeight / 2f);
 
 			SFMAGame.s_postProcessShader.SetVisible(true);
 

@@ -22,7 +22,11 @@ namespace RalteRel
             WAIT_CONNECT,
             START_WRITING,
             WAIT_DISCONNECT,
-            NONE_CLOSING
+            NONE_CLOSING,
+            // Read side, used by the leaderboard menu: page requested, download running, rows ready.
+            LBS_READDATA,
+            LBS_INITDATA,
+            LBS_LOCALCHECK
         }
 
         static LEADERBOARD_STATE m_leaderboardWriteState = LEADERBOARD_STATE.NONE;

@@ -132,21 +132,21 @@ namespace DradaRa.GAME.Progression {
             m_updateFunctions[(int)MISSION_TYPE.ALL_ITEMS] = AllItemsUpdate;
             m_updateFunctions[(int)MISSION_TYPE.ALL_ITEMS_QUEUE] = AllItemsQueueUpdate;
             m_updateFunctions[(int)MISSION_TYPE.POW_KILL] = PowKillUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.ITEM_TYPE] = ItemTypeUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.ENEMY_KILLED_ITEM] = EnemyKilledItemUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.KILL_FROZEN_ENEMIES] = KillFrozenEnemiesUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.ITEMS_ONE_TYPE] = ItemTypeUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.ENEMY_KILL_ITEM] = EnemyKilledItemUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.FROZEN_KILL] = KillFrozenEnemiesUpdate;
 
-            m_updateFunctions[(int)MISSION_TYPE.TIMED_WARNING] = TimedWarningUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.HIGH_ROLLING_ATTACK] = HighRollingAttackUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.WARNING_TIME] = TimedWarningUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.HIGH_ROLL_ATK] = HighRollingAttackUpdate;
             m_updateFunctions[(int)MISSION_TYPE.FREEZE_ENEMIES] = FreezeEnemiesUpdate;
             m_updateFunctions[(int)MISSION_TYPE.USE_EGGS] = UseEggsUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.STAY_COMBO] = StayComboUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.TIME_COMBO] = StayComboUpdate;
 
-            m_updateFunctions[(int)MISSION_TYPE.KILL_ENEMIES_BYTYPE] = KillEnemiesTypeUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.KILL_ENEMIES_SPEED] = KillEnemiesSpeedUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.KILL_ENEMIES_TYPE_JUMP] = KillEnemiesTypeJumpUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.KILL_ENEMIES_TYPE_ROLL] = KillEnemiesTypeRollUpdate;
-            m_updateFunctions[(int)MISSION_TYPE.KILL_TURRETS] = KillTurretsUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.KILL_TYPE] = KillEnemiesTypeUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.KILL_SPEED] = KillEnemiesSpeedUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.KILL_TYPE_JUMP] = KillEnemiesTypeJumpUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.KILL_TYPE_ROLL] = KillEnemiesTypeRollUpdate;
+            m_updateFunctions[(int)MISSION_TYPE.KILL_TURRET] = KillTurretsUpdate;
 
             m_updateFunctions[(int)MISSION_TYPE.QUEUE_TYPE] = QueueTypeUpdate;
 

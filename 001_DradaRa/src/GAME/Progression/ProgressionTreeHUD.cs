@@ -475,7 +475,7 @@ namespace DradaRa.GAME.Progression
 			m_sprToken.m_sprScaleX = m_sprToken.m_sprScaleY = 2f/3f;
 			// With zero tokens the token icon starts enlarged at 3. Draw shows the empty-token
 			// sprite until it has shrunk below 3.
-			if (PRITARAGame.WorldSave.m_nbSkillPoints == 0)
+			if (SFMAGame.WorldSave.m_nbSkillPoints == 0)
 			{
 				m_sprToken.m_sprScaleX = m_sprToken.m_sprScaleY = 3f;
 			}
@@ -657,7 +657,7 @@ namespace DradaRa.GAME.Progression
 		{
 			CLASS_GAMEPAD.ShowCursorPC(true);
 			CLASS_GAMEPAD.ForceRelativeMouseMode(false);
-			PRITARAGame.AudioBank.PlaySound("INTERRIDEAU", null);
+			SFMAGame.AudioBank.PlaySound("INTERRIDEAU", null);
 
 			m_state = PROGRESSION_TREE_STATE.INTRO;
 			
@@ -707,7 +707,7 @@ namespace DradaRa.GAME.Progression
 
 		public GAME_RETOUR Update(float _elapsed)
 		{
-			GAME_RETOUR ret = GAME_RETOUR.E_GAME_RETOUR_CONTINUE;
+			GAME_RETOUR ret = GAME_RETOUR.AUCUN;
 
             // Entering the recap waits until no tier is animating its unlock and no unlock screen
             // is up. Otherwise the recap would start under a running unlock animation or a
@@ -755,7 +755,7 @@ namespace DradaRa.GAME.Progression
                             // selection.
                             if (m_sprUnlockScreens[(int)m_currentScreenToShow] != null)
                             {
-                                PRITARAGame.AudioBank.PlaySound("UNLOCK_FULLSCREEN", null);
+                                SFMAGame.AudioBank.PlaySound("UNLOCK_FULLSCREEN", null);
                                 m_state = PROGRESSION_TREE_STATE.SHOW_SCREEN;
                                 m_sprUnlockScreens[(int)m_currentScreenToShow].StartEffect(EFFECT_TYPE.E_EFT_SCALE);
                                 m_timerShowScreens = 2f;
@@ -900,20 +900,20 @@ namespace DradaRa.GAME.Progression
 					{
 						// The fade-out starts at once, but quitting waits in SAVING for the
 						// storage device to finish.
-						PRITARAGame.DoSave();
+						SFMAGame.DoSave();
 
                         CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
                         m_gameCompleteState = GAME_COMPLETION_STATE.SAVING;
 					}
 					break;
 				case GAME_COMPLETION_STATE.SAVING :
-					if (PRITARAGame.SaveDevice.IsReady && !PRITARAGame.SaveDevice.IsBusy)
+					if (SFMAGame.SaveDevice.IsReady && !SFMAGame.SaveDevice.IsBusy)
 					{
-						return GAME_RETOUR.E_GAME_RETOUR_QUIT;
+						return GAME_RETOUR.MAIN_MENU;
 					}
 					break;
 			}
-			return GAME_RETOUR.E_GAME_RETOUR_CONTINUE;
+			return GAME_RETOUR.AUCUN;
 		}
 
 		/// <summary>
@@ -941,10 +941,10 @@ namespace DradaRa.GAME.Progression
 							{
 								if (m_ctMission > 0 && m_showCheckMission[m_ctMission -1])
 								{
-									PRITARAGame.s_partLocal.Ark_PartStartGenerator(100, 
+									SFMAGame.s_partLocal.Ark_PartStartGenerator(100, 
 									                                             m_sprCheckMission[m_ctMission -1].m_sprX, 
 									                                             m_sprCheckMission[m_ctMission -1].m_sprY);
-									PRITARAGame.AudioBank.PlaySound("INTERCHECK", null);
+									SFMAGame.AudioBank.PlaySound("INTERCHECK", null);
 								}
 								// Only missions completed this run and not already shown get the
 								// pop animation. Checks set by SetCurrentMissionsProgression stay
@@ -967,10 +967,10 @@ namespace DradaRa.GAME.Progression
 						{
 							if (m_showCheckMission[2])
 							{
-								PRITARAGame.s_partLocal.Ark_PartStartGenerator(100, 
+								SFMAGame.s_partLocal.Ark_PartStartGenerator(100, 
 									                                         m_sprCheckMission[m_ctMission -1].m_sprX, 
 									                                         m_sprCheckMission[m_ctMission -1].m_sprY);
-								PRITARAGame.AudioBank.PlaySound("INTERCHECK", null);
+								SFMAGame.AudioBank.PlaySound("INTERCHECK", null);
 							}
 							m_missionRecapState = m_curMissionSet.IsComplete() ? 
 													PROGRESSION_MISSION_RECAP.END_TIER_COMPLETED : 
@@ -1017,8 +1017,8 @@ namespace DradaRa.GAME.Progression
 					// it starts.
 					if (!m_sprToken.GetEffect(EFFECT_TYPE.E_EFT_SCALE).EffectOn)
 					{
-						PRITARAGame.s_partLocal.Ark_PartStartGenerator(101, m_sprToken.m_sprX, m_sprToken.m_sprY);
-						PRITARAGame.AudioBank.PlaySound("INTERTOKKEN", null);
+						SFMAGame.s_partLocal.Ark_PartStartGenerator(101, m_sprToken.m_sprX, m_sprToken.m_sprY);
+						SFMAGame.AudioBank.PlaySound("INTERTOKKEN", null);
 						m_missionRecapState = PROGRESSION_MISSION_RECAP.CHANGE_MISSION_TEXT;
 						
 					}
@@ -1128,9 +1128,9 @@ namespace DradaRa.GAME.Progression
 					// passed. A garbage collection is forced during this still frame.
 					if (m_timerRebound <= 0f && m_timerWaitGrid < 0)
 					{
-						PRITARAGame.ForceGarbageCollection();
+						SFMAGame.ForceGarbageCollection();
 						m_introState = PROGRESSION_INTRO_STATE.LEAVE;
-						PRITARAGame.AudioBank.PlaySound("INTERRIDEAUUP", null);
+						SFMAGame.AudioBank.PlaySound("INTERRIDEAUUP", null);
 					}
 					break;
 
@@ -1196,10 +1196,10 @@ namespace DradaRa.GAME.Progression
 			// X button and the mouse.
 			if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.X]&1)!=0 && GameMain.ProgressionTree.NbSkillPoints == 0)
 			{
-				PRITARAGame.ForceGarbageCollection();
+				SFMAGame.ForceGarbageCollection();
 				m_state = PROGRESSION_TREE_STATE.OUTRO;
 				CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
-				PRITARAGame.AudioBank.PlaySound("INTERSTART", null);
+				SFMAGame.AudioBank.PlaySound("INTERSTART", null);
 			}
 
 			if (CLASS_GAMEPAD.GetLastUsedPad() == -1)
@@ -1222,10 +1222,10 @@ namespace DradaRa.GAME.Progression
 					{
 						if (GameMain.ProgressionTree.NbSkillPoints == 0)
 						{
-							PRITARAGame.ForceGarbageCollection();
+							SFMAGame.ForceGarbageCollection();
 							m_state = PROGRESSION_TREE_STATE.OUTRO;
                             CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
-							PRITARAGame.AudioBank.PlaySound("INTERSTART", null);
+							SFMAGame.AudioBank.PlaySound("INTERSTART", null);
 						}
 					}
 				}
@@ -1255,13 +1255,13 @@ namespace DradaRa.GAME.Progression
 				{
 					if (m_selectionTierPosition == 0 || m_progressionTree.UpgradeTiers[m_selectionTierPosition -1].TierComplete())
 					{
-						PRITARAGame.AudioBank.PlaySound("INTERSEL", null);
+						SFMAGame.AudioBank.PlaySound("INTERSEL", null);
                         ret = m_progressionTree.UnlockItem(m_selectionTierPosition, m_selectionItemPosition);
 						SetNbTokens(m_progressionTree.NbSkillPoints);
 						m_timerBeforeLeaving = TIMER_WAIT_REWARD_MISSION;
                         // Progress is saved right after each unlock so a spent token is never
                         // lost.
-                        PRITARAGame.DoSave();
+                        SFMAGame.DoSave();
 					}
 				}
 				
@@ -1269,7 +1269,7 @@ namespace DradaRa.GAME.Progression
 				{
 					if (m_selectionTierPosition > 0)
 					{
-						PRITARAGame.AudioBank.PlaySound("INTERSCROLL", null);
+						SFMAGame.AudioBank.PlaySound("INTERSCROLL", null);
 						m_selectionTierPosition--;
 						m_selectionItemPosition = 0;
 						// Shoulder buttons jump a whole tier. The scroll offset is tier index
@@ -1283,7 +1283,7 @@ namespace DradaRa.GAME.Progression
 				{
 					if (m_selectionTierPosition < m_tierUpgradesHud.Count -1)
 					{
-						PRITARAGame.AudioBank.PlaySound("INTERSCROLL", null);
+						SFMAGame.AudioBank.PlaySound("INTERSCROLL", null);
 						m_selectionTierPosition++;
 						m_selectionItemPosition = 0;
 						m_curPosition = -m_distPerMove * m_selectionTierPosition;
@@ -1306,7 +1306,7 @@ namespace DradaRa.GAME.Progression
 						m_fntItemDescription.Ark_FntSetText(m_progressionTree.UpgradeTiers[m_selectionTierPosition].TierUpgrades[m_selectionItemPosition].Description);
 						m_fntItemTitle.Ark_FntSetText(m_progressionTree.UpgradeTiers[m_selectionTierPosition].TierUpgrades[m_selectionItemPosition].Title);
 						
-						PRITARAGame.AudioBank.PlaySound("INTERNAV", null);
+						SFMAGame.AudioBank.PlaySound("INTERNAV", null);
 					}
 				}
 				else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)XINPUT_GAMEPAD.LEFT_TRIGGER]&1)!=0)
@@ -1323,7 +1323,7 @@ namespace DradaRa.GAME.Progression
 						m_fntItemDescription.Ark_FntSetText(m_progressionTree.UpgradeTiers[m_selectionTierPosition].TierUpgrades[m_selectionItemPosition].Description);
 						m_fntItemTitle.Ark_FntSetText(m_progressionTree.UpgradeTiers[m_selectionTierPosition].TierUpgrades[m_selectionItemPosition].Title);
 						
-						PRITARAGame.AudioBank.PlaySound("INTERNAV", null);
+						SFMAGame.AudioBank.PlaySound("INTERNAV", null);
 					}
 				}
 			}
@@ -1343,8 +1343,8 @@ namespace DradaRa.GAME.Progression
 					{
                         ret = m_progressionTree.UnlockItem(TierUpgradeHud.TierSelected, TierUpgradeHud.ItemSelected);
 						SetNbTokens(m_progressionTree.NbSkillPoints);
-						PRITARAGame.AudioBank.PlaySound("INTERNAV", null);
-                        PRITARAGame.DoSave();
+						SFMAGame.AudioBank.PlaySound("INTERNAV", null);
+                        SFMAGame.DoSave();
 					}
 				}
 
@@ -1357,7 +1357,7 @@ namespace DradaRa.GAME.Progression
 					if (m_OldItemSel != TierUpgradeHud.ItemSelected)
 					{
 						m_OldItemSel = TierUpgradeHud.ItemSelected;
-						PRITARAGame.AudioBank.PlaySound("INTERNAV", null);
+						SFMAGame.AudioBank.PlaySound("INTERNAV", null);
 					}
 				}
 				else
@@ -1374,7 +1374,7 @@ namespace DradaRa.GAME.Progression
 					if (CLASS_GAMEPAD.IsMouseLeftButtonDown() && m_curPosition < 0)
 					{
                         if (!TierUpgradeHud.IsMoving)
-                            PRITARAGame.AudioBank.PlaySound("INTERSCROLL", null);
+                            SFMAGame.AudioBank.PlaySound("INTERSCROLL", null);
                         m_curPosition += 30;
 						if (m_curPosition > 0)
 							m_curPosition = 0;
@@ -1391,7 +1391,7 @@ namespace DradaRa.GAME.Progression
 					if (CLASS_GAMEPAD.IsMouseLeftButtonDown() && m_curPosition > -m_distPerMove * (m_tierUpgradesHud.Count -1))
 					{
                         if (!TierUpgradeHud.IsMoving)
-                            PRITARAGame.AudioBank.PlaySound("INTERSCROLL", null);
+                            SFMAGame.AudioBank.PlaySound("INTERSCROLL", null);
                         m_curPosition -= 30;
 						if (m_curPosition < -m_distPerMove * (m_tierUpgradesHud.Count -1))
 							m_curPosition = -m_distPerMove * (m_tierUpgradesHud.Count -1);

@@ -891,7 +891,7 @@ namespace DradaRa.GAME.WORLD
         private void PrepareSaveParams()
         {
             // Sends the run score and gets back the end-game rank.
-            SteamWrapper.ArkSendScore(m_score, out m_endGameRank);
+            SteamWrapper.ArkSendScore(m_score, ref m_endGameRank);
             m_endScoreManager.SetNewHiScore(false);
             // Compared with the saved best, not with m_highScore. m_highScore was already raised
             // during play, so it equals m_score here when a new record is set.
@@ -1134,7 +1134,7 @@ namespace DradaRa.GAME.WORLD
         //Update StateGizmo_GameWorld2D
         public GAME_RETOUR Update(float _elapsed)
         {
-            GAME_RETOUR retour = GAME_RETOUR.CONTINUE;
+            GAME_RETOUR retour = GAME_RETOUR.AUCUN;
 
             UpdateCurrentWorldState(_elapsed);
 

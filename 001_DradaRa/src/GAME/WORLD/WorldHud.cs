@@ -104,7 +104,7 @@ namespace DradaRa.GAME.WORLD
             // The same sprite instance goes into two state lists, so a change made while in one
             // state carries over to the other. Dispose walks every list and therefore reaches
             // shared instances once per list that holds them.
-            this.m_listGphInHud[(int)WORLD_STATE.INTER_ROUND].Add(new GraphGroupHudElement(l_sprScoreCard));
+            this.m_listGphInHud[(int)WORLD_STATE.END_SCORE].Add(new GraphGroupHudElement(l_sprScoreCard));
 
             #region HEART HUD
 
@@ -415,9 +415,9 @@ namespace DradaRa.GAME.WORLD
             ((CLASS_EFT_SCALE)l_sprMissionComplete.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.5f, 0.6666667f);
             this.m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(l_sprMissionComplete,
                 GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 0));
-            // The banner is also in the END_ROUND list, so it stays visible after the round ends;
+            // The banner is also in the MISSIONS_COMPLETE list, so it stays visible after the round ends;
             // the same instance keeps its scale and effects across the switch.
-            this.m_listGphInHud[(int)WORLD_STATE.END_ROUND].Add(new GraphGroupHudElement(l_sprMissionComplete,
+            this.m_listGphInHud[(int)WORLD_STATE.MISSIONS_COMPLETE].Add(new GraphGroupHudElement(l_sprMissionComplete,
                 GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 0));
 
             CLASS_SPR l_sprMissionCompleteRay = new CLASS_SPR("GAME/HUD/IngameHud/rayons_missions", _content, _spriteBatch);
@@ -436,7 +436,7 @@ namespace DradaRa.GAME.WORLD
             l_sprMissionCompleteRay.StartEffect(EFFECT_TYPE.ROTATE);
             this.m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(l_sprMissionCompleteRay,
                 GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 2));
-            this.m_listGphInHud[(int)WORLD_STATE.END_ROUND].Add(new GraphGroupHudElement(l_sprMissionCompleteRay,
+            this.m_listGphInHud[(int)WORLD_STATE.MISSIONS_COMPLETE].Add(new GraphGroupHudElement(l_sprMissionCompleteRay,
                 GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 2));
             #endregion
         }
@@ -463,9 +463,9 @@ namespace DradaRa.GAME.WORLD
             // both score fonts.
             m_fntBicolorScore.SetPosition(new Vector2(222f, 35f));
             m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(m_fntBicolorScore.ScorePartOne));
-            m_listGphInHud[(int)WORLD_STATE.INTER_ROUND].Add(new GraphGroupHudElement(m_fntBicolorScore.ScorePartOne));
+            m_listGphInHud[(int)WORLD_STATE.END_SCORE].Add(new GraphGroupHudElement(m_fntBicolorScore.ScorePartOne));
             m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(m_fntBicolorScore.ScorePartTwo));
-            m_listGphInHud[(int)WORLD_STATE.INTER_ROUND].Add(new GraphGroupHudElement(m_fntBicolorScore.ScorePartTwo));
+            m_listGphInHud[(int)WORLD_STATE.END_SCORE].Add(new GraphGroupHudElement(m_fntBicolorScore.ScorePartTwo));
 
             // Both colors of the best score are the same, so its two halves look as one.
             m_fntBicolorHiScore = new CLASS_FNT_BICOLOR_SCORE("FONTS/UI/UI_(Shark_Random_Funnyness_2)", _content, _spriteBatch,
@@ -482,9 +482,9 @@ namespace DradaRa.GAME.WORLD
             m_fntBicolorHiScore.ScorePartTwo.m_fntZ = 98f;
             m_fntBicolorHiScore.SetPosition(new Vector2(166f, 80f));
             m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(m_fntBicolorHiScore.ScorePartOne));
-            m_listGphInHud[(int)WORLD_STATE.INTER_ROUND].Add(new GraphGroupHudElement(m_fntBicolorHiScore.ScorePartOne));
+            m_listGphInHud[(int)WORLD_STATE.END_SCORE].Add(new GraphGroupHudElement(m_fntBicolorHiScore.ScorePartOne));
             m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(m_fntBicolorHiScore.ScorePartTwo));
-            m_listGphInHud[(int)WORLD_STATE.INTER_ROUND].Add(new GraphGroupHudElement(m_fntBicolorHiScore.ScorePartTwo));
+            m_listGphInHud[(int)WORLD_STATE.END_SCORE].Add(new GraphGroupHudElement(m_fntBicolorHiScore.ScorePartTwo));
 
             #endregion
 
@@ -582,7 +582,7 @@ namespace DradaRa.GAME.WORLD
             l_fntSkipToUpgradesText.AddEffect(new CLASS_EFT_SCALE(l_fntSkipToUpgradesText));
             ((CLASS_EFT_SCALE)l_fntSkipToUpgradesText.GetEffect(EFFECT_TYPE.SCALE)).SetScale(0.5f, 0.65f);
             m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(l_fntSkipToUpgradesText, GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 1));
-            this.m_listGphInHud[(int)WORLD_STATE.END_ROUND].Add(new GraphGroupHudElement(l_fntSkipToUpgradesText, GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 1));
+            this.m_listGphInHud[(int)WORLD_STATE.MISSIONS_COMPLETE].Add(new GraphGroupHudElement(l_fntSkipToUpgradesText, GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 1));
 
             CLASS_FNT l_fntKeepPlayingText = new CLASS_FNT("FONTS/UI/UI_(Shark_Random_Funnyness_2)", _content, _spriteBatch);
             l_fntKeepPlayingText.m_fntX = 673f;
@@ -599,7 +599,7 @@ namespace DradaRa.GAME.WORLD
             m_listGphInHud[(int)WORLD_STATE.INGAME].Add(new GraphGroupHudElement(l_fntKeepPlayingText, GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 1));
             // The two button texts share value 1 in MISSION_COMPLETE so they appear and hide
             // together.
-            this.m_listGphInHud[(int)WORLD_STATE.END_ROUND].Add(new GraphGroupHudElement(l_fntKeepPlayingText, GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 1));
+            this.m_listGphInHud[(int)WORLD_STATE.MISSIONS_COMPLETE].Add(new GraphGroupHudElement(l_fntKeepPlayingText, GRAPH_GROUP_HUD_CONDITION.MISSION_COMPLETE, 1));
             
             CLASS_FNT l_fntMissionsText = new CLASS_FNT("FONTS/INGAME/Ingame_(paper_johnny_eins)", _content, _spriteBatch);
             l_fntMissionsText.m_fntX = 640f;

@@ -812,7 +812,7 @@ namespace DradaRa.GAME.WorldObjects
 				if (m_partShots[i] != null && m_partShots[i].m_genHandler == m_partShotsIdx[i]) {
 					// When the sprite is mirrored the X offset is subtracted, so shots follow the
 					// flipped side.
-					m_partShots[i].Ark_GenSetCoordXY((m_sprite.m_sprFlg & (int)FLG_GPH.GPH_FLG_TRANS_MIRROR) != 0 ? (Position.X - m_partShotsDec[i].X) :
+					m_partShots[i].Ark_GenSetCoordXY((m_sprite.m_sprFlg & FLG_GPH.FLIPH) != 0 ? (Position.X - m_partShotsDec[i].X) :
 						(Position.X + m_partShotsDec[i].X), (Position.Y + m_partShotsDec[i].Y));
 				}
 			}

@@ -40,4 +40,14 @@ namespace Poof.GAME.Progression
         EGG,
         GEMS
     }
+
+    /// <summary>
+    /// What CosmeticAchievementsManager.Update returns: 0 while running, 1 once done.
+    /// </summary>
+    public enum ACH_RES_CODE
+    {
+        CONTINUE = 0,
+        END = 1,
+        SKIP
+    }
 }

@@ -113,8 +113,8 @@ namespace Poof.GAME.World
             m_charRank = new char[8];
 
 			m_sprScoreFrame = new CLASS_SPR("GAME/HUD/IngameHud/EndgameScore/jauge_de_fin", _content, _spriteBatch);
-			m_sprScoreFrame.m_sprX = VAL.SCREEN_WIDTH * 0.5f;
-			m_sprScoreFrame.m_sprY = VAL.SCREEN_HEIGHT * 0.5f;
+			m_sprScoreFrame.m_sprX = PC_GFX_PARAMS.m_physGameWidth * 0.5f;
+			m_sprScoreFrame.m_sprY = PC_GFX_PARAMS.m_physGameHeight * 0.5f;
 			m_sprScoreFrame.m_sprZ = 4.0f;
 			// Starts at zero scale so the frame stays hidden until INIT starts its scale effect.
 			m_sprScoreFrame.m_sprScaleX = m_sprScoreFrame.m_sprScaleY = 0;
@@ -124,8 +124,8 @@ namespace Poof.GAME.World
             (m_sprScoreFrame.GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, 0.6666667f);
 
             m_sprNewRecordToken = new CLASS_SPR("GAME/HUD/IngameHud/EndgameScore/medaille", _content, _spriteBatch);
-            m_sprNewRecordToken.m_sprX = VAL.SCREEN_WIDTH * 0.5f - 235;
-            m_sprNewRecordToken.m_sprY = VAL.SCREEN_HEIGHT * 0.5f - 27;
+            m_sprNewRecordToken.m_sprX = PC_GFX_PARAMS.m_physGameWidth * 0.5f - 235;
+            m_sprNewRecordToken.m_sprY = PC_GFX_PARAMS.m_physGameHeight * 0.5f - 27;
             m_sprNewRecordToken.m_sprZ = 4.0f;
             // Tokens start at 3x and the scale effect shrinks them toward 0.667, giving a
             // stamp-down look.
@@ -136,8 +136,8 @@ namespace Poof.GAME.World
             (m_sprNewRecordToken.GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, 0.6666667f);
 
             m_sprTombToken = new CLASS_SPR("GAME/HUD/IngameHud/EndgameScore/tombe", _content, _spriteBatch);
-            m_sprTombToken.m_sprX = VAL.SCREEN_WIDTH * 0.5f - 235;
-            m_sprTombToken.m_sprY = VAL.SCREEN_HEIGHT * 0.5f - 27;
+            m_sprTombToken.m_sprX = PC_GFX_PARAMS.m_physGameWidth * 0.5f - 235;
+            m_sprTombToken.m_sprY = PC_GFX_PARAMS.m_physGameHeight * 0.5f - 27;
             m_sprTombToken.m_sprZ = 4.0f;
             m_sprTombToken.m_sprScaleX = m_sprTombToken.m_sprScaleY = 3.0f;
             m_sprTombToken.m_sprCameraOn = false;
@@ -146,21 +146,21 @@ namespace Poof.GAME.World
             (m_sprTombToken.GetEffect(EFFECT_TYPE.SCALE) as CLASS_EFT_SCALE).SetScale(0.2f, 0.6666667f);
 
             m_sprBlackBg = new CLASS_SPR("QuadNoir", _content, _spriteBatch);
-            m_sprBlackBg.m_sprX = VAL.SCREEN_WIDTH * 0.5f;
-            m_sprBlackBg.m_sprY = VAL.SCREEN_HEIGHT * 0.5f;
+            m_sprBlackBg.m_sprX = PC_GFX_PARAMS.m_physGameWidth * 0.5f;
+            m_sprBlackBg.m_sprY = PC_GFX_PARAMS.m_physGameHeight * 0.5f;
             m_sprBlackBg.m_sprZ = 6.0f;
 			// Alpha 0.75 on a black quad shades the game behind the popup without hiding it.
 			m_sprBlackBg.m_sprRGBA = new Color((float)Color.White.R, (float)Color.White.G, (float)Color.White.B, 0.75f);
             // Stretches the quad to fill the screen; for example a 64x64 texture on a 1280x720
             // screen is scaled by 20 and 11.25.
-            m_sprBlackBg.m_sprScaleX = VAL.SCREEN_WIDTH / m_sprBlackBg.m_texWidth;
-            m_sprBlackBg.m_sprScaleY = VAL.SCREEN_HEIGHT / m_sprBlackBg.m_texHeight;
+            m_sprBlackBg.m_sprScaleX = PC_GFX_PARAMS.m_physGameWidth / m_sprBlackBg.m_texWidth;
+            m_sprBlackBg.m_sprScaleY = PC_GFX_PARAMS.m_physGameHeight / m_sprBlackBg.m_texHeight;
             m_sprBlackBg.m_sprCameraOn = false;
             m_sprBlackBg.m_sprShaderGlobalOn = false;
 
             m_fntLastGameScore = new CLASS_FNT( "FONTS/UI/UI_(Shark_Random_Funnyness_2)_SCORE", _content, _spriteBatch );
-		    m_fntLastGameScore.m_fntX = VAL.SCREEN_WIDTH * 0.5f + 220;
-		    m_fntLastGameScore.m_fntY = VAL.SCREEN_HEIGHT * 0.5f - 27;
+		    m_fntLastGameScore.m_fntX = PC_GFX_PARAMS.m_physGameWidth * 0.5f + 220;
+		    m_fntLastGameScore.m_fntY = PC_GFX_PARAMS.m_physGameHeight * 0.5f - 27;
 		    m_fntLastGameScore.m_fntScaleX = m_fntLastGameScore.m_fntScaleY = 1.15f;
 		    m_fntLastGameScore.m_fntZ = 2.0f;
 		    m_fntLastGameScore.m_fntCameraOn = false;
@@ -171,8 +171,8 @@ namespace Poof.GAME.World
 		    m_fntLastGameScore.Ark_FntSetAlignmentHoriz( FNT_ALIGNMENT.RIGHT );
 
             m_fntWorldRank = new CLASS_FNT( "FONTS/UI/UI_(Shark_Random_Funnyness_2)", _content, _spriteBatch );
-		    m_fntWorldRank.m_fntX = VAL.SCREEN_WIDTH * 0.5f + 215;
-		    m_fntWorldRank.m_fntY = VAL.SCREEN_HEIGHT * 0.5f + 23;
+		    m_fntWorldRank.m_fntX = PC_GFX_PARAMS.m_physGameWidth * 0.5f + 215;
+		    m_fntWorldRank.m_fntY = PC_GFX_PARAMS.m_physGameHeight * 0.5f + 23;
 		    m_fntWorldRank.m_fntScaleX = m_fntWorldRank.m_fntScaleY = 0.6666667f;
 		    m_fntWorldRank.m_fntZ = 2.0f;
 		    m_fntWorldRank.m_fntCameraOn = false;
@@ -181,8 +181,8 @@ namespace Poof.GAME.World
 		    m_fntWorldRank.Ark_FntSetAlignmentHoriz( FNT_ALIGNMENT.RIGHT );
 
             m_fntGoToLeaderboards = new CLASS_FNT("FONTS/UI/UI_(Shark_Random_Funnyness_2)", _content, _spriteBatch);
-            m_fntGoToLeaderboards.m_fntX = VAL.SCREEN_WIDTH * 0.5f - 115;
-            m_fntGoToLeaderboards.m_fntY = VAL.SCREEN_HEIGHT * 0.5f + 110;
+            m_fntGoToLeaderboards.m_fntX = PC_GFX_PARAMS.m_physGameWidth * 0.5f - 115;
+            m_fntGoToLeaderboards.m_fntY = PC_GFX_PARAMS.m_physGameHeight * 0.5f + 110;
             m_fntGoToLeaderboards.m_fntScaleX = m_fntGoToLeaderboards.m_fntScaleY = 0.6666667f;
             m_fntGoToLeaderboards.m_fntZ = 2.0f;
             m_fntGoToLeaderboards.m_fntSymbolScaleFactor = 0.85f;
@@ -194,8 +194,8 @@ namespace Poof.GAME.World
             m_fntGoToLeaderboards.Ark_FntSetText(Poof.TEXTS.GENERAL.ENDGAME_SCORE_GOTOLEADERBOARDS);
 
             m_fntReplay = new CLASS_FNT("FONTS/UI/UI_(Shark_Random_Funnyness_2)", _content, _spriteBatch);
-            m_fntReplay.m_fntX = VAL.SCREEN_WIDTH * 0.5f - 115;
-            m_fntReplay.m_fntY = VAL.SCREEN_HEIGHT * 0.5f + 149;
+            m_fntReplay.m_fntX = PC_GFX_PARAMS.m_physGameWidth * 0.5f - 115;
+            m_fntReplay.m_fntY = PC_GFX_PARAMS.m_physGameHeight * 0.5f + 149;
             m_fntReplay.m_fntScaleX = m_fntReplay.m_fntScaleY = 0.6666667f;
             m_fntReplay.m_fntZ = 2.0f;
             m_fntReplay.m_fntSymbolScaleFactor = 0.85f;

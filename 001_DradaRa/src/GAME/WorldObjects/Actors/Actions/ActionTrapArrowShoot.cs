@@ -53,7 +53,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         //--------------------------------------------------------------------
         private void Initialize()
         {
-            m_trapActionName = TRAP_ACTION.TRAP_SHOOT;
+            m_trapActionName = TRAP_ACTION.SHOOT;
         }
 
         //--------------------------------------------------------------------

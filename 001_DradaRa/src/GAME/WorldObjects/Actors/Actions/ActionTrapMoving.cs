@@ -31,7 +31,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         {
             // Keeps the trap from walking off ledges; it turns at edges instead.
             m_isNotFallingOnEdges = true;
-            m_trapActionName = TRAP_ACTION.MOVE;
+            m_trapActionName = TRAP_ACTION.MOVING;
         }
 
        public override object Clone(Actor _actor)

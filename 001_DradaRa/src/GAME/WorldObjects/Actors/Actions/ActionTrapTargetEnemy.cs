@@ -82,7 +82,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
     {
       // The trap action name is what identifies this action among the trap's actions; Clone copies
       // it rather than calling Initialize.
-      m_trapActionName = TRAP_ACTION.ACTION_TARGET_ENEMY;
+      m_trapActionName = TRAP_ACTION.TARGET_ENEMY;
     }
 
     /// -------------------------------------------------------------------------------------------------

@@ -586,7 +586,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
                         float xDif = trapHitRect.X - enemyHitRect.X;
                         // Sets the push direction from the side the trap is on before the hit is
                         // applied.
-                        m_hitDir = (xDif > 0) ? DIRECTION.BACKWARD : DIRECTION.FORWARD;
+                        m_hitDir = (xDif > 0) ? DIRECTION.LEFT : DIRECTION.RIGHT;
                         // Only the highest saw upgrade owned applies: damage is 3, 2 or 1, each
                         // with particle 55.
                         if (GameMain.ProgressionUpgradesData.m_upgradeSaw[2]) // Move Zizag
@@ -1098,7 +1098,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 			m_intersecWarning = RectangleExtensions.GetIntersectionPoint(World.CameraScreenRect, 
 															   m_world.ActorPlayer.OnScreenPosition, 
 															   m_onScreenPosition,
-															   ref angle);
+															   out angle);
 			// A zero point is taken to mean there is no crossing; Draw uses the same test to
 			// decide whether to show the arrow.
 			if (m_intersecWarning != Vector2.Zero)
@@ -1174,7 +1174,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 			// direction.
 			if (m_previousPos.X != newPosition.X)
 			{
-				m_facingDir = (m_previousPos.X > newPosition.X) ? DIRECTION.BACKWARD : DIRECTION.FORWARD;
+				m_facingDir = (m_previousPos.X > newPosition.X) ? DIRECTION.LEFT : DIRECTION.RIGHT;
 			}
 			UpdateFlipPath();
 			SetDeltaPosition(newPosition);

@@ -475,7 +475,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
             {
                 ReInitTimerCombo();
                 m_world.CurrentZone.WipeArea();
-                World.AchievementsManager.AwardXP(Progression.XP_SOURCE.EGG, 1);
+                World.AchievementsManager.AwardXP(Poof.GAME.Progression.XP_SOURCE.EGG, 1);
             }
 
             // s_dicCollection maps a collected value in column 0 to a particle generator index in
@@ -497,7 +497,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
                 // arrives.
                 partGen.m_genCallback = m_startComboPartCb;
                 partGen.Ark_GenSetCoordXY(_posX, _posY);
-                World.AchievementsManager.AwardXP(Progression.XP_SOURCE.GEMS, 1);
+                World.AchievementsManager.AwardXP(Poof.GAME.Progression.XP_SOURCE.GEMS, 1);
             }
 
             if (TheWorld.ComboStarted)
@@ -1106,11 +1106,11 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
 
                 if (m_curRewardType == COLLECTIBLE_REWARD_TYPE.SHIT)
                 {
-                    World.AchievementsManager.AwardXP(Progression.XP_SOURCE.POO, 1);
+                    World.AchievementsManager.AwardXP(Poof.GAME.Progression.XP_SOURCE.POO, 1);
                 }
                 else
                 {
-                    World.AchievementsManager.AwardXP(Progression.XP_SOURCE.ITEM, 1);
+                    World.AchievementsManager.AwardXP(Poof.GAME.Progression.XP_SOURCE.ITEM, 1);
                 }
 
                 // The used bonus goes back to the pool for its own type, taken from the bonus

@@ -1,0 +1,10 @@
+namespace DradaRa.GAME.WorldObjects
+{
+    /// <summary>
+    /// Rules of a world object slot; a turret slot is a sensor.
+    /// </summary>
+    public enum SLOT_RULES
+    {
+        SENSOR = 0
+    }
+}
