@@ -112,7 +112,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 
             // Horizontal steering while falling comes straight from the analog RIGHT value;
             // vertical motion is left to gravity, and the base update is not called.
-            mov.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)PLAYER_ACTION.RIGHT];
+            mov.X = CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(int)GAMEPAD_BUTTONS.GPAD_LEFT_STICK_RIGHT];
             mov.Y = 0;
 
             m_actor.SetMovement(mov);
