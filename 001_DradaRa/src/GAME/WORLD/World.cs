@@ -1134,7 +1134,7 @@ namespace DradaRa.GAME.WORLD
         //Update StateGizmo_GameWorld2D
         public GAME_RETOUR Update(float _elapsed)
         {
-            GAME_RETOUR retour = GAME_RETOUR.CONTINUE;
+            GAME_RETOUR retour = GAME_RETOUR.AUCUN;
 
             UpdateCurrentWorldState(_elapsed);
 
