@@ -2115,7 +2115,8 @@ namespace DradaRa
 				m_threadToAbortIfDisposed = null;
 			}
 			
-			s_audioBank.Dispose();
+			if (s_audioBank != null) // none when the store check refused the game
+				s_audioBank.Dispose();
 			s_audioBank = null;
 			
 			// Stop the thread

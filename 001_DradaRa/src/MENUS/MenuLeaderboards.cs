@@ -668,7 +668,7 @@ namespace DradaRa.MENUS
                             else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTONS.GPAD_MENU_NEXT_PAGE] & GAMEPAD_STATE.PRESSED) != 0)
                             {
                                 SFMAGame.AudioBank.PlaySound("INTERBACK");
-                                // The view wraps after the third value back to LVIEW_TOP100; the
+                                // The view wraps after the third value back to TOP; the
                                 // offset resets to 0 because paging only exists in that view.
                                 m_leaderboardView = (LEADERBOARD_VIEW)((int)m_leaderboardView + 1);
                                 if ((int)m_leaderboardView >= 3)
