@@ -75,6 +75,9 @@ namespace DradaRa
 			if (isSteamOk)
 			{
 				m_graphics = new GraphicsDeviceManager(this);
+				// Before the device exists: MonoGame makes a new device when the profile changes
+				// (InitializePC), which leaves what was made on the first one without a device.
+				m_graphics.GraphicsProfile = GraphicsProfile.HiDef;
 
 				Content = new CLASS_CONTENTMANAGER(Services, "Content");			
 				Content.RootDirectory = "Content";
@@ -653,8 +656,8 @@ namespace DradaRa
 		
 		/// <summary>
 		/// Stops vibration, particles and camera shake from the old state. It then disposes the
-		/// component and forces a full collection, waiting for finalizers, so the old state's
-		/// resources are freed before the next state loads.
+		/// component and forces a full collection, so the old state's resources are freed before
+		/// the next state loads.
 		/// </summary>
 		private void EndState(bool _killGen, bool _killBoul)
 		{
@@ -679,8 +682,8 @@ namespace DradaRa
 			
 			m_curGameComponent = null;
 			
+			// No wait for finalizers: on MonoGame a graphics resource's finalizer waits for this thread.
 			ForceGarbageCollection();
-            System.GC.WaitForPendingFinalizers();
 			
 			m_curGameState = GAME_STATE.NONE;
 		}

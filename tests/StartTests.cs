@@ -1,0 +1,31 @@
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+public class StartTests
+{
+	// J8: the logo plays and hands over to the title.
+	[Fact]
+	public void StartShowsLogoThenTitle() { Driver.Run(nameof(LogoThenTitle)); }
+
+	static void LogoThenTitle(Driver d)
+	{
+		d.WaitState("LOGO");
+		d.WaitState("MAIN_MENU");
+	}
+
+	// J1: without the store's licence the program ends at the gate, before a window opens.
+	[Fact]
+	public void StartWithoutLicenceEndsAtGate()
+	{
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "POOF.dll") { WorkingDirectory = Driver.GameDir, RedirectStandardError = true, RedirectStandardOutput = true };
+		psi.Environment["HOME"] = Directory.CreateTempSubdirectory("poof-home").FullName;
+		using (Process p = Process.Start(psi))
+		{
+			string err = p.StandardError.ReadToEnd();
+			Assert.True(p.WaitForExit(60000));
+			Assert.Contains("not paid", err);
+			Assert.DoesNotContain("Exception", err);
+		}
+	}
+}
