@@ -9,12 +9,23 @@
 //                                                        float4 bool int matrix texture, and arrays as float[15] float2[15]
 //   sounds FILE.xml                                      one silent SoundEffect for every <Path> string of that Sounds.xml
 //   songs  FILE.xml                                      one Song (XNB + silent .ogg beside it) for every <Path> of that Music.xml
-// Without c=, a sprite or texture takes a muted colour drawn from its name.
+//   def    NAME TEXT                                     "$NAME" in the lines below stands for TEXT
+//   enums  FOLDER...                                     every "enum E { ... }" of the .cs files there: E.MEMBER may stand for a number below
+//   zone   NAME [idmax=N]                                zone data (ZONE_CONTENT, ZoneContentReader); up to "end", one record a line:
+//          KIND key=value ...                            KIND and its fields in file order: see ZoneLayouts (lists: a,b,1-5)
+//   part   FILE GENERATORS SPRITE,SPRITE...              particle file (.wiipart, big-endian); up to "end", "gen INDICES key=value ..."
+//                                                        lines set generator fields (GenFields), later lines win
+//   map    FILE WxH                                      tile map (.akmap); up to "end": "solid X0-X1 Y0-Y1" tiles and
+//                                                        "seg TYPE X1 Y1 X2 Y2" collision segments, put in the record of every tile
+//   paths  FILE                                          paths (.wiipath, big-endian); up to "end": "path [flags=F] [speed=S] X,Y X,Y ..."
+// Without c=, a sprite or texture takes a muted colour drawn from its name. FILE names are written as they are under the
+// output Content folder (the code opens them with TitleContainer). In block lines "{a,b}" expands the whole line.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using StbTrueTypeSharp;
 
@@ -23,6 +34,7 @@ static class Program
 	const string R = "Microsoft.Xna.Framework.Content.";
 	static string s_src, s_out, s_font;
 	static int s_written, s_total;
+	static Dictionary<string, string> s_defs = new Dictionary<string, string>();
 
 	static int Main(string[] args)
 	{
@@ -31,15 +43,22 @@ static class Program
 		s_out = args[1];
 		s_font = args.Length > 2 ? args[2] : "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
 		BigFile big = null;
+		Block block = null;
 		int lineNo = 0;
 		foreach (string raw in File.ReadAllLines(args[0]))
 		{
 			lineNo++;
 			string line = raw.Split('#')[0].Trim();
 			if (line.Length == 0) continue;
-			string[] t = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			try
 			{
+				line = Regex.Replace(line, @"\$(\w+)", m => s_defs[m.Groups[1].Value]);
+				string[] t = Tokens(line);
+				if (t[0] == "def") { s_defs[t[1]] = line.Substring(line.IndexOf(t[1]) + t[1].Length).Trim(); continue; }
+				if (block != null && t[0] != "end") { block.Lines.AddRange(Expand(line).Select(Tokens)); continue; }
+				if (t[0] == "enums") { Enums(t.Skip(1)); continue; }
+				if (t[0] == "zone" || t[0] == "part" || t[0] == "map" || t[0] == "paths") { block = new Block { Head = t }; continue; }
+				if (t[0] == "end" && block != null) { block.Write(); block = null; continue; }
 				if (t[0] == "big") { big = new BigFile(t[1]); continue; }
 				if (t[0] == "end") { Write(big.Name, big.Xnb()); big = null; continue; }
 				foreach (string name in Expand(t.Length > 1 ? t[1] : ""))
@@ -47,7 +66,7 @@ static class Program
 			}
 			catch (Exception e) { Console.Error.WriteLine(args[0] + ":" + lineNo + ": " + e.Message); return 1; }
 		}
-		if (big != null) { Console.Error.WriteLine(args[0] + ": big file " + big.Name + " has no end"); return 1; }
+		if (big != null || block != null) { Console.Error.WriteLine(args[0] + ": " + (big != null ? big.Name : block.Head[1]) + " has no end"); return 1; }
 		Console.WriteLine("ContentBuilder: " + s_total + " files, " + s_written + " written to " + s_out);
 		return 0;
 	}
@@ -84,6 +103,8 @@ static class Program
 	}
 
 	// ---- helpers ----------------------------------------------------------------------------
+
+	static string[] Tokens(string line) => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 
 	static IEnumerable<string> Expand(string s)
 	{
@@ -363,5 +384,246 @@ static class Program
 		public void Add(Spr s) { m_sprites.Add(s); }
 		public byte[] Xnb() => Program.Xnb(new[] { "GameLibrary.LowLevel.BigFileContentReader, GameLibrary", R + "Texture2DReader" },
 			b => { b.Write7BitEncodedInt(1); b.Write(m_sprites.Count); foreach (Spr s in m_sprites) s.Entry(b); });
+	}
+
+	// ---- enums and values of the data blocks -------------------------------------------------
+
+	static readonly Dictionary<string, long?> s_enums = new Dictionary<string, long?>();
+
+	/// <summary>E.MEMBER → value for every enum of the .cs files under the folders (null when two files disagree).</summary>
+	static void Enums(IEnumerable<string> dirs)
+	{
+		foreach (string file in dirs.SelectMany(d => Directory.GetFiles(Path.Combine(s_src, d), "*.cs", SearchOption.AllDirectories)))
+		{
+			string text = Regex.Replace(File.ReadAllText(file), @"//[^\n]*|/\*.*?\*/", "", RegexOptions.Singleline);
+			foreach (Match m in Regex.Matches(text, @"\benum\s+(\w+)[^{;]*\{([^}]*)\}"))
+			{
+				long? v = -1;
+				foreach (string[] nv in m.Groups[2].Value.Split(',').Select(x => x.Split('=')).Where(x => x[0].Trim().Length > 0))
+				{
+					string e = m.Groups[1].Value + ".";
+					v = nv.Length == 1 ? v + 1 : Regex.IsMatch(nv[1].Trim(), @"^(0x[0-9A-Fa-f]+|-?\d+)$") ? (long)Num(nv[1].Trim())
+						: s_enums.GetValueOrDefault(e + nv[1].Trim());
+					string key = e + nv[0].Trim();
+					s_enums[key] = s_enums.TryGetValue(key, out long? old) && old != v ? null : v;
+				}
+			}
+		}
+	}
+
+	/// <summary>A number: decimal, 0x hexadecimal, or E.MEMBER of a read enum; A|B ORs them.</summary>
+	static double Num(string s)
+	{
+		if (s.Contains('|')) return s.Split('|').Aggregate(0L, (r, x) => r | (long)Num(x));
+		if (s.StartsWith("0x")) return Convert.ToInt64(s.Substring(2), 16);
+		if (char.IsLetter(s[0]))
+			return s_enums.GetValueOrDefault(s) ?? throw new Exception("unknown or ambiguous enum value '" + s + "'");
+		return double.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>A list a,b,... where N-M stands for every integer from N to M.</summary>
+	static IEnumerable<long> List(string s) => s.Length == 0 ? Enumerable.Empty<long>() : s.Split(',').SelectMany(x =>
+	{
+		Match r = Regex.Match(x, @"^(\d+)-(\d+)$");
+		return r.Success ? Enumerable.Range(int.Parse(r.Groups[1].Value), int.Parse(r.Groups[2].Value) - int.Parse(r.Groups[1].Value) + 1).Select(i => (long)i)
+			: new[] { (long)Num(x) };
+	});
+
+	static Dictionary<string, string> Fields(IEnumerable<string> t, string[] known)
+	{
+		var d = new Dictionary<string, string>();
+		foreach (string kv in t)
+		{
+			int eq = kv.IndexOf('=');
+			string k = eq < 0 ? kv : kv.Substring(0, eq);
+			if (!known.Contains(k)) throw new Exception("unknown field '" + k + "' (known: " + string.Join(" ", known) + ")");
+			d[k] = eq < 0 ? "" : kv.Substring(eq + 1);
+		}
+		return d;
+	}
+
+	class Block
+	{
+		public string[] Head;
+		public List<string[]> Lines = new List<string[]>();
+		public void Write()
+		{
+			switch (Head[0])
+			{
+				case "zone": Program.Write(Head[1], Zone(Head.Skip(2), Lines)); break;
+				case "part": WriteFile(Head[1], Particles(int.Parse(Head[2]), Head[3].Split(','), Lines)); break;
+				case "map": WriteFile(Head[1], Map(Size(Head[2]), Lines)); break;
+				case "paths": WriteFile(Head[1], PathFile(Lines)); break;
+			}
+		}
+	}
+
+	// ---- zone data (ZONE_CONTENT, GAME/Loading/ZoneContentReader.cs and the *_LOAD structs) -----
+
+	/// <summary>Sections in file order; each record is "int32 size ; fields", each field "name:kind[=default]":
+	/// s int32 length + UTF-8, i int32, h int16, f float, b bool, I/H int32 count + int32/int16 items (little-endian).</summary>
+	static readonly (string Kind, string Layout)[] ZoneLayouts =
+	{
+		("pattern", "sprite:s n:i freq:i path:i diff:i"),
+		("enemy", "key:s sprite:s z:f speed:f rot:f life:i=1 force:i=1 grav:f gravangle:i=270 range:i flip:b respawn:i shot:i=-1 shotx:i shoty:i " +
+			"homing:b death:i=-1 deathx:i deathy:i reward:i eatshit:b boss:b actions:H prio:H deco:I decox:I decoy:I " +
+			"foot:h footpart:i=-1 footx:i footy:i parttypes:I partcoll:H partresp:I partx:I party:I"),
+		("trap", "key:s sprite:s type:h rot:f force:i life:i=1 z:f range:i shot:i=-1 shotx:i shoty:i homing:b deco:i=-1 decox:i decoy:i " +
+			"death:i=-1 deathx:i deathy:i actions:H prio:H adeco:I adecox:I adecoy:I foot:h footpart:i=-1 footx:i footy:i " +
+			"onenemies:h enemiespart:i=-1 enemiesx:i enemiesy:i parttypes:I partcoll:H partresp:I partx:I party:I"),
+		("collectibletype", "key:s sprite:s deco:i=-1 decox:i decoy:i death:i=-1 deathx:i deathy:i reward:h"),
+		("collectible", "key:s id:i x:f y:f z:f respawn:f delay:f upgrade:i"),
+		("decorationtype", "key:s sprite:s"),
+		("decoration", "key:s id:i background:b x:f y:f z:f deco:i=-1 decox:i decoy:i scale:f=1 angle:i rot:f parallax:f flip:b"),
+		("door", "x:f y:f freq:i delay:f upgrade:i patterns:I"),
+		("slot", "id:i sprite:s x:f y:f z:f"),
+		("wall", "id:i sprite:s x:f y:f z:f upgrade:i horizontal:b"),
+		("pipe", "id:i sprite:s x:f y:f z:f part:i=-1 reload:i"),
+	};
+
+	static byte[] Zone(IEnumerable<string> head, List<string[]> lines)
+	{
+		foreach (string[] l in lines)
+			if (!ZoneLayouts.Any(z => z.Kind == l[0])) throw new Exception("unknown zone record '" + l[0] + "'");
+		return Xnb(new[] { "DradaRa.GAME.Loading.ZoneContentReader, POOF" }, b =>
+		{
+			b.Write7BitEncodedInt(1);
+			b.Write((int)Num(Fields(head, new[] { "idmax" }).GetValueOrDefault("idmax", "0")));
+			foreach (var (kind, layout) in ZoneLayouts)
+			{
+				var recs = lines.Where(l => l[0] == kind).ToList();
+				b.Write(recs.Count);
+				if (kind == "decoration") b.Write(recs.Count);       // capacity hint of the decoration list
+				foreach (string[] l in recs)
+				{
+					byte[] r = Record(layout, l.Skip(1));
+					// Patterns, enemies, traps and collectibles are read into a shared 2048-byte buffer.
+					if (r.Length > 2048 && Array.FindIndex(ZoneLayouts, z => z.Kind == kind) <= 4) throw new Exception(kind + " record over 2048 bytes");
+					b.Write(r.Length); b.Write(r);
+				}
+			}
+		});
+	}
+
+	static byte[] Record(string layout, IEnumerable<string> t)
+	{
+		string[] fields = layout.Split(' ');
+		var v = Fields(t, fields.Select(f => f.Split(':')[0]).ToArray());
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter b = new BinaryWriter(ms);
+		foreach (string f in fields)
+		{
+			string[] nk = f.Split(':', '=');
+			string val = v.GetValueOrDefault(nk[0], nk.Length > 2 ? nk[2] : nk[1] == "s" || char.IsUpper(nk[1][0]) ? "" : "0");
+			switch (nk[1])
+			{
+				case "s": byte[] u = Encoding.UTF8.GetBytes(val); b.Write(u.Length); b.Write(u); break;
+				case "i": b.Write((int)Num(val)); break;
+				case "h": b.Write((short)Num(val)); break;
+				case "f": b.Write((float)Num(val)); break;
+				case "b": b.Write(val == "" || val == "1" || val == "true"); break;
+				case "I": long[] li = List(val).ToArray(); b.Write(li.Length); foreach (long x in li) b.Write((int)x); break;
+				case "H": long[] lh = List(val).ToArray(); b.Write(lh.Length); foreach (long x in lh) b.Write((short)x); break;
+			}
+		}
+		return ms.ToArray();
+	}
+
+	// ---- particles (.wiipart, CLASS_PARTICULE.Ark_PartLoadStream): big-endian, version 8 -------
+
+	/// <summary>Generator fields "name:offset:kind" in the 448-byte record (h int16, i/u int32, f float) and their defaults:
+	/// one burst (TimeActif 1, TimePause -1) of one particle of sprite 1 living 60 frames, still, scale and alpha 1, no
+	/// animation, no recursion, type 1 (PARTICULE_TYPE_DEFAULT).</summary>
+	const string GenFields = "spr:4:i x:16:f y:20:f angle:28:f angstop:32:f anginc:36:f nb:48:h freq:50:h actif:56:h pause:58:h max:70:h " +
+		"zfar:76:f znear:80:f radius:84:f flg:88:u flg2:92:u speed:108:f gravangle:152:f grav:156:f life:166:h speedmin:180:f speedmax:184:f " +
+		"scalexmin:192:f scaleymin:196:f scalexmax:200:f scaleymax:204:f alphamin:216:f alphamax:220:f frmstop:234:h anm:240:f force:254:h " +
+		"recstart:362:h recend:364:h recinter:366:h type:388:u";
+	const string GenDefaults = "spr=1 nb=1 freq=1 actif=1 pause=-1 max=8 zfar=600 znear=600 speed=1 life=60 scalexmin=1 scaleymin=1 " +
+		"scalexmax=1 scaleymax=1 alphamin=1 alphamax=1 frmstop=-1 anm=-1 recstart=-1 recend=-1 recinter=-1 type=1";
+
+	static byte[] Particles(int count, string[] sprites, List<string[]> lines)
+	{
+		var fields = GenFields.Split(' ').Select(f => f.Split(':')).ToDictionary(f => f[0], f => (Off: int.Parse(f[1]), Kind: f[2]));
+		var gens = Enumerable.Range(0, count).Select(_ => new byte[448]).ToArray();
+		foreach (string[] l in new[] { ("gen 0-" + (count - 1) + " " + GenDefaults).Split(' ') }.Concat(lines))
+		{
+			if (l[0] != "gen") throw new Exception("unknown particle line '" + l[0] + "'");
+			var v = Fields(l.Skip(2), fields.Keys.ToArray());
+			foreach (long g in List(l[1]))
+				foreach (var kv in v)
+				{
+					var (off, kind) = fields[kv.Key];
+					byte[] x = kind == "h" ? BitConverter.GetBytes((short)Num(kv.Value)) : kind == "f" ? BitConverter.GetBytes((float)Num(kv.Value))
+						: BitConverter.GetBytes((uint)(long)Num(kv.Value));
+					Array.Reverse(x);
+					x.CopyTo(gens[g], off);
+				}
+		}
+		foreach (byte[] g in gens)
+			if (BitConverter.ToInt16(new[] { g[51], g[50] }) <= 0) throw new Exception("a generator with freq <= 0 hangs the game");
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter b = new BinaryWriter(ms);
+		foreach (int h in new[] { 0, 8, count, 0, sprites.Length, 0, 0, 0 }) b.Write(BitConverter.GetBytes(h).Reverse().ToArray());
+		foreach (string s in sprites) { byte[] n = new byte[64]; Encoding.UTF8.GetBytes(s).CopyTo(n, 0); b.Write(n); }
+		foreach (byte[] g in gens) b.Write(g);
+		return ms.ToArray();
+	}
+
+	// ---- tile map (.akmap, CLASS_TILES): little-endian ------------------------------------------
+
+	/// <summary>64-byte header, one 4-byte tile a cell (description 1 = solid, 0 = empty), then one 744-byte collision record
+	/// a cell holding every "seg" (for CLASS_COL, which reads the record of the tile under the actor; particle counts 0).</summary>
+	static byte[] Map((int W, int H) size, List<string[]> lines)
+	{
+		byte[] tiles = new byte[size.W * size.H];
+		var segs = new List<float[]>();
+		foreach (string[] l in lines)
+			if (l[0] == "solid")
+			{
+				long[] x = List(l[1]).ToArray(), y = List(l[2]).ToArray();
+				foreach (long j in y) foreach (long i in x) tiles[j * size.W + i] = 1;
+			}
+			else if (l[0] == "seg") segs.Add(l.Skip(1).Select(x => (float)Num(x)).ToArray());
+			else throw new Exception("unknown map line '" + l[0] + "'");
+		if (segs.Count > 30) throw new Exception("at most 30 collision segments");
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter b = new BinaryWriter(ms);
+		foreach (int h in new[] { 1, 0, 64, 64, size.W * 64, size.W, size.H, 1, 1, 1, size.W * 64, size.H * 64, 0, 0, 0, 0 }) b.Write(h);
+		foreach (byte t in tiles) { b.Write(t); b.Write((byte)0); b.Write((short)0); }
+		for (int c = 0; c < tiles.Length; c++)
+		{
+			foreach (int n in new[] { segs.Count, 0, 0, 0, 0, 0 }) b.Write(n);
+			for (int j = 0; j < 30; j++)
+			{
+				float[] s = j < segs.Count ? segs[j] : new float[5];
+				b.Write(24); b.Write((int)s[0]); b.Write(s[1]); b.Write(s[2]); b.Write(s[3]); b.Write(s[4]);
+			}
+		}
+		return ms.ToArray();
+	}
+
+	// ---- paths (.wiipath, CLASS_PATH.Ark_PthLoad): big-endian ---------------------------------
+
+	/// <summary>Header (version 1, path count), then per path its key count and play flags, and per key X, Y, rotation 0,
+	/// alpha 1, scale 1, speed and key flags (KEY_FLIPH 0x2 on keys whose segment goes left).</summary>
+	static byte[] PathFile(List<string[]> lines)
+	{
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter b = new BinaryWriter(ms);
+		void Be(object o) => b.Write((o is float f ? BitConverter.GetBytes(f) : BitConverter.GetBytes((int)o)).Reverse().ToArray());
+		foreach (int h in new[] { 1, lines.Count, 0, 0 }) Be(h);
+		foreach (string[] l in lines)
+		{
+			if (l[0] != "path") throw new Exception("unknown paths line '" + l[0] + "'");
+			var v = Fields(l.Skip(1).Where(x => x.Contains('=')), new[] { "flags", "speed" });
+			float[][] keys = l.Skip(1).Where(x => !x.Contains('=')).Select(x => x.Split(',').Select(c => (float)Num(c)).ToArray()).ToArray();
+			Be(keys.Length); Be((int)Num(v.GetValueOrDefault("flags", "0")));
+			for (int k = 0; k < keys.Length; k++)
+			{
+				Be(keys[k][0]); Be(keys[k][1]); Be(0f); Be(1f); Be(1f); Be((float)Num(v.GetValueOrDefault("speed", "2")));
+				Be(k + 1 < keys.Length && keys[k + 1][0] < keys[k][0] ? 2 : 0);
+			}
+		}
+		return ms.ToArray();
 	}
 }
