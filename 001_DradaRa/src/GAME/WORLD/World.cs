@@ -1589,7 +1589,7 @@ namespace DradaRa.GAME.WORLD
             m_hudParams.TimerPrompt += _elapsed;
             m_hudParams.Combo = m_curCombo;
             m_hudParams.MissionRecapVisible = m_hudParams.TimerCombo <= 0.0f;                             
-            m_hudParams.CanUseItem = !(m_ActorBasePlayer.ActorPlayer.CurrentBonus == COLLECTIBLE_REWARD_TYPE.FENETRE);
+            m_hudParams.CanUseItem = !(m_ActorBasePlayer.ActorPlayer.CurrentBonus == COLLECTIBLE_REWARD_TYPE.NOTHING);
             m_hudParams.CanPoo = GameMain.ProgressionUpgradesData.m_upgradePoo && m_hudParams.CanUseItem;
             m_hudParams.CanSlowmo = GameMain.ProgressionUpgradesData.m_upgradeSlowmo;
 

@@ -156,7 +156,7 @@ namespace DradaRa.GAME.WorldObjects.Actors
 
         public virtual COLLECTIBLE_REWARD_TYPE GetCurrentReward()
         {
-            return COLLECTIBLE_REWARD_TYPE.NO_REWARD;
+            return COLLECTIBLE_REWARD_TYPE.NOTHING;
         }
 
         public virtual Vector2 GetMovement()

@@ -57,7 +57,7 @@ namespace DradaRa.GAME.WorldObjects.Collectibles
             
         }
         /// <summary>
-        /// The sprite path is chosen from the reward type. LIGHTNING and POO get no sprite, so
+        /// The sprite path is chosen from the reward type. LIGHTNING and SHIT get no sprite, so
         /// m_sprite stays null for them.
         /// </summary>
         public void Initialize(ContentManager _content, SpriteBatch _spriteBatch)
@@ -96,8 +96,8 @@ namespace DradaRa.GAME.WorldObjects.Collectibles
             }
 
             // Code that uses m_sprite without a null check (ReInit, UpdateNextPos, Update) must
-            // not be called on LIGHTNING or POO icons.
-            if (m_type == COLLECTIBLE_REWARD_TYPE.LIGHTNING || m_type == COLLECTIBLE_REWARD_TYPE.POO)
+            // not be called on LIGHTNING or SHIT icons.
+            if (m_type == COLLECTIBLE_REWARD_TYPE.LIGHTNING || m_type == COLLECTIBLE_REWARD_TYPE.SHIT)
             {
                 
             }

@@ -65,9 +65,9 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         public override ACTION_PRIORITY CheckEvent(float _elapsed)
         {
             COLLECTIBLE_REWARD_TYPE cur_reward = m_actor.GetCurrentReward();
-            // Only rewards from ITEM_TURRET up to, but not including, NB_ITEMS can be dropped.
-            bool dropable = (cur_reward >= COLLECTIBLE_REWARD_TYPE.ITEM_TURRET &&
-                             cur_reward < COLLECTIBLE_REWARD_TYPE.NB_ITEMS);
+            // Only the turret rewards, STOP_TIME to ROLL, can be dropped.
+            bool dropable = (cur_reward >= COLLECTIBLE_REWARD_TYPE.STOP_TIME &&
+                             cur_reward <= COLLECTIBLE_REWARD_TYPE.ROLL);
 
             if ((dropable && m_actor.CanDropTurret()) || m_actionStarted) return base.CheckEvent(_elapsed);
             else

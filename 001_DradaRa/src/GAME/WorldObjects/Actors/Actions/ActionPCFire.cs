@@ -9,7 +9,7 @@ using HELLYEAH_Shared;
 namespace DradaRa.GAME.WorldObjects.Actors.Actions
 {
     /// <summary>
-    /// Player throw action; it is kept only while the actor holds WEAPON_FLIP or the throw is
+    /// Player throw action; it is kept only while the actor holds FIRE or the throw is
     /// already running.
     /// </summary>
     public class ActionPCFire
@@ -95,7 +95,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         {
             COLLECTIBLE_REWARD_TYPE hasReward = m_actor.GetCurrentReward();
             // Keeps competing while a throw is under way even after the reward is gone.
-            if (hasReward == COLLECTIBLE_REWARD_TYPE.WEAPON_FLIP || m_actionStarted)
+            if (hasReward == COLLECTIBLE_REWARD_TYPE.FIRE || m_actionStarted)
             {
                 return base.CheckEvent(_elapsed);
             }

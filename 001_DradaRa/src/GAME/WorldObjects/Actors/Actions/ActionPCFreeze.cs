@@ -86,7 +86,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 
             // Without a freeze reward the action cannot trigger; once started it runs to the end
             // even if the reward changes.
-            if (type != COLLECTIBLE_REWARD_TYPE.FREEZE && !m_actionStarted)
+            if (type != COLLECTIBLE_REWARD_TYPE.ICE && !m_actionStarted)
             {
                 Stop();
                 return ACTION_PRIORITY.NONE;

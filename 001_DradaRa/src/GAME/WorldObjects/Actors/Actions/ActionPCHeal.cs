@@ -95,7 +95,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
             COLLECTIBLE_REWARD_TYPE reward = m_actor.GetCurrentReward();
 
             // Only a held heal reward, or an action already running, keeps the priority.
-            if ((reward == COLLECTIBLE_REWARD_TYPE.HEAL)
+            if ((reward == COLLECTIBLE_REWARD_TYPE.LIFE)
                 || m_actionStarted)
                 return base.CheckEvent(_elapsed);
 

@@ -54,7 +54,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 				m_actor.ResetReward();
 
             }
-            else if (m_actor.GetCurrentReward() == COLLECTIBLE_REWARD_TYPE.PC_POOP && m_didShitForReal)
+            else if (m_actor.GetCurrentReward() == COLLECTIBLE_REWARD_TYPE.SHIT && m_didShitForReal)
             {
                 m_actor.ResetReward();
             }
@@ -87,7 +87,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
 			COLLECTIBLE_REWARD_TYPE l_TypeOnActor = m_actor.GetCurrentReward();
 			// Stops when the pickup is no longer held and the action either never started or has
 			// already dropped it.
-			if( l_TypeOnActor != COLLECTIBLE_REWARD_TYPE.PC_POOP && (!m_actionStarted || m_didShitForReal))
+			if( l_TypeOnActor != COLLECTIBLE_REWARD_TYPE.SHIT && (!m_actionStarted || m_didShitForReal))
 			{
 				Stop();
 				return ACTION_PRIORITY.NONE;

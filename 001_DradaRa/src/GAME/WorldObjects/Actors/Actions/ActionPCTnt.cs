@@ -96,9 +96,9 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         {
             COLLECTIBLE_REWARD_TYPE reward = m_actor.GetCurrentReward();
 
-            // Either a running action or a NONE reward keeps reporting the priority. Any other
+            // Either a running action or a BOMB reward keeps reporting the priority. Any other
             // reward stops the action and reports NONE.
-            if (((reward == COLLECTIBLE_REWARD_TYPE.NONE) || m_actionStarted))
+            if (((reward == COLLECTIBLE_REWARD_TYPE.BOMB) || m_actionStarted))
                 return base.CheckEvent(_elapsed);
 
             Stop();

@@ -950,7 +950,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
         /// </summary>
         private void UpdateCurrentSlot(float _elapsed)
         {
-            if (CurrentBonus >= COLLECTIBLE_REWARD_TYPE.TURRET_LIGHTNING && CurrentBonus <= COLLECTIBLE_REWARD_TYPE.TURRET_SAW)
+            if (CurrentBonus >= COLLECTIBLE_REWARD_TYPE.STOP_TIME && CurrentBonus <= COLLECTIBLE_REWARD_TYPE.ROLL)
             {
                 Zone.FindAvailableSlotInRange(new Vector2(m_position.X, HitRectangle.Top), 300, this, ref m_curSlot); 
             }
@@ -985,7 +985,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
                 SFMAGame.WorldSave.m_nbUseItems[(int)m_curRewardType]++;
                 switch (m_curRewardType)
                 {
-                    case COLLECTIBLE_REWARD_TYPE.TNT:
+                    case COLLECTIBLE_REWARD_TYPE.BOMB:
                         if (SFMAGame.WorldSave.m_nbUseItems[(int)m_curRewardType] > 200)
                         {
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_TNT_3);
@@ -999,7 +999,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_TNT_1);
                         }
                         break;
-                    case COLLECTIBLE_REWARD_TYPE.TURRET_KNIFE:
+                    case COLLECTIBLE_REWARD_TYPE.FIRE:
                         if (SFMAGame.WorldSave.m_nbUseItems[(int)m_curRewardType] > 200)
                         {
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_KNIFE_3);
@@ -1013,7 +1013,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_KNIFE_1);
                         }
                         break;
-                    case COLLECTIBLE_REWARD_TYPE.TURRET_FREEZER:
+                    case COLLECTIBLE_REWARD_TYPE.ICE:
                         if (SFMAGame.WorldSave.m_nbUseItems[(int)m_curRewardType] > 200)
                         {
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_FREEZE_3);
@@ -1027,7 +1027,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_FREEZE_1);
                         }
                         break;
-                    case COLLECTIBLE_REWARD_TYPE.TURRET_LIGHTNING:
+                    case COLLECTIBLE_REWARD_TYPE.STOP_TIME:
                         if (SFMAGame.WorldSave.m_nbUseItems[(int)m_curRewardType] > 200)
                         {
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_LIGHNING_3);
@@ -1041,7 +1041,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_LIGHNING_1);
                         }
                         break;
-                    case COLLECTIBLE_REWARD_TYPE.TURRET_ARROW:
+                    case COLLECTIBLE_REWARD_TYPE.TELEPORTATION:
                         if (SFMAGame.WorldSave.m_nbUseItems[(int)m_curRewardType] > 200)
                         {
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_ARROW_3);
@@ -1055,7 +1055,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_ARROW_1);
                         }
                         break; 
-                    case COLLECTIBLE_REWARD_TYPE.TURRET_SAW:
+                    case COLLECTIBLE_REWARD_TYPE.ROLL:
                         if (SFMAGame.WorldSave.m_nbUseItems[(int)m_curRewardType] > 200)
                         {
                             POOFGamerServices.AwardAchievement(Poof.TEXTS.ACHIEVEMENTS.ACH_USE_SAW_3);

@@ -24,10 +24,10 @@ namespace DradaRa.GAME.WorldObjects.Actors.Traps
 		//PROPERTIES
 		public int TrapIndex	{ get { return m_idxReference; } }  
 		/// <summary>
-		/// Offset from the first trap reward type, so TRAP_ArrowCrossbow maps to 0 and later trap
+		/// Offset from the first turret reward type, so STOP_TIME maps to 0 and later turret
 		/// types count up from there in enum order.
 		/// </summary>
-		public int TypeTurret { get { return (int)m_typeTurret - (int)COLLECTIBLE_REWARD_TYPE.TRAP_ArrowCrossbow; } }
+		public int TypeTurret { get { return (int)m_typeTurret - (int)COLLECTIBLE_REWARD_TYPE.STOP_TIME; } }
 		
 		//MEMBERS
 		private const float				TIMER_FRAME_HIT				= 0.01667f;
@@ -134,7 +134,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Traps
 			//Particle effects settings (shots, deco, death) - Contains both the type and the offset to be applied to the initial emitting point.
 			//At the moment, only one type of arrow per trap (except for much overriding). This point can change.
 			m_typeTurret = _loadParam.m_typeTurret;
-			m_isFlipping = (m_typeTurret == COLLECTIBLE_REWARD_TYPE.TRAP_HammerAxe);
+			m_isFlipping = (m_typeTurret == COLLECTIBLE_REWARD_TYPE.ROLL);
 			m_partShotsIdx.Add(_loadParam.m_partShot);
 			m_partShotsDec.Add(new Vector2(_loadParam.m_partShotDecX, _loadParam.m_partShotDecY));
 		
