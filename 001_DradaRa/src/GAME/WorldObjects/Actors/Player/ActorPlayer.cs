@@ -281,7 +281,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
             {
                 switch (_loadParam.m_collConsequenceParticules[i])
                 {
-                    case COLLISION_RESPONSE.BLOW_ENEMIES: collPart.m_consequenceCb = new TYPE_CB_COLL_ACTOR(CollActorRespHitMePartCb); break;
+                    case COLLISION_RESPONSE.BOUNCE: collPart.m_consequenceCb = new TYPE_CB_COLL_ACTOR(CollActorRespHitMePartCb); break;
                     case COLLISION_RESPONSE.KILL_ENEMIES: collPart.m_consequenceCb = new TYPE_CB_COLL_ACTOR(CollActorRespKillMeCb); break;
                     default: collPart.m_consequenceCb = null; break;
                 }
