@@ -42,6 +42,15 @@ public class ItemsTests
 	static int Carried(Driver d) { return ((ICollection)Driver.Get(Player(d), "m_bonusStack")).Count; }
 	static string Top(Driver d) { return Driver.Get(Player(d), "CurrentBonus").ToString(); }
 	static IList Enemies(Driver d) { return (IList)Driver.Get(Zone(d), "UpdatedEnemies"); }
+	static object Log() { return Driver.Get(Driver.Get(typeof(SFMAGame).Assembly.GetType("DradaRa.GAME.GameMain"), "MissionManager"), "Log"); }
+	static int Kills() { return ((int[])Driver.Get(Log(), "NbEnemiesKilledBySpeed")).Sum(); }
+	static int Life(Driver d) { return (int)Driver.Get(Player(d), "Life"); }
+	static void Use(Driver d) { d.Click(640, 400, 1); }
+	// Waits for a live enemy on the ground within dx of the player.
+	static void EnemyNear(Driver d, float dx)
+	{
+		Driver.WaitFor(() => Enemies(d).Cast<object>().Any(e => (bool)Driver.Get(e, "IsAlive") && Math.Abs(X(e) - X(Player(d))) < dx), "an enemy near", 40);
+	}
 
 	// Prints a failure at once: leaving the game mid-load can end the process before the driver reports it.
 	static void Report(Action body)
@@ -57,6 +66,7 @@ public class ItemsTests
 		Thread.Sleep(1000);
 		d.Key("Return");
 		Driver.WaitFor(() => d.State == "GAME" && d.Component != null && World(d) != null && Driver.Get(World(d), "WorldState").ToString() == "INGAME", "play", 150);
+		Thread.Sleep(2500);	// the pick-ups' initial delay
 	}
 
 	static void Xdo(params string[] args)
@@ -92,7 +102,6 @@ public class ItemsTests
 	static void PickUpScenario(Driver d) { Report(() =>
 	{
 		Play(d);
-		Thread.Sleep(2500);
 		// Still walking left past the ice pick-up: the item follows some steps behind (to the right).
 		Vector2 at = Vector2.Zero;
 		float player = 0;
@@ -100,5 +109,95 @@ public class ItemsTests
 		Assert.Equal("ICE", Top(d));
 		Assert.InRange(at.X, player + 1, player + 200);
 		Assert.Equal(3, (int)Driver.Get(Driver.Get(World(d), "m_hudParams"), "Bonus"));
+	});}
+
+	// J31: freeze: a carried ice item, used, stops the enemies a second later.
+	[Fact]
+	public void FreezeStopsEnemies() { Driver.Run(nameof(FreezeScenario), Home("UPGRADE_FREEZE_1")); }
+
+	static void FreezeScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		PickUp(d, 2130, "ICE");
+		EnemyNear(d, 1500);
+		Use(d);
+		Driver.WaitFor(() => Enemies(d).Cast<object>().Any(e => (bool)Driver.Get(e, "Frozen")), "a frozen enemy", 5);
+		Assert.Equal(0, Carried(d));
+	});}
+
+	// J31: the sword is thrown ahead and kills the enemy it meets.
+	[Fact]
+	public void SwordThrownKills() { Driver.Run(nameof(SwordScenario), Home("UPGRADE_SWORD_1")); }
+
+	static void SwordScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		PickUp(d, 1600, "FIRE");
+		EnemyNear(d, 400);
+		int kills = Kills();
+		Use(d);
+		Driver.WaitFor(() => Kills() > kills, "a sword kill", 5);
+		Assert.True((int)Driver.Get(Log(), "NbEnemiesKilledWithSwords") > 0);
+	});}
+
+	// J31: the bomb explodes where the player stands and kills the enemies around.
+	[Fact]
+	public void BombExplodes() { Driver.Run(nameof(BombScenario), Home("UPGRADE_TNT")); }
+
+	static void BombScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		PickUp(d, 1400, "BOMB");
+		EnemyNear(d, 250);
+		int kills = Kills();
+		Use(d);
+		Driver.WaitFor(() => Kills() > kills, "a bomb kill", 5);
+		Assert.Equal(0, Carried(d));
+	});}
+
+	// J31: heal gives back the heart an enemy took.
+	[Fact]
+	public void HealGivesHeartBack() { Driver.Run(nameof(HealScenario), Home()); }
+
+	static void HealScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		int full = Life(d);
+		PickUp(d, 1050, "LIFE");
+		Driver.WaitFor(() => Life(d) < full, "a hit", 40);
+		Use(d);
+		Driver.WaitFor(() => Life(d) == full, "the heart back", 5);
+		Assert.Equal(0, Carried(d));
+	});}
+
+	// J32: with the poo upgrade, poo discards the top item without using it.
+	[Fact]
+	public void PooDiscardsTopItem() { Driver.Run(nameof(PooScenario), Home("UPGRADE_POO")); }
+
+	static void PooScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		PickUp(d, 1050, "LIFE");
+		d.Click(640, 400, 3);
+		Driver.WaitFor(() => Carried(d) == 0, "the item dropped", 5);
+		Assert.Equal(1, SFMAGame.WorldSave.m_nbUseItems[(int)HELLYEAH_Shared.COLLECTIBLE_REWARD_TYPE.SHIT]);
+		Assert.Equal(0, SFMAGame.WorldSave.m_nbUseItems[(int)HELLYEAH_Shared.COLLECTIBLE_REWARD_TYPE.LIFE]);
+	});}
+
+	// J31/J35b: a turret item used near a free slot builds a turret that shoots enemies in range.
+	[Fact]
+	public void TurretBuiltOnSlotShoots() { Driver.Run(nameof(TurretScenario), Home("UPGRADE_LIGHTNING_1")); }
+
+	static void TurretScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		PickUp(d, 2870, "STOP_TIME");
+		WalkTo(d, 2050);
+		Use(d);
+		IList traps = (IList)Driver.Get(Zone(d), "UpdatedTraps");
+		Driver.WaitFor(() => traps.Count == 1, "a turret", 5);
+		Console.WriteLine("trap at " + Driver.Get(traps[0], "Position"));
+		int kills = ((int[])Driver.Get(Log(), "NbEnemiesKilledByItem"))[4];
+		Driver.WaitFor(() => { foreach (object e in Enemies(d)) Console.WriteLine("enemy " + Driver.Get(e, "Position")); Thread.Sleep(1000); return ((int[])Driver.Get(Log(), "NbEnemiesKilledByItem"))[4] > kills; }, "a turret kill", 40);
 	});}
 }
