@@ -104,13 +104,6 @@ namespace DradaRa.TITLE
 		//---------------------------------------
 		//_/_/_/_/_/_/_/_/_/_/_/_/_/_/_/_/_/_/_/_/
 
-		enum TITLE_STATE
-		{
-			NONE = 0,
-			MAIN_MENU,
-			HELP_OPTIONS
-		};
-
 		TITLE_STATE m_lastState = TITLE_STATE.NONE;
 		//---------------------------------------
 
