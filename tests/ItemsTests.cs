@@ -77,12 +77,12 @@ public class ItemsTests
 	}
 
 	// Walks (arrow keys) until the player is past x.
-	static void WalkTo(Driver d, float x, Action during = null)
+	static void WalkTo(Driver d, float x, Action during = null, double seconds = 30)
 	{
 		string key = X(Player(d)) > x ? "Left" : "Right";
 		typeof(Driver).GetMethod("Focus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, null);
 		Xdo("keydown", key);
-		try { Driver.WaitFor(() => { during?.Invoke(); return key == "Left" ? X(Player(d)) <= x : X(Player(d)) >= x; }, "walk to " + x, 30); }
+		try { Driver.WaitFor(() => { during?.Invoke(); return key == "Left" ? X(Player(d)) <= x : X(Player(d)) >= x; }, "walk to " + x, seconds); }
 		finally { Xdo("keyup", key); }
 	}
 
@@ -199,5 +199,90 @@ public class ItemsTests
 		Console.WriteLine("trap at " + Driver.Get(traps[0], "Position"));
 		int kills = ((int[])Driver.Get(Log(), "NbEnemiesKilledByItem"))[4];
 		Driver.WaitFor(() => { foreach (object e in Enemies(d)) Console.WriteLine("enemy " + Driver.Get(e, "Position")); Thread.Sleep(1000); return ((int[])Driver.Get(Log(), "NbEnemiesKilledByItem"))[4] > kills; }, "a turret kill", 40);
+	});}
+
+	// J34: the pipe fills, the statue drops the egg, and touching it wipes the enemies on screen.
+	[Fact]
+	public void EggWipesEnemies() { Driver.Run(nameof(EggScenario), Home("UPGRADE_LIGHTNING_1"), 240); }
+
+	static void EggScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		// A lightning turret beside the statue keeps the enemies off it while the pipe fills.
+		PickUp(d, 2870, "STOP_TIME");
+		WalkTo(d, 2050);
+		Use(d);
+		WalkTo(d, 1750);
+		object log = Log();
+		Driver.WaitFor(() => { Console.WriteLine(DateTime.Now.ToString("HH:mm:ss ") + Driver.Get(World(d), "WorldState") + " eggs=" + Driver.Get(log, "NbEggs") + " " + string.Join(" ", Enemies(d).Cast<object>().Select(e => Driver.Get(e, "Position").ToString()))); Thread.Sleep(1000); return (int)Driver.Get(log, "NbEggs") > 0; }, "the egg", 60);
+		Assert.DoesNotContain(Enemies(d).Cast<object>(), e => (bool)Driver.Get(e, "IsAlive"));
+	});}
+
+	static void Wheel(Driver d, bool up) { d.Click(640, 400, up ? 4 : 5); }
+
+	// J33: the speed steps and slow motion, with their upgrades: 1-second lock-out between changes;
+	// the slow-motion gauge drains, brings the speed back when empty, then refills.
+	[Fact]
+	public void SpeedStepsAndSlowMotion() { Driver.Run(nameof(SpeedScenario), Home("UPGRADE_SLOWMO", "UPGRADE_SPEED_X2", "UPGRADE_SPEED_X3")); }
+
+	static void SpeedScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		Assert.Equal(1, SFMAGame.SpeedFactorIndex);
+		Wheel(d, true);
+		Assert.Equal(2, SFMAGame.SpeedFactorIndex);
+		Wheel(d, true);
+		Assert.Equal(2, SFMAGame.SpeedFactorIndex);		// locked out for a second
+		Thread.Sleep(1000);
+		Wheel(d, true);
+		Assert.Equal(3, SFMAGame.SpeedFactorIndex);
+		Thread.Sleep(1100);
+		Wheel(d, false);
+		Thread.Sleep(1100);
+		Wheel(d, false);
+		Thread.Sleep(1100);
+		Wheel(d, false);
+		Assert.Equal(0, SFMAGame.SpeedFactorIndex);		// slow motion, gauge full
+		Thread.Sleep(1000);
+		Assert.InRange(SFMAGame.SlowMoTimer, 3.5f, 4.5f);
+		Driver.WaitFor(() => SFMAGame.SpeedFactorIndex == 1, "the gauge to run out", 6);
+		float empty = SFMAGame.SlowMoTimer;
+		Thread.Sleep(1000);
+		Assert.InRange(SFMAGame.SlowMoTimer - empty, 1f, 1.5f);	// refills 1.25 times as fast
+	});}
+
+	// J33: without their upgrades neither faster steps nor slow motion are reached.
+	[Fact]
+	public void SpeedNeedsUpgrades() { Driver.Run(nameof(NoSpeedScenario), Home()); }
+
+	static void NoSpeedScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		Wheel(d, true);
+		Thread.Sleep(1100);
+		Wheel(d, false);
+		Assert.Equal(1, SFMAGame.SpeedFactorIndex);
+	});}
+
+	// J35c: a room upgrade opens its wall (the player walks through) and zooms the camera out.
+	[Fact]
+	public void RoomOpensWallAndZoomsOut() { Driver.Run(nameof(RoomScenario), Home("UPGRADE_ROOM_1")); }
+
+	static void RoomScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		Assert.Equal(0.45f, SFMAGame.Camera.FactScale, 3);
+		WalkTo(d, 700);
+	});}
+
+	// J35c: without it the wall stays and the camera keeps its zoom.
+	[Fact]
+	public void NoRoomKeepsWall() { Driver.Run(nameof(NoRoomScenario), Home()); }
+
+	static void NoRoomScenario(Driver d) { Report(() =>
+	{
+		Play(d);
+		Assert.Equal(0.5f, SFMAGame.Camera.FactScale, 3);
+		Assert.Throws<TimeoutException>(() => WalkTo(d, 700, null, 12));
 	});}
 }
