@@ -302,7 +302,6 @@ namespace DradaRa
 			ARKGUIPopup.DefaultPopup = m_popupTrg;
 			
 			InitSpritesPC();
-			CLASS_GAMEPAD.InitControlsPC();
 			
 			CLASS_PARTICULE.Ark_PartInit(2000);
 			s_updateParticules = true;
@@ -1800,6 +1799,8 @@ namespace DradaRa
 						{
 							try { CLASS_GAMEPAD.EnableGlobalPadVibra(settingsGroup.Settings["VIBRA"].GetValueAsBool ()); } catch (Exception) { }
 							try { ARKControlActions.m_regionalKeyboard = settingsGroup.Settings["KEYBOARD"].GetValueAsInt(); } catch (Exception) { }
+							// The default bindings depend on KEYBOARD: made again before [CONTROLS] is read.
+							CLASS_GAMEPAD.m_allControlsPC.ResetDefault();
 							try { CLASS_GAMEPAD.m_mouseSensitity = settingsGroup.Settings["MOUSE_SENSITIVITY"].GetValueAsInt(); } catch (Exception) { }
 						}
 					} catch (Exception) { }
