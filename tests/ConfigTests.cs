@@ -51,7 +51,7 @@ public class ConfigTests
 		d.WaitState("MAIN_MENU");
 		foreach (bool fullscreen in new[] { false, true })
 		{
-			d.Key("alt+Return");
+			d.Key("alt+Return", 400);
 			Driver.WaitFor(() => d.Game.GetGraphicsPC().IsFullScreen == fullscreen, "fullscreen " + fullscreen, 20);
 			Driver.WaitFor(() => Ini().Contains("FULLSCREEN = " + fullscreen), "Config.ini FULLSCREEN " + fullscreen, 20);
 		}
@@ -105,11 +105,11 @@ public class ConfigTests
 		Assert.Equal(new Point(width, height), d.Game.Window.ClientBounds.Size);
 	}
 
-	// Holds a real key and reports whether the virtual button the game reads went down meanwhile.
+	// Holds a real key (long enough for a frame on a busy machine) and reports whether the virtual button the game reads went down meanwhile.
 	static bool Drives(Driver d, Keys key, GAMEPAD_BUTTONS button)
 	{
 		bool seen = false;
-		Thread press = new Thread(() => d.Key(key.ToString().ToLowerInvariant()));
+		Thread press = new Thread(() => d.Key(key.ToString().ToLowerInvariant(), 400));
 		press.Start();
 		while (press.IsAlive)
 		{
