@@ -54,6 +54,7 @@ public class ConfigTests
 			d.Key("alt+Return", 400);
 			Driver.WaitFor(() => d.Game.GetGraphicsPC().IsFullScreen == fullscreen, "fullscreen " + fullscreen, 20);
 			Driver.WaitFor(() => Ini().Contains("FULLSCREEN = " + fullscreen), "Config.ini FULLSCREEN " + fullscreen, 20);
+			Thread.Sleep(1000); // the window settles (focus, size) before the next press
 		}
 	}
 
