@@ -5,6 +5,8 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using DradaRa.PCONLY;
+using GameLibrary.LowLevel;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 // The title and the menus it opens (issue 10). The test display is 1280x800: the game's
@@ -45,7 +47,7 @@ public class ScreensTests
 		Press(d, "Down");
 		Assert.Equal(1, Index(d));
 		Move(d, 880, 360 + 30 * 4);
-		Driver.WaitFor(() => Index(d) == 4, "hover on Credits", 10);
+		Assert.Equal(4, Index(d));
 		Press(d, "Return");
 		WaitMenu(d, "CREDITS");
 	}
@@ -94,7 +96,6 @@ public class ScreensTests
 		Driver.WaitFor(() => Rows(d) == page, "the page", 20);
 		Press(d, "Down");
 		Press(d, "Up");
-		Thread.Sleep(500);
 		Assert.Equal(0, (int)Driver.Get(typeof(RalteRel.CLASS_GAMERSERVICES), "m_currentPageOffset"));
 		Assert.Equal(page, Rows(d));
 	}
@@ -105,6 +106,7 @@ public class ScreensTests
 		d.Game.Exiting += (s, e) => exiting = true;
 		Title(d);
 		Press(d, "Up");
+		Assert.Equal(5, Index(d));
 		Press(d, "Return");
 		Driver.WaitFor(() => exiting, "the program to end", 20);
 	}
@@ -153,8 +155,19 @@ public class ScreensTests
 		return string.Join("|", rows);
 	}
 
-	// Keys and clicks held longer than Driver's, for a loaded machine.
-	static void Press(Driver d, string key) { d.Key(key, 350); }
+	// Input waits until the game's own input state has seen each press and release, so a
+	// press is neither lost nor doubled on a loaded machine.
+	static void Press(Driver d, string key)
+	{
+		Keys k = key == "Return" ? Keys.Enter : Enum.Parse<Keys>(key);
+		if (d.Window == null) d.Key("shift");
+		Xdo("keydown", key);
+		Driver.WaitFor(() => CLASS_GAMEPAD.IsKeyDown(k), key + " down", 20);
+		Xdo("keyup", key);
+		Driver.WaitFor(() => !CLASS_GAMEPAD.IsKeyDown(k), key + " up", 20);
+	}
+
+	static MouseState Mouse() { return (MouseState)Driver.Get(typeof(CLASS_GAMEPAD), "m_mouseState"); }
 
 	// MonoGame reads SDL's global pointer position, which SDL on X11 re-reads only after a raw
 	// pointer event; Xvfb's XTEST motion brings none, so a middle click (unused by these screens)
@@ -164,18 +177,17 @@ public class ScreensTests
 		if (d.Window == null) d.Key("shift");
 		Xdo("mousemove", "--window", d.Window, x.ToString(), (y + 40).ToString());
 		Xdo("click", "2");
-		Thread.Sleep(300);
+		Driver.WaitFor(() => Mouse().X == x && Mouse().Y == y + 40, "pointer seen", 20);
 	}
 
 	static void Click(Driver d, int x, int y)
 	{
 		if (d.Window == null) d.Key("shift");
 		Xdo("mousemove", "--window", d.Window, x.ToString(), (y + 40).ToString());
-		Thread.Sleep(200);
 		Xdo("mousedown", "1");
-		Thread.Sleep(350);
+		Driver.WaitFor(() => Mouse().LeftButton == ButtonState.Pressed, "button down", 20);
 		Xdo("mouseup", "1");
-		Thread.Sleep(100);
+		Driver.WaitFor(() => Mouse().LeftButton == ButtonState.Released, "button up", 20);
 	}
 
 	static void Xdo(params string[] args)
