@@ -94,10 +94,12 @@ public class ScreensTests
 		WaitMenu(d, "LEADERBOARDS");
 		string page = "1 P6 6000|2 P5 5000|3 P4 4000|4 P3 3000|5 P2 2000|6 P1 1000";
 		Driver.WaitFor(() => Rows(d) == page, "the page", 20);
-		Press(d, "Down");
-		Press(d, "Up");
-		Assert.Equal(0, (int)Driver.Get(typeof(RalteRel.CLASS_GAMERSERVICES), "m_currentPageOffset"));
-		Assert.Equal(page, Rows(d));
+		foreach (string key in new[] { "Down", "Up" })
+		{
+			Press(d, key);
+			Assert.Equal(0, (int)Driver.Get(typeof(RalteRel.CLASS_GAMERSERVICES), "m_currentPageOffset"));
+			Assert.Equal(page, Rows(d));
+		}
 	}
 
 	static void ExitGame(Driver d)
