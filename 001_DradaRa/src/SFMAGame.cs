@@ -1577,7 +1577,8 @@ namespace DradaRa
 				// Set so the input code can ignore the mouse jump caused by the window resize.
 				CLASS_GAMEPAD.m_skipMouseChangePC = true;				
 				m_graphics.SynchronizeWithVerticalRetrace = true;
-				// MonoGame sizes only a window that is not fullscreen (fullscreen is a request to the window manager, unanswered without one), so size it first.
+				// MonoGame sizes only a window that is not fullscreen (fullscreen is a request to the
+				// window manager, unanswered without one), so the window is sized first.
 				Window.EndScreenDeviceChange(Window.ScreenDeviceName, m_newScreenWidth, m_newScreenHeight);
 				Window.BeginScreenDeviceChange(m_newFullscreen);
 				Window.EndScreenDeviceChange(Window.ScreenDeviceName, m_newScreenWidth, m_newScreenHeight);
