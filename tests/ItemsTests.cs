@@ -46,10 +46,10 @@ public class ItemsTests
 	static int Kills() { return ((int[])Driver.Get(Log(), "NbEnemiesKilledBySpeed")).Sum(); }
 	static int Life(Driver d) { return (int)Driver.Get(Player(d), "Life"); }
 	static void Use(Driver d) { d.Click(640, 400, 1); }
-	// Waits for a live enemy on the ground within dx of the player.
+	// Waits for a live walker on the ground within dx to the left of the player (the way it faces).
 	static void EnemyNear(Driver d, float dx)
 	{
-		Driver.WaitFor(() => Enemies(d).Cast<object>().Any(e => (bool)Driver.Get(e, "IsAlive") && Math.Abs(X(e) - X(Player(d))) < dx), "an enemy near", 40);
+		Driver.WaitFor(() => Enemies(d).Cast<object>().Any(e => (bool)Driver.Get(e, "IsAlive") && ((Vector2)Driver.Get(e, "Position")).Y > 2850 && X(Player(d)) - X(e) < dx && X(Player(d)) - X(e) > 0), "an enemy near", 40);
 	}
 
 	// Prints a failure at once: leaving the game mid-load can end the process before the driver reports it.
