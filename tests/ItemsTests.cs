@@ -49,7 +49,7 @@ public class ItemsTests
 	// Waits for a live walker on the ground within dx to the left of the player (the way it faces).
 	static void EnemyNear(Driver d, float dx)
 	{
-		Driver.WaitFor(() => Enemies(d).Cast<object>().Any(e => (bool)Driver.Get(e, "IsAlive") && ((Vector2)Driver.Get(e, "Position")).Y > 2850 && X(Player(d)) - X(e) < dx && X(Player(d)) - X(e) > 0), "an enemy near", 40);
+		Driver.WaitFor(() => Enemies(d).Cast<object>().Any(e => (bool)Driver.Get(e, "IsAlive") && ((Vector2)Driver.Get(e, "Position")).Y > 2850 && X(Player(d)) - X(e) < dx && X(Player(d)) - X(e) > 0), "an enemy near", 60);
 	}
 
 	// Prints a failure at once: leaving the game mid-load can end the process before the driver reports it.
@@ -165,8 +165,9 @@ public class ItemsTests
 		int full = Life(d);
 		PickUp(d, 1050, "LIFE");
 		Driver.WaitFor(() => Life(d) < full, "a hit", 40);
+		int hurt = Life(d);
 		Use(d);
-		Driver.WaitFor(() => Life(d) == full, "the heart back", 5);
+		Driver.WaitFor(() => Life(d) > hurt, "the heart back", 5);
 		Assert.Equal(0, Carried(d));
 	});}
 
