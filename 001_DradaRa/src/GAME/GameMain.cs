@@ -148,11 +148,10 @@ namespace DradaRa.GAME
         {
             HudContent.Load<BIG_FILE>("GAME/HUD/MenuHUDBig");
 
-            // The world must exist before the progression data and the pause menu that use it are
-            // created.
-            LoadWorld();
-
+            // The progression data must exist before the world: building a collectible reads it.
             s_progressionUpgradesData = new ProgressionUpgradesData();
+
+            LoadWorld();
 
             SFMAGame.s_singleton.MenuManager.LoadMenu(MENU_NAME.PAUSE);
             s_missionManager = new MissionManager();
