@@ -1,31 +1,220 @@
 // Issue 11: a whole run in zone 0, from New game on the title to game over, and the pause menu.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
 using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 public class RunTests
 {
 	static object World(Driver d) { return Driver.Get(d.Component, "World"); }
 	static string WState(Driver d) { return Driver.Get(World(d), "m_currentWorldState").ToString(); }
+	static object Player(Driver d) { return Driver.Get(World(d), "ActorPlayer"); }
+	static Vector2 Pos(object o) { return (Vector2)Driver.Get(o, "Position"); }
+	static int Life(Driver d) { return (int)Driver.Get(Player(d), "Life"); }
+	static ulong Score(Driver d) { return (ulong)Driver.Get(World(d), "m_score"); }
+	static int Combo(Driver d) { return (int)Driver.Get(World(d), "m_curCombo"); }
+	static object Zone(Driver d) { return Driver.Get(World(d), "m_curZone"); }
+	static List<Vector2> Enemies(Driver d) { return ((IList)Driver.Get(Zone(d), "m_updatedEnemies")).Cast<object>().ToList().Select(Pos).ToList(); }
+	static string Menu(Driver d) { return Driver.Get(Driver.Get(d.Game, "MenuManager"), "m_currentMenu").ToString(); }
 
-	// From the title: Enter on New game, wait for the world, dismiss intro and tutorial.
+	// Presses or releases a key without waiting (d.Key always holds and pauses).
+	static void Xdo(string action, string key) { using (Process p = Process.Start("xdotool", action + " " + key)) p.WaitForExit(); }
+
+	// From the title: Enter on New game; the loading wheel turns until the world is built, then a
+	// button dismisses the intro and another the tutorial.
 	static void StartRun(Driver d)
 	{
 		d.WaitState("MAIN_MENU");
-		Thread.Sleep(1500);
-		d.Key("Return");
+		for (int i = 0; i < 5 && d.State != "GAME"; i++) { Thread.Sleep(1500); d.Key("Return"); }
+		Driver.WaitFor(() => d.State == "GAME", "game state");
+		Assert.False((bool)Driver.Get(d.Component, "loaded"));
 		d.WaitState("GAME", 120);
-		Driver.WaitFor(() => WState(d) == "TUTORIAL", "tutorial", 30);
-		while (WState(d) == "TUTORIAL") { Thread.Sleep(1500); d.Key("Return"); }
+		Driver.WaitFor(() => WState(d) == "TUTORIAL" && Driver.Get(World(d), "m_tutoState").ToString() == "INTRO", "intro", 30);
+		for (int i = 0; i < 20 && WState(d) == "TUTORIAL"; i++) { Thread.Sleep(2000); d.Key("Return"); }
+		Driver.WaitFor(() => WState(d) == "INGAME", "play", 10);
 	}
 
-	// J14/J25: New game loads zone 0, the intro and tutorial screens go on a button, play starts with music.
+	// J14/J25: New game loads zone 0 (the first run, with no save), the intro and tutorial screens
+	// go on a button, play starts with one of the run's tracks.
 	[Fact]
 	public void NewGameLoadsZoneThenPlays() { Driver.Run(nameof(NewGameLoadsZone)); }
 
 	static void NewGameLoadsZone(Driver d)
 	{
 		StartRun(d);
-		Driver.WaitFor(() => WState(d) == "INGAME", "ingame", 30);
+		object player = Driver.Get(Driver.Get(typeof(DradaRa.SFMAGame), "AudioBank"), "m_musicPlayer");
+		Driver.WaitFor(() => Driver.Get(player, "m_currentSong") is object song && ((string)Driver.Get(song, "Alias")).StartsWith("MUSIC_NORMAL")
+			&& MediaPlayer.State == MediaState.Playing, "music", 10);
+	}
+
+	// J26-J28, J37: walk both ways (D/A under a non-French layout, arrows), jump higher the longer
+	// jump is held, stomp two walkers in a row: the first scores and arms the combo, the second
+	// grows it; the HUD shows score, high score, combo and hearts; the combo runs out on its timer.
+	[Fact]
+	public void PlayerWalksJumpsStompsAndCombos() { Driver.Run(nameof(WalkJumpStompCombo)); }
+
+	static float JumpApex(Driver d, int holdMs)
+	{
+		float ground = Pos(Player(d)).Y, top = ground;
+		Xdo("keydown", "space");
+		Stopwatch sw = Stopwatch.StartNew();
+		while (sw.ElapsedMilliseconds < 2500 && (sw.ElapsedMilliseconds < 300 || Pos(Player(d)).Y < ground - 1))
+		{
+			if (sw.ElapsedMilliseconds >= holdMs) Xdo("keyup", "space");
+			top = Math.Min(top, Pos(Player(d)).Y);
+			Thread.Sleep(10);
+		}
+		Xdo("keyup", "space");
+		return ground - top;
+	}
+
+	static void WalkJumpStompCombo(Driver d)
+	{
+		StartRun(d);
+		// Walk right a little, then left toward the left door, where the first walkers come out.
+		float x0 = Pos(Player(d)).X;
+		d.Key("d", 300);
+		float x1 = Pos(Player(d)).X;
+		Assert.True(x1 > x0 + 50, "D walks right: " + x0 + " -> " + x1);
+		d.Key("a", 1400);
+		Assert.True(Pos(Player(d)).X < x1 - 500, "A walks left");
+		float low = JumpApex(d, 40), high = JumpApex(d, 400);
+		Assert.True(high > low + 80, "held jump " + high + " vs tapped " + low);
+		Assert.Equal("IDLE", Driver.Get(Player(d), "m_playerActionCur").ToString());
+
+		// Jump on the first walker, then steer onto the next one while bouncing.
+		ulong score = 0;
+		int kills = 0;
+		Stopwatch run = Stopwatch.StartNew();
+		while (kills < 2)
+		{
+			Assert.True(run.Elapsed.TotalSeconds < 40 && WState(d) == "INGAME" && Life(d) == 3, "no two stomps: kills " + kills + ", life " + Life(d) + ", " + WState(d) + ", " + run.Elapsed);
+			Vector2 p = Pos(Player(d));
+			List<Vector2> walkers = Enemies(d).Where(e => e.Y > 2850 && e.X < p.X + 20).OrderByDescending(e => e.X).ToList();
+			if (Score(d) != score)
+			{
+				score = Score(d);
+				kills++;
+				if (kills == 1) { Assert.Equal(0, Combo(d)); Assert.Equal(10UL, score); }
+			}
+			float gap = walkers.Count > 0 ? p.X - walkers[0].X : 1000;
+			if (kills == 1 && p.Y < 2880 && gap > 30) { Xdo("keydown", "Left"); Thread.Sleep(30); Xdo("keyup", "Left"); continue; }
+			if (p.Y > 2890 && gap < 130 && gap > 50) d.Key("space", 300);
+			Thread.Sleep(20);
+		}
+		Assert.Equal(2, Combo(d));
+		Assert.Equal(30UL, Score(d));
+		Thread.Sleep(200);
+		object hud = Driver.Get(World(d), "m_hud"), hudParams = Driver.Get(World(d), "m_hudParams");
+		Assert.Equal(2, (int)Driver.Get(hudParams, "Combo"));
+		Assert.Equal(3, (int)Driver.Get(hudParams, "Life"));
+		Assert.Equal(30UL, HudNumber(hud, "m_fntBicolorScore"));
+		Assert.Equal(30UL, HudNumber(hud, "m_fntBicolorHiScore"));
+		Driver.WaitFor(() => Combo(d) == 1 || Life(d) < 3, "combo timer", 6);
+		Assert.Equal(3, Life(d));
+		Assert.Equal("INGAME", WState(d));
+	}
+
+	static ulong HudNumber(object hud, string font)
+	{
+		object f = Driver.Get(hud, font);
+		string s = new string((char[])Driver.Get(f, "m_charPartOne")) + new string((char[])Driver.Get(f, "m_charPartTwo"));
+		return ulong.Parse(s.Replace("\0", ""));
+	}
+
+	// J35/J36: walkers come out of both doors (900 and 3250) and walk their paths to the cat
+	// statue; the first one to reach it ends the run: the statue dies, the player dies, game over.
+	[Fact]
+	public void EnemiesFromDoorsReachStatueGameOver() { Driver.Run(nameof(EnemiesReachStatue)); }
+
+	static void EnemiesReachStatue(Driver d)
+	{
+		StartRun(d);
+		d.Key("Right", 2500);   // out of every path, right of the right door
+		// Each door picks walkers or flyers at random; walkers leave from the door and walk its path.
+		Driver.WaitFor(() => Enemies(d).Any(e => e.Y > 2850 && (Math.Abs(e.X - 900) < 60 || Math.Abs(e.X - 3250) < 60)), "walker at a door", 60);
+		Driver.WaitFor(() => Enemies(d).Any(e => e.Y > 2850 && Math.Abs(e.X - 2563) < 400), "walker near the statue", 60);
+		Assert.Equal(3, Life(d));
+		Driver.WaitFor(() => WState(d) == "GAMEOVER_STATUE", "statue reached", 60);
+		Assert.Equal("DEATH", Driver.Get(Driver.Get(Zone(d), "ZoneStatue"), "StatueState").ToString());
+		Assert.Equal("DIE", Driver.Get(Player(d), "m_playerActionCur").ToString());
+		Driver.WaitFor(() => WState(d) == "GAMEOVER", "game over", 20);
+	}
+
+	// J38: walkers that touch the player take one heart each (none while the player blinks after a
+	// hit); the last heart plays the death and ends the run.
+	[Fact]
+	public void LosingLastHeartEndsRun() { Driver.Run(nameof(LastHeart)); }
+
+	static void LastHeart(Driver d)
+	{
+		StartRun(d);
+		d.Key("Left", 1000);
+		Driver.WaitFor(() => Life(d) == 2, "first hit", 40);
+		Assert.Equal("INGAME", WState(d));
+		Assert.Equal(2, Life(d));
+		Driver.WaitFor(() => Life(d) == 0, "last heart", 60);
+		Assert.Equal("DIE", Driver.Get(Player(d), "m_playerActionCur").ToString());
+		Assert.Equal("INGAME", WState(d));
+		Driver.WaitFor(() => WState(d) == "GAMEOVER", "game over", 20);
+	}
+
+	// J15-J19 from the pause menu: Escape stops the world; Resume; Help & options opens How to
+	// play, Protips and Credits (each closed by its back button, Enter); Leaderboards (closed by
+	// Escape); Exit to main menu reaches the title; a new run then ends the program by Exit game.
+	[Fact]
+	public void PauseMenuEntriesDoWhatTheySay() { Driver.Run(nameof(PauseMenu)); }
+
+	static void Choose(Driver d, int downs) { for (int i = 0; i < downs; i++) d.Key("Down"); d.Key("Return"); Thread.Sleep(1500); }
+
+	static void PauseMenu(Driver d)
+	{
+		StartRun(d);
+		Driver.WaitFor(() => Enemies(d).Count > 0, "an enemy", 20);
+		d.Key("Escape");
+		Driver.WaitFor(() => Menu(d) == "PAUSE", "pause");
+		Thread.Sleep(500);
+		Vector2 e = Enemies(d)[0];
+		Thread.Sleep(1500);
+		Assert.Equal(e, Enemies(d)[0]);
+		Choose(d, 0);
+		Assert.Equal("NONE", Menu(d));
+		Driver.WaitFor(() => Enemies(d)[0] != e, "world runs again", 5);
+
+		d.Key("Escape");
+		Driver.WaitFor(() => Menu(d) == "PAUSE", "pause");
+		string[] help = { "HOW_TO_PLAY", "PROTIPS", "CREDITS" };
+		for (int i = 0; i < help.Length; i++)
+		{
+			Choose(d, 1);
+			Choose(d, i);
+			Driver.WaitFor(() => Menu(d) == help[i], help[i], 10);
+			d.Key("Return");
+			Driver.WaitFor(() => Menu(d) == "PAUSE", "back from " + help[i], 10);
+			Thread.Sleep(1000);
+			d.Key("Escape");   // from the help list back to the main list
+			Thread.Sleep(1000);
+		}
+		Assert.Equal("PAUSE", Menu(d));
+		Choose(d, 2);
+		Driver.WaitFor(() => Menu(d) == "LEADERBOARDS", "leaderboards", 10);
+		Thread.Sleep(1000);
+		d.Key("Escape");
+		Driver.WaitFor(() => Menu(d) == "PAUSE", "back from leaderboards", 10);
+		Thread.Sleep(1000);
+		Choose(d, 3);
+		d.WaitState("MAIN_MENU");
+
+		StartRun(d);
+		d.Key("Escape");
+		Driver.WaitFor(() => Menu(d) == "PAUSE", "pause");
+		Choose(d, 4);
+		Thread.Sleep(30000);
+		throw new Exception("Exit game left the program running");
 	}
 }
