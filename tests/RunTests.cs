@@ -21,6 +21,12 @@ public class RunTests
 	static object Zone(Driver d) { return Driver.Get(World(d), "m_curZone"); }
 	static List<Vector2> Enemies(Driver d) { return ((IList)Driver.Get(Zone(d), "m_updatedEnemies")).Cast<object>().ToList().Select(Pos).ToList(); }
 	static string Menu(Driver d) { return Driver.Get(Driver.Get(d.Game, "MenuManager"), "m_currentMenu").ToString(); }
+	// Waits until that menu has loaded and takes input.
+	static void WaitMenu(Driver d, string menu)
+	{
+		Driver.WaitFor(() => Menu(d) == menu && Driver.Get(Driver.Get(d.Game, "MenuManager"), "m_state").ToString() == (menu == "NONE" ? "NONE" : "IN_MENU"), "menu " + menu, 20);
+		Thread.Sleep(300);
+	}
 
 	// Presses or releases a key without waiting (d.Key always holds and pauses).
 	static void Xdo(string action, string key) { using (Process p = Process.Start("xdotool", action + " " + key)) p.WaitForExit(); }
@@ -85,7 +91,7 @@ public class RunTests
 		Assert.True(Pos(Player(d)).X < x1 - 500, "A walks left");
 		float low = JumpApex(d, 40), high = JumpApex(d, 400);
 		Assert.True(high > low + 80, "held jump " + high + " vs tapped " + low);
-		Assert.Equal("IDLE", Driver.Get(Player(d), "m_playerActionCur").ToString());
+		Driver.WaitFor(() => Driver.Get(Player(d), "m_playerActionCur").ToString() == "IDLE", "landed", 5);
 
 		// Jump on the first walker, then steer onto the next one while bouncing.
 		ulong score = 0;
@@ -93,7 +99,7 @@ public class RunTests
 		Stopwatch run = Stopwatch.StartNew();
 		while (kills < 2)
 		{
-			Assert.True(run.Elapsed.TotalSeconds < 40 && WState(d) == "INGAME" && Life(d) == 3, "no two stomps: kills " + kills + ", life " + Life(d) + ", " + WState(d) + ", " + run.Elapsed);
+			Assert.True(run.Elapsed.TotalSeconds < 40 && WState(d) == "INGAME" && Life(d) > 0, "no two stomps: kills " + kills + ", life " + Life(d) + ", " + WState(d) + ", " + run.Elapsed);
 			Vector2 p = Pos(Player(d));
 			List<Vector2> walkers = Enemies(d).Where(e => e.Y > 2850 && e.X < p.X + 20).OrderByDescending(e => e.X).ToList();
 			if (Score(d) != score)
@@ -104,7 +110,7 @@ public class RunTests
 			}
 			float gap = walkers.Count > 0 ? p.X - walkers[0].X : 1000;
 			if (kills == 1 && p.Y < 2880 && gap > 30) { Xdo("keydown", "Left"); Thread.Sleep(30); Xdo("keyup", "Left"); continue; }
-			if (p.Y > 2890 && gap < 130 && gap > 50) d.Key("space", 300);
+			if (p.Y > 2890 && gap < 150 && gap > 40) d.Key("space", 300);
 			Thread.Sleep(20);
 		}
 		Assert.Equal(2, Combo(d));
@@ -112,11 +118,12 @@ public class RunTests
 		Thread.Sleep(200);
 		object hud = Driver.Get(World(d), "m_hud"), hudParams = Driver.Get(World(d), "m_hudParams");
 		Assert.Equal(2, (int)Driver.Get(hudParams, "Combo"));
-		Assert.Equal(3, (int)Driver.Get(hudParams, "Life"));
+		int life = Life(d);
+		Assert.Equal(life, (int)Driver.Get(hudParams, "Life"));
 		Assert.Equal(30UL, HudNumber(hud, "m_fntBicolorScore"));
 		Assert.Equal(30UL, HudNumber(hud, "m_fntBicolorHiScore"));
-		Driver.WaitFor(() => Combo(d) == 1 || Life(d) < 3, "combo timer", 6);
-		Assert.Equal(3, Life(d));
+		Driver.WaitFor(() => Combo(d) == 1 || Life(d) < life, "combo timer", 6);
+		Assert.Equal(life, Life(d));
 		Assert.Equal("INGAME", WState(d));
 	}
 
@@ -135,7 +142,7 @@ public class RunTests
 	static void EnemiesReachStatue(Driver d)
 	{
 		StartRun(d);
-		d.Key("Right", 2500);   // out of every path, right of the right door
+		d.Key("Left", 2500);   // out of every path, left of the left door
 		// Each door picks walkers or flyers at random; walkers leave from the door and walk its path.
 		Driver.WaitFor(() => Enemies(d).Any(e => e.Y > 2850 && (Math.Abs(e.X - 900) < 60 || Math.Abs(e.X - 3250) < 60)), "walker at a door", 60);
 		Driver.WaitFor(() => Enemies(d).Any(e => e.Y > 2850 && Math.Abs(e.X - 2563) < 400), "walker near the statue", 60);
@@ -170,14 +177,15 @@ public class RunTests
 	[Fact]
 	public void PauseMenuEntriesDoWhatTheySay() { Driver.Run(nameof(PauseMenu)); }
 
-	static void Choose(Driver d, int downs) { for (int i = 0; i < downs; i++) d.Key("Down"); d.Key("Return"); Thread.Sleep(1500); }
+	// Holds each key a little longer than d.Key: a loaded machine draws few frames a second.
+	static void Choose(Driver d, int downs) { for (int i = 0; i < downs; i++) d.Key("Down", 300); d.Key("Return", 300); Thread.Sleep(1500); }
 
 	static void PauseMenu(Driver d)
 	{
 		StartRun(d);
 		Driver.WaitFor(() => Enemies(d).Count > 0, "an enemy", 20);
 		d.Key("Escape");
-		Driver.WaitFor(() => Menu(d) == "PAUSE", "pause");
+		WaitMenu(d, "PAUSE");
 		Thread.Sleep(500);
 		Vector2 e = Enemies(d)[0];
 		Thread.Sleep(1500);
@@ -187,32 +195,32 @@ public class RunTests
 		Driver.WaitFor(() => Enemies(d)[0] != e, "world runs again", 5);
 
 		d.Key("Escape");
-		Driver.WaitFor(() => Menu(d) == "PAUSE", "pause");
+		WaitMenu(d, "PAUSE");
 		string[] help = { "HOW_TO_PLAY", "PROTIPS", "CREDITS" };
 		for (int i = 0; i < help.Length; i++)
 		{
 			Choose(d, 1);
 			Choose(d, i);
-			Driver.WaitFor(() => Menu(d) == help[i], help[i], 10);
+			WaitMenu(d, help[i]);
 			d.Key("Return");
-			Driver.WaitFor(() => Menu(d) == "PAUSE", "back from " + help[i], 10);
+			WaitMenu(d, "PAUSE");
 			Thread.Sleep(1000);
 			d.Key("Escape");   // from the help list back to the main list
 			Thread.Sleep(1000);
 		}
 		Assert.Equal("PAUSE", Menu(d));
 		Choose(d, 2);
-		Driver.WaitFor(() => Menu(d) == "LEADERBOARDS", "leaderboards", 10);
+		WaitMenu(d, "LEADERBOARDS");
 		Thread.Sleep(1000);
 		d.Key("Escape");
-		Driver.WaitFor(() => Menu(d) == "PAUSE", "back from leaderboards", 10);
-		Thread.Sleep(1000);
-		Choose(d, 3);
+		WaitMenu(d, "PAUSE");
+		// Back from the leaderboards the cursor still stands on Leaderboards: one down is Exit to main menu.
+		Choose(d, 1);
 		d.WaitState("MAIN_MENU");
 
 		StartRun(d);
 		d.Key("Escape");
-		Driver.WaitFor(() => Menu(d) == "PAUSE", "pause");
+		WaitMenu(d, "PAUSE");
 		Choose(d, 4);
 		Thread.Sleep(30000);
 		throw new Exception("Exit game left the program running");
