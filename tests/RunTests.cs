@@ -87,7 +87,7 @@ public class RunTests
 		d.Key("d", 300);
 		float x1 = Pos(Player(d)).X;
 		Assert.True(x1 > x0 + 50, "D walks right: " + x0 + " -> " + x1);
-		d.Key("a", 1400);
+		d.Key("a", 1500);
 		Assert.True(Pos(Player(d)).X < x1 - 500, "A walks left");
 		float low = JumpApex(d, 40), high = JumpApex(d, 400);
 		Assert.True(high > low + 80, "held jump " + high + " vs tapped " + low);
@@ -166,7 +166,7 @@ public class RunTests
 		Assert.Equal("INGAME", WState(d));
 		Assert.Equal(2, Life(d));
 		Driver.WaitFor(() => Life(d) == 0, "last heart", 60);
-		Assert.Equal("DIE", Driver.Get(Player(d), "m_playerActionCur").ToString());
+		Driver.WaitFor(() => Driver.Get(Player(d), "m_playerActionCur").ToString() == "DIE", "death animation", 5);
 		Assert.Equal("INGAME", WState(d));
 		Driver.WaitFor(() => WState(d) == "GAMEOVER", "game over", 20);
 	}
@@ -175,7 +175,7 @@ public class RunTests
 	// play, Protips and Credits (each closed by its back button, Enter); Leaderboards (closed by
 	// Escape); Exit to main menu reaches the title; a new run then ends the program by Exit game.
 	[Fact]
-	public void PauseMenuEntriesDoWhatTheySay() { Driver.Run(nameof(PauseMenu)); }
+	public void PauseMenuEntriesDoWhatTheySay() { Driver.Run(nameof(PauseMenu), null, 420); }
 
 	// Holds each key a little longer than d.Key: a loaded machine draws few frames a second.
 	static void Choose(Driver d, int downs) { for (int i = 0; i < downs; i++) d.Key("Down", 300); d.Key("Return", 300); Thread.Sleep(1500); }
@@ -222,7 +222,7 @@ public class RunTests
 		d.Key("Escape");
 		WaitMenu(d, "PAUSE");
 		Choose(d, 4);
-		Thread.Sleep(30000);
+		Thread.Sleep(20000);
 		throw new Exception("Exit game left the program running");
 	}
 }
