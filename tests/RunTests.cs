@@ -105,7 +105,7 @@ public class RunTests
 		Stopwatch run = Stopwatch.StartNew();
 		while (kills < 2)
 		{
-			Assert.True(run.Elapsed.TotalSeconds < 40 && WState(d) == "INGAME" && Life(d) > 0, "no two stomps: kills " + kills + ", life " + Life(d) + ", " + WState(d) + ", " + run.Elapsed);
+			Assert.True(run.Elapsed.TotalSeconds < 40 && WState(d) == "INGAME" && Life(d) > 0, "no two stomps: kills " + kills + ", life " + Life(d) + ", " + WState(d) + ", " + run.Elapsed + ", player " + Pos(Player(d)) + ", enemies " + string.Join(" ", Enemies(d)));
 			Vector2 p = Pos(Player(d));
 			List<Vector2> walkers = Enemies(d).Where(e => e.Y > 2850 && e.X < p.X + 20).OrderByDescending(e => e.X).ToList();
 			if (Score(d) != score)
