@@ -59,6 +59,9 @@ namespace DradaRa.GAME.Progression
         public Upgrade(UpgradeData _data)
         {
             m_skillPointsCost = _data.Price;
+            // The tree builds every upgrade again at each entry into the game, before the save is
+            // applied, so the shared multiplier starts from 1 each time.
+            m_percentUpgrade = 1.0f;
             m_upgradeType = _data.Type;
 
             m_description = _data.DescriptionText;

@@ -1444,7 +1444,7 @@ namespace DradaRa.GAME.WORLD
                     {
                         m_newWorldState = WORLD_STATE.END_SCORE;
                     }
-                    else if (GameMain.MissionManager.CurrentMissionSet.IsComplete())
+                    else if (GameMain.MissionManager.CurrentMissionSet != null && GameMain.MissionManager.CurrentMissionSet.IsComplete())
                     {
                        
                         m_newWorldState = WORLD_STATE.PROGRESSION;
@@ -1473,7 +1473,7 @@ namespace DradaRa.GAME.WORLD
                 {
                     m_newWorldState = WORLD_STATE.END_SCORE;
                 }
-                else if (GameMain.ProgressionTree.NbSkillPoints > 0 || GameMain.MissionManager.CurrentMissionSet.IsComplete())
+                else if (GameMain.ProgressionTree.NbSkillPoints > 0 || (GameMain.MissionManager.CurrentMissionSet != null && GameMain.MissionManager.CurrentMissionSet.IsComplete()))
                 {
                     SFMAGame.AudioBank.PlaySong("MUSIC_PROG_TREE");
                     m_newWorldState = WORLD_STATE.PROGRESSION;
