@@ -909,7 +909,7 @@ namespace DradaRa.GAME.Progression
 				case GAME_COMPLETION_STATE.SAVING :
 					if (SFMAGame.SaveDevice.IsReady && !SFMAGame.SaveDevice.IsBusy)
 					{
-						return GAME_RETOUR.MAIN_MENU;
+						return GAME_RETOUR.EXIT;
 					}
 					break;
 			}
