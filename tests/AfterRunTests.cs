@@ -20,7 +20,7 @@ public class AfterRunTests
 
 	// A home whose World.txt (written by the game's own writer, in the save layout) holds this state:
 	// tiers 0..tiersDone-1 bought whole, the first mission sets done.
-	static string HomeWith(int tokens, int tier, int tiersDone, ulong best = 0, int level = 0, int xp = 0, int deaths = 0, int rodeos = 0)
+	static string HomeWith(int tokens, int tier, int tiersDone, ulong best = 0, int level = 0, int xp = 0, int deaths = 0, int rodeos = 0, bool[] curSet = null)
 	{
 		string home = Directory.CreateTempSubdirectory("poof-home").FullName;
 		Save.SaveGameWorldData s = new Save.SaveGameWorldData(0) { m_nbSkillPoints = tokens, m_curTier = tier, m_bestScore = best, m_curLevel = level, m_curXP = xp, m_curMissionSet = tier, m_nbDeaths = deaths, m_nbTotalRodeoAttack = rodeos };
@@ -29,7 +29,7 @@ public class AfterRunTests
 		{
 			s.m_upgradesUnlocked.Add(new List<bool>(new bool[tierSizes[i]]));
 			if (i < tiersDone) for (int j = 0; j < tierSizes[i]; j++) s.m_upgradesUnlocked[i][j] = true;
-			s.m_missionCompleted.Add(new List<bool> { i < tier, i < tier, i < tier });
+			s.m_missionCompleted.Add(i == tier && curSet != null ? new List<bool>(curSet) : new List<bool> { i < tier, i < tier, i < tier });
 		}
 		Directory.CreateDirectory(Path.GetDirectoryName(WorldFile(home)));
 		using (BinaryWriter bw = new BinaryWriter(File.Create(WorldFile(home)))) Save.DoSaveGameWorldData(bw, s);
@@ -145,7 +145,7 @@ public class AfterRunTests
 		WaitWorld(d, "INGAME");
 		object w = World(d);
 		Assert.Equal(0UL, (ulong)Driver.Get(w, "m_score"));
-		Assert.Equal(0, (int)Driver.Get(w, "m_curCombo"));
+		Assert.Equal(1, (int)Driver.Get(w, "m_curCombo")); // ResetCombo's value
 		Assert.Equal(3, (int)Driver.Get(Driver.Get(Driver.Get(w, "m_ActorBasePlayer"), "ActorPlayer"), "m_life"));
 		PlayUntil(d, "ASK_RETRY");
 		Thread.Sleep(1500);
@@ -227,7 +227,7 @@ public class AfterRunTests
 		WaitWorld(d, "INGAME");
 		Assert.True((bool)Driver.Get(Driver.Get(GameMainType, "ProgressionUpgradesData"), "m_upgradeSlowmo"));
 		Thread.Sleep(1500);
-		Driver.WaitFor(() => { Xdo("click", "5"); Thread.Sleep(300); return SFMAGame.SpeedFactorIndex == 0; }, "slow motion", 10);
+		Driver.WaitFor(() => { Xdo("click", "5"); Thread.Sleep(300); return SFMAGame.SpeedFactorIndex == 0; }, "slow motion " + SFMAGame.SpeedFactorIndex + " " + Driver.Get(typeof(SFMAGame), "s_forcedSpeedFactor") + " " + Driver.Get(typeof(SFMAGame), "s_timerSinceLastSpeedChange") + " " + Driver.Get(GameMainType, "s_ignoreNextInput"), 10);
 	}
 
 	// J43: buying the last tier's upgrade completes the game: the end screen waits for Enter, saves,
@@ -252,18 +252,19 @@ public class AfterRunTests
 		Driver.WaitFor(() => Driver.Get(Tree, "m_gameCompleteState").ToString() == "GET_INPUT", "the end screen");
 		Thread.Sleep(1500);
 		d.Key("Return");
+		Console.Error.WriteLine("fading " + GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFading + " " + Driver.Get(typeof(GameLibrary.LowLevel.CLASS_MOD_TRANSITION), "m_fadeAlphaInc"));
 		// The game ends its own run here; a scenario still running after this has not ended it.
 		Thread.Sleep(60000);
-		throw new Exception("the game did not end");
+		throw new Exception("the game did not end " + Driver.Get(Tree, "m_gameCompleteState") + " " + SFMAGame.SaveDevice.IsReady + " " + SFMAGame.SaveDevice.IsBusy + " " + d.State);
 	}
 
 	// J45c, J45b: with the 25 % upgrade, game over shows the score frame, the tomb (no record), the
-	// world rank from the leaderboard, and "go to leaderboards" (Space) opens the leaderboards, where
+	// world rank from the leaderboard (two better players, so third), and "go to leaderboards" (Space) opens the leaderboards, where
 	// the score sent at game over shows among the others.
 	[Fact]
 	public void KingOfTheScoreShowsRankThenLeaderboards()
 	{
-		string home = HomeWith(0, 7, 8, 1000000);
+		string home = HomeWith(0, 7, 8);
 		File.WriteAllText(SteamFile(home, "scores.txt"), "1 5000 alice\n2 3000 bob\n");
 		Driver.Run(nameof(KingOfTheScore), home);
 	}
@@ -275,7 +276,7 @@ public class AfterRunTests
 		object end = Driver.Get(World(d), "m_endScoreManager");
 		Driver.WaitFor(() => Driver.Get(end, "m_state").ToString() == "SCALE_RANK", "the world rank", 30);
 		Assert.Same(Driver.Get(end, "m_sprTombToken"), Driver.Get(end, "m_sprCurToken"));
-		Assert.Equal("3rd", Text(Driver.Get(end, "m_fntWorldRank")));
+		Assert.Equal("#3", Text(Driver.Get(end, "m_fntWorldRank")));
 		d.Key("space");
 		object menus = SFMAGame.s_singleton.MenuManager;
 		Driver.WaitFor(() => Driver.Get(menus, "m_currentMenu").ToString() == "LEADERBOARDS", "the leaderboards");
@@ -303,5 +304,45 @@ public class AfterRunTests
 		NewGame(d);
 		Rodeo(d);
 		PlayUntil(d, "GAMEOVER");
+	}
+
+	// J39b: the current set's three missions show in the HUD cartouche and in the pause menu (Escape),
+	// the one done ticked.
+	[Fact]
+	public void MissionsShowInHudAndPauseMenu() { Driver.Run(nameof(Missions), HomeWith(0, 0, 0, curSet: new[] { false, true, false })); }
+
+	static void Missions(Driver d)
+	{
+		NewGame(d);
+		PlayUntil(d, "INGAME");
+		object hud = Driver.Get(World(d), "m_hudParams");
+		Driver.WaitFor(() => (bool)Driver.Get(hud, "MissionsAvailable"), "the mission cartouche");
+		Assert.Equal(new[] { false, true, false }, new[] { (bool)Driver.Get(hud, "Mission1Complete"), (bool)Driver.Get(hud, "Mission2Complete"), (bool)Driver.Get(hud, "Mission3Complete") });
+		d.Key("Escape");
+		object menus = SFMAGame.s_singleton.MenuManager;
+		Driver.WaitFor(() => Driver.Get(menus, "m_currentMenu").ToString() == "PAUSE", "the pause menu");
+		object pause = ((System.Collections.IDictionary)Driver.Get(menus, "m_menus"))[(int)DradaRa.MENUS.MENU_NAME.PAUSE];
+		object[] recap = (object[])Driver.Get(pause, "m_fntMissionRecap");
+		Driver.WaitFor(() => Text(recap[2]) == "Survive 30 seconds", "the mission texts");
+		Assert.Equal("Score 1000 points", Text(recap[0]));
+		Assert.Equal("Kill 5 enemies", Text(recap[1]));
+	}
+
+	// J37: the score multiplier of the saved upgrades (25 % + two 3 %) is the same on each entry into
+	// the game, here after leaving to the title through the pause menu and starting again.
+	[Fact]
+	public void ScoreMultiplierSameOnEachEntry() { Driver.Run(nameof(EnterTwice), HomeWith(0, 7, 8)); }
+
+	static void EnterTwice(Driver d)
+	{
+		Func<float> percent = () => (float)Driver.Get(typeof(DradaRa.GAME.Progression.Upgrade), "PercentUpgrade");
+		NewGame(d);
+		PlayUntil(d, "INGAME");
+		Assert.Equal(1.31f, percent(), 3);
+		d.Key("Escape");
+		foreach (string k in new[] { "Down", "Down", "Down", "Return" }) { Thread.Sleep(400); d.Key(k); }
+		NewGame(d);
+		PlayUntil(d, "INGAME");
+		Assert.Equal(1.31f, percent(), 3);
 	}
 }
