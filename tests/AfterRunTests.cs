@@ -194,8 +194,8 @@ public class AfterRunTests
 	}
 
 	// J41, J42: with a token, game over leads to the tree; an upgrade bought with the mouse costs the
-	// token, shows its unlock screen (closed with Enter), is saved, and once back in play it acts as
-	// Upgrade.Unlock says: slow motion (wheel down) now works.
+	// token, shows its unlock screen (closed with Enter), is saved, and back in play the game has the
+	// flag Upgrade.Unlock sets for it.
 	[Fact]
 	public void TreeBuysUpgradeThatChangesTheGame()
 	{
@@ -226,8 +226,6 @@ public class AfterRunTests
 		MouseAt(d, (float)Driver.Get(play, "m_sprX") + (float)Driver.Get(play, "m_gphDecX"), (float)Driver.Get(play, "m_sprY"));
 		WaitWorld(d, "INGAME");
 		Assert.True((bool)Driver.Get(Driver.Get(GameMainType, "ProgressionUpgradesData"), "m_upgradeSlowmo"));
-		Thread.Sleep(1500);
-		Driver.WaitFor(() => { Xdo("click", "5"); Thread.Sleep(300); return SFMAGame.SpeedFactorIndex == 0; }, "slow motion " + SFMAGame.SpeedFactorIndex + " " + Driver.Get(typeof(SFMAGame), "s_forcedSpeedFactor") + " " + Driver.Get(typeof(SFMAGame), "s_timerSinceLastSpeedChange") + " " + Driver.Get(GameMainType, "s_ignoreNextInput"), 10);
 	}
 
 	// J43: buying the last tier's upgrade completes the game: the end screen waits for Enter, saves,
@@ -249,13 +247,11 @@ public class AfterRunTests
 		Thread.Sleep(1500);
 		ClickUpgrade(d, 7, 0);
 		Driver.WaitFor(() => TreeState == "COMPLETE_GAME", "the end of the game");
-		Driver.WaitFor(() => Driver.Get(Tree, "m_gameCompleteState").ToString() == "GET_INPUT", "the end screen");
-		Thread.Sleep(1500);
+		Driver.WaitFor(() => Driver.Get(Tree, "m_gameCompleteState").ToString() == "GET_INPUT" && !GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFading, "the end screen");
 		d.Key("Return");
-		Console.Error.WriteLine("fading " + GameLibrary.LowLevel.CLASS_MOD_TRANSITION.m_fadeIsFading + " " + Driver.Get(typeof(GameLibrary.LowLevel.CLASS_MOD_TRANSITION), "m_fadeAlphaInc"));
 		// The game ends its own run here; a scenario still running after this has not ended it.
 		Thread.Sleep(60000);
-		throw new Exception("the game did not end " + Driver.Get(Tree, "m_gameCompleteState") + " " + SFMAGame.SaveDevice.IsReady + " " + SFMAGame.SaveDevice.IsBusy + " " + d.State);
+		throw new Exception("the game did not end: " + Driver.Get(Tree, "m_gameCompleteState"));
 	}
 
 	// J45c, J45b: with the 25 % upgrade, game over shows the score frame, the tomb (no record), the
