@@ -302,7 +302,6 @@ namespace DradaRa
 			ARKGUIPopup.DefaultPopup = m_popupTrg;
 			
 			InitSpritesPC();
-			CLASS_GAMEPAD.InitControlsPC();
 			
 			CLASS_PARTICULE.Ark_PartInit(2000);
 			s_updateParticules = true;
@@ -1577,6 +1576,9 @@ namespace DradaRa
 				// Set so the input code can ignore the mouse jump caused by the window resize.
 				CLASS_GAMEPAD.m_skipMouseChangePC = true;				
 				m_graphics.SynchronizeWithVerticalRetrace = true;
+				// MonoGame sizes only a window that is not fullscreen (fullscreen is a request to the
+				// window manager, unanswered without one), so the window is sized first.
+				Window.EndScreenDeviceChange(Window.ScreenDeviceName, m_newScreenWidth, m_newScreenHeight);
 				Window.BeginScreenDeviceChange(m_newFullscreen);
 				Window.EndScreenDeviceChange(Window.ScreenDeviceName, m_newScreenWidth, m_newScreenHeight);
 				m_graphics.ApplyChanges();
@@ -1800,6 +1802,8 @@ namespace DradaRa
 						{
 							try { CLASS_GAMEPAD.EnableGlobalPadVibra(settingsGroup.Settings["VIBRA"].GetValueAsBool ()); } catch (Exception) { }
 							try { ARKControlActions.m_regionalKeyboard = settingsGroup.Settings["KEYBOARD"].GetValueAsInt(); } catch (Exception) { }
+							// The default bindings depend on KEYBOARD: made again before [CONTROLS] is read.
+							CLASS_GAMEPAD.m_allControlsPC.ResetDefault();
 							try { CLASS_GAMEPAD.m_mouseSensitity = settingsGroup.Settings["MOUSE_SENSITIVITY"].GetValueAsInt(); } catch (Exception) { }
 						}
 					} catch (Exception) { }
