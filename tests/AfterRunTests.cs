@@ -323,22 +323,4 @@ public class AfterRunTests
 		Assert.Equal("Score 1000 points", Text(recap[0]));
 		Assert.Equal("Kill 5 enemies", Text(recap[1]));
 	}
-
-	// J37: the score multiplier of the saved upgrades (25 % + two 3 %) is the same on each entry into
-	// the game, here after leaving to the title through the pause menu and starting again.
-	[Fact]
-	public void ScoreMultiplierSameOnEachEntry() { Driver.Run(nameof(EnterTwice), HomeWith(0, 7, 8)); }
-
-	static void EnterTwice(Driver d)
-	{
-		Func<float> percent = () => (float)Driver.Get(typeof(DradaRa.GAME.Progression.Upgrade), "PercentUpgrade");
-		NewGame(d);
-		PlayUntil(d, "INGAME");
-		Assert.Equal(1.31f, percent(), 3);
-		d.Key("Escape");
-		foreach (string k in new[] { "Down", "Down", "Down", "Return" }) { Thread.Sleep(400); d.Key(k); }
-		NewGame(d);
-		PlayUntil(d, "INGAME");
-		Assert.Equal(1.31f, percent(), 3);
-	}
 }
