@@ -103,7 +103,7 @@ public class AfterRunTests
 		MouseAt(d, r.Center.X, r.Center.Y);
 	}
 
-	static string Text(object fnt) { return Driver.Get(fnt, "m_fntText").ToString(); }
+	static string Text(object fnt) { return (Driver.Get(fnt, "m_fntText") ?? "").ToString(); }
 	static Type GameMainType { get { return typeof(SFMAGame).Assembly.GetType("DradaRa.GAME.GameMain"); } }
 	static object Tree { get { return Driver.Get(Driver.Get(GameMainType, "ProgressionTree"), "m_hud"); } }
 	static string TreeState { get { return Driver.Get(Tree, "m_state").ToString(); } }
@@ -262,7 +262,7 @@ public class AfterRunTests
 	{
 		string home = HomeWith(0, 7, 8);
 		File.WriteAllText(SteamFile(home, "scores.txt"), "1 5000 alice\n2 3000 bob\n");
-		Driver.Run(nameof(KingOfTheScore), home);
+		Driver.Run(nameof(KingOfTheScore), home, 300);
 	}
 
 	static void KingOfTheScore(Driver d)
