@@ -254,7 +254,7 @@ public class AfterRunTests
 		throw new Exception("the game did not end: " + Driver.Get(Tree, "m_gameCompleteState"));
 	}
 
-	// J45c, J45b: with the 25 % upgrade, game over shows the score frame, the tomb (no record), the
+	// J45c, J45b: with the 25 % upgrade, game over shows the score frame, the tomb or the new record (saved best 0), the
 	// world rank from the leaderboard (two better players, so third), and "go to leaderboards" (Space) opens the leaderboards, where
 	// the score sent at game over shows among the others.
 	[Fact]
@@ -271,7 +271,8 @@ public class AfterRunTests
 		PlayUntil(d, "END_SCORE");
 		object end = Driver.Get(World(d), "m_endScoreManager");
 		Driver.WaitFor(() => Driver.Get(end, "m_state").ToString() == "SCALE_RANK", "the world rank", 30);
-		Assert.Same(Driver.Get(end, "m_sprTombToken"), Driver.Get(end, "m_sprCurToken"));
+		ulong score = (ulong)Driver.Get(World(d), "m_score");
+		Assert.Same(Driver.Get(end, score > 0 ? "m_sprNewRecordToken" : "m_sprTombToken"), Driver.Get(end, "m_sprCurToken")); // saved best is 0
 		Assert.Equal("#3", Text(Driver.Get(end, "m_fntWorldRank")));
 		d.Key("space");
 		object menus = SFMAGame.s_singleton.MenuManager;
@@ -279,7 +280,7 @@ public class AfterRunTests
 		object board = ((System.Collections.IDictionary)Driver.Get(menus, "m_menus"))[(int)DradaRa.MENUS.MENU_NAME.LEADERBOARDS];
 		object[] tags = (object[])Driver.Get(board, "m_fntGamertag");
 		Driver.WaitFor(() => Text(tags[0]) == "alice" && Text(tags[1]) == "bob" && Text(tags[2]) != "", "the rows", 30);
-		Assert.Equal("0", Text(((object[])Driver.Get(board, "m_fntScore"))[2]).Trim());
+		Assert.Equal(score.ToString(), Text(((object[])Driver.Get(board, "m_fntScore"))[2]).Trim());
 	}
 
 	// J45a: past their thresholds, achievements reach the Steam stand-in: "games on" at a new game,
