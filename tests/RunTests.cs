@@ -62,13 +62,7 @@ public class RunTests
 	// jump is held, stomp two walkers in a row: the first scores and arms the combo, the second
 	// grows it; the HUD shows score, high score, combo and hearts; the combo runs out on its timer.
 	[Fact]
-	public void PlayerWalksJumpsStompsAndCombos()
-	{
-		// The left door picks walkers or flyers at random; when flyers come first the statue can
-		// fall before two walkers arrive. One more run then.
-		try { Driver.Run(nameof(WalkJumpStompCombo)); }
-		catch (Xunit.Sdk.XunitException) { Driver.Run(nameof(WalkJumpStompCombo)); }
-	}
+	public void PlayerWalksJumpsStompsAndCombos() { Driver.Run(nameof(WalkJumpStompCombo)); }
 
 	static float JumpApex(Driver d, int holdMs)
 	{
