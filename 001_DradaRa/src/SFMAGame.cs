@@ -405,27 +405,27 @@ namespace DradaRa
         private void LoadXboxPicto()
         {
             CLASS_FNT.Ark_FntClearSymbols();
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_A", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_A);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_B", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_B);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_BK", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_BACK);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_LB", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_LB);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_LS", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_LS);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_LT", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_LT);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_PAD", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_PAD);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RB", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_RB);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_RS);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RT", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_RT);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_ST", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_START);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_A", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_A);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_B", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_B);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_BK", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_BK);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_LB", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_LB);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_LS", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_LS);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_LT", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_LT);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_PAD", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_PAD);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RB", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_RB);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_RS);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RT", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_RT);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_ST", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_ST);
 
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_X", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_X);
-            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_Y", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_Y);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_X", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_X);
+            CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_Y", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_Y);
 			
-			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS1", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.RS_1);
-			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS2", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.RS_2);
-			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS3", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.RS_3);
-			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS4", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.RS_4);
+			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS1", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_RS1);
+			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS2", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_RS2);
+			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS3", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_RS3);
+			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_RS4", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_RS4);
 			
-			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_360", s_contentGlobal, m_spriteBatch), (byte)CLASS_FNT.SYMBOL_IDS.BUTTON_360);
+			CLASS_FNT.Ark_FntSetSymbol(new CLASS_SPR("FONTS/PICTO/picto_360", s_contentGlobal, m_spriteBatch), (byte)FNT_SYMBOLE.BUTTON_360);
         }
 
 		/// <summary>

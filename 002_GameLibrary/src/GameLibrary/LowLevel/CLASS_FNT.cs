@@ -16,32 +16,6 @@ namespace GameLibrary.LowLevel
         const int MAX_PICTOSPR  = 25;
         const int SIZE_MAX_STRING_BUILDER = 128;
 
-        /// <summary>
-        /// Slots of m_fntSprSymbol, the button pictures drawn for the [..] tags of a text: the
-        /// numbers are the tag indices the parser uses ([RT]=0 ... [Y]=12, [RS1]..[RS4]=13..16).
-        /// </summary>
-        public enum SYMBOL_IDS : byte
-        {
-            BUTTON_RT = 0,
-            BUTTON_LT,
-            BUTTON_RS,
-            BUTTON_LS,
-            BUTTON_BACK,
-            BUTTON_START,
-            BUTTON_LB,
-            BUTTON_RB,
-            BUTTON_PAD,
-            BUTTON_A,
-            BUTTON_B,
-            BUTTON_X,
-            BUTTON_Y,
-            RS_1,
-            RS_2,
-            RS_3,
-            RS_4,
-            BUTTON_360
-        }
-
         public static Matrix m_fntCamera       = Matrix.Identity;
         /// <summary>
         /// Rotates 180 degrees and shifts by (480, 800), so a point (x, y) maps to (480 - x, 800 -
