@@ -20,7 +20,7 @@ public class AfterRunTests
 
 	// A home whose World.txt (written by the game's own writer, in the save layout) holds this state:
 	// tiers 0..tiersDone-1 bought whole, the first mission sets done.
-	static string HomeWith(int tokens, int tier, int tiersDone, ulong best = 0, int level = 0, int xp = 0, int deaths = 0, int rodeos = 0, bool[] curSet = null)
+	internal static string HomeWith(int tokens, int tier, int tiersDone, ulong best = 0, int level = 0, int xp = 0, int deaths = 0, int rodeos = 0, bool[] curSet = null)
 	{
 		string home = Directory.CreateTempSubdirectory("poof-home").FullName;
 		Save.SaveGameWorldData s = new Save.SaveGameWorldData(0) { m_nbSkillPoints = tokens, m_curTier = tier, m_bestScore = best, m_curLevel = level, m_curXP = xp, m_curMissionSet = tier, m_nbDeaths = deaths, m_nbTotalRodeoAttack = rodeos };
@@ -226,6 +226,9 @@ public class AfterRunTests
 		MouseAt(d, (float)Driver.Get(play, "m_sprX") + (float)Driver.Get(play, "m_gphDecX"), (float)Driver.Get(play, "m_sprY"));
 		WaitWorld(d, "INGAME");
 		Assert.True((bool)Driver.Get(Driver.Get(GameMainType, "ProgressionUpgradesData"), "m_upgradeSlowmo"));
+		Thread.Sleep(1500);
+		d.Click(640, 400, 5);	// wheel down: slow motion
+		Driver.WaitFor(() => SFMAGame.SpeedFactorIndex == 0, "slow motion", 5);
 	}
 
 	// J43: buying the last tier's upgrade completes the game: the end screen waits for Enter, saves,
@@ -257,8 +260,7 @@ public class AfterRunTests
 	// J45c, J45b: with the 25 % upgrade, game over shows the score frame, the tomb or the new record (saved best 0), the
 	// world rank from the leaderboard (two better players, so third), and "go to leaderboards" (Space) opens the leaderboards, where
 	// the score sent at game over shows among the others.
-	// Skipped: not yet seen to pass; on a busy machine the run does not reach the rank in time.
-	[Fact(Skip = "not yet seen to pass within its time")]
+	[Fact]
 	public void KingOfTheScoreShowsRankThenLeaderboards()
 	{
 		string home = HomeWith(0, 7, 8);
@@ -281,7 +283,50 @@ public class AfterRunTests
 		object board = ((System.Collections.IDictionary)Driver.Get(menus, "m_menus"))[(int)DradaRa.MENUS.MENU_NAME.LEADERBOARDS];
 		object[] tags = (object[])Driver.Get(board, "m_fntGamertag");
 		Driver.WaitFor(() => Text(tags[0]) == "alice" && Text(tags[1]) == "bob" && Text(tags[2]) != "", "the rows", 30);
-		Assert.Equal(score.ToString(), Text(((object[])Driver.Get(board, "m_fntScore"))[2]).Trim());
+		Assert.Equal(score, ulong.Parse(Text(((object[])Driver.Get(board, "m_fntScore"))[2])));
+	}
+
+	// J39b: the set's last mission done in a run (survive 30 seconds) completes the set: the box
+	// offers to skip to the upgrades (Start), the run ends with a token, saved, and the tree opens.
+	[Fact]
+	public void CompleteMissionSetGivesToken()
+	{
+		string home = HomeWith(0, 0, 0, curSet: new[] { true, true, false });
+		Driver.Run(nameof(CompleteSet), home, 300);
+		using (BinaryReader br = new BinaryReader(File.OpenRead(WorldFile(home))))
+			Assert.Equal(1, Save.LoadSaveGameWorldData(br, new Save.SaveGameWorldData(0)).m_nbSkillPoints);
+	}
+
+	static void CompleteSet(Driver d)
+	{
+		NewGame(d);
+		PlayUntil(d, "INGAME");
+		ItemsTests.HoldZone(d);
+		object missions = Driver.Get(GameMainType, "MissionManager");
+		Driver.WaitFor(() => { ItemsTests.Stomp(d); return ((DradaRa.GAME.Progression.MissionSet)Driver.Get(missions, "CurrentMissionSet")).IsComplete(); }, "the set done", 30);
+		WaitWorld(d, "MISSIONS_COMPLETE");
+		Driver.WaitFor(() => { d.Key("Return"); return WorldState(d) != "MISSIONS_COMPLETE"; }, "skip to upgrades");	// Start (Enter); the box's first second takes no input
+		PlayUntil(d, "PROGRESSION");
+		Assert.Equal(1, SFMAGame.WorldSave.m_nbSkillPoints);
+	}
+
+	// J42: the score upgrades bought (25 % and twice 3 %) give the same multiplier at each entry
+	// into the game.
+	[Fact]
+	public void ScoreMultiplierSameOnReentry() { Driver.Run(nameof(Reentry), ItemsTests.Home("UPGRADE_25_PERCENT", "UPGRADE_3_PERCENT")); }
+
+	static void Reentry(Driver d)
+	{
+		ItemsTests.Play(d);
+		Assert.Equal(1.31f, DradaRa.GAME.Progression.Upgrade.PercentUpgrade, 3);
+		d.Key("Escape");
+		object menus = SFMAGame.s_singleton.MenuManager;
+		Driver.WaitFor(() => Driver.Get(menus, "m_currentMenu").ToString() == "PAUSE", "the pause menu");
+		Thread.Sleep(1500);
+		for (int i = 0; i < 3; i++) d.Key("Down", 300);
+		d.Key("Return", 300);
+		ItemsTests.Play(d);
+		Assert.Equal(1.31f, DradaRa.GAME.Progression.Upgrade.PercentUpgrade, 3);
 	}
 
 	// J45a: past their thresholds, achievements reach the Steam stand-in: "games on" at a new game,

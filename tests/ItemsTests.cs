@@ -16,7 +16,7 @@ using Xunit;
 public class ItemsTests
 {
 	// A HOME whose save owns the named upgrades (Progression.xml types), at tier 3 (no tutorial).
-	static string Home(params string[] upgrades)
+	internal static string Home(params string[] upgrades)
 	{
 		string home = Directory.CreateTempSubdirectory("poof-home").FullName;
 		Save.SaveGameWorldData data = new Save.SaveGameWorldData(0);
@@ -60,7 +60,7 @@ public class ItemsTests
 	}
 
 	// New game from the title, until play starts.
-	static void Play(Driver d)
+	internal static void Play(Driver d)
 	{
 		d.WaitState("MAIN_MENU");
 		Thread.Sleep(1000);
@@ -77,12 +77,13 @@ public class ItemsTests
 	}
 
 	// Walks (arrow keys) until the player is past x.
-	static void WalkTo(Driver d, float x, Action during = null, double seconds = 30)
+	internal static void WalkTo(Driver d, float x, Action during = null, double seconds = 30)
 	{
 		string key = X(Player(d)) > x ? "Left" : "Right";
 		typeof(Driver).GetMethod("Focus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, null);
 		Xdo("keydown", key);
 		try { Driver.WaitFor(() => { during?.Invoke(); return key == "Left" ? X(Player(d)) <= x : X(Player(d)) >= x; }, "walk to " + x, seconds); }
+		catch (TimeoutException) { throw new TimeoutException("walk to " + x + ": at " + X(Player(d)) + ", life " + Life(d) + ", " + Driver.Get(World(d), "WorldState") + ", " + Kills() + " kills"); }
 		finally { Xdo("keyup", key); }
 	}
 
@@ -203,33 +204,34 @@ public class ItemsTests
 	});}
 
 	// Jumps when an enemy comes within reach of the player on the ground, to land on it.
-	static void Stomp(Driver d)
+	internal static void Stomp(Driver d)
 	{
 		float px = X(Player(d));
 		if (Enemies(d).Cast<object>().Any(e => (bool)Driver.Get(e, "IsAlive") && ((Vector2)Driver.Get(e, "Position")).Y > 2700 && Math.Abs(X(e) - px) < 110))
 			d.Key("space", 60);
 	}
 
+	// Holds zone 0 through its first half-minute: stomps the left door's two walkers at x 1200,
+	// the right door's two right of the statue, then walks back under the pipe (x 1750), stomping
+	// the next ones on the way.
+	internal static void HoldZone(Driver d)
+	{
+		WalkTo(d, 1200);
+		Driver.WaitFor(() => { Stomp(d); return Kills() >= 2; }, "the left walkers", 25);
+		WalkTo(d, 2800);
+		Driver.WaitFor(() => { Stomp(d); return Kills() >= 4; }, "the right walkers", 25);
+		WalkTo(d, 1750, () => Stomp(d));
+	}
+
 	// J34: the pipe fills, the statue drops the egg, and touching it wipes the enemies on screen.
-	// Skipped: zone 0's enemies reach the statue before the pipe's first fill (30 s) in about half
-	// of the runs, whatever the player does here; it passed 5 of 10 runs.
-	[Fact(Skip = "zone 0 is lost before the pipe's first fill in about half of the runs")]
-	public void EggWipesEnemies() { Driver.Run(nameof(EggScenario), Home("UPGRADE_LIGHTNING_1", "UPGRADE_HEART_1", "UPGRADE_HEART_2"), 240); }
+	[Fact]
+	public void EggWipesEnemies() { Driver.Run(nameof(EggScenario), Home(), 240); }
 
 	static void EggScenario(Driver d) { Report(() =>
 	{
 		Play(d);
-		// A lightning turret takes the flyers and the walkers from the left; the player stands
-		// right of the statue and stomps the walkers from the right until the egg is out.
-		PickUp(d, 2870, "STOP_TIME");
-		WalkTo(d, 2050);
-		Use(d);
-		WalkTo(d, 2700);
-		object pipe = ((IList)Driver.Get(Zone(d), "ZonePipes"))[0];
-		Driver.WaitFor(() => { Stomp(d); return (bool)Driver.Get(pipe, "m_isReady"); }, "the pipe to fill", 60);
-		// The egg comes out of the pipe (x 1750) a second later: walk over that spot until it is caught.
-		bool left = true;
-		Driver.WaitFor(() => { WalkTo(d, left ? 1700 : 1800, () => Stomp(d)); left = !left; return (int)Driver.Get(Log(), "NbEggs") > 0; }, "the egg touched", 12);
+		HoldZone(d);
+		Driver.WaitFor(() => { Stomp(d); return (int)Driver.Get(Log(), "NbEggs") > 0; }, "the egg touched", 25);
 		Assert.DoesNotContain(Enemies(d).Cast<object>(), e => (bool)Driver.Get(e, "IsAlive"));
 	});}
 

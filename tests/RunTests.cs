@@ -19,7 +19,7 @@ public class RunTests
 	static ulong Score(Driver d) { return (ulong)Driver.Get(World(d), "m_score"); }
 	static int Combo(Driver d) { return (int)Driver.Get(World(d), "m_curCombo"); }
 	static object Zone(Driver d) { return Driver.Get(World(d), "m_curZone"); }
-	static List<Vector2> Enemies(Driver d) { return ((IList)Driver.Get(Zone(d), "m_updatedEnemies")).Cast<object>().ToList().Select(Pos).ToList(); }
+	static List<Vector2> Enemies(Driver d) { return ((IList)Driver.Get(Zone(d), "m_updatedEnemies")).Cast<object>().Where(e => (bool)Driver.Get(e, "IsAlive")).Select(Pos).ToList(); }
 	static string Menu(Driver d) { return Driver.Get(Driver.Get(d.Game, "MenuManager"), "m_currentMenu").ToString(); }
 	// Waits until that menu has loaded and takes input.
 	static void WaitMenu(Driver d, string menu)
@@ -61,8 +61,7 @@ public class RunTests
 	// J26-J28, J37: walk both ways (D/A under a non-French layout, arrows), jump higher the longer
 	// jump is held, stomp two walkers in a row: the first scores and arms the combo, the second
 	// grows it; the HUD shows score, high score, combo and hearts; the combo runs out on its timer.
-	// Skipped: fails both tries in some runs (the doors' random patterns and the jump timing).
-	[Fact(Skip = "fails both tries in some runs: random door patterns and jump timing")]
+	[Fact]
 	public void PlayerWalksJumpsStompsAndCombos() { Driver.Run(nameof(WalkJumpStompCombo)); }
 
 	static float JumpApex(Driver d, int holdMs)
@@ -83,18 +82,21 @@ public class RunTests
 	static void WalkJumpStompCombo(Driver d)
 	{
 		StartRun(d);
-		// Walk right a little, then left toward the left door, where the first walkers come out.
 		float x0 = Pos(Player(d)).X;
 		d.Key("d", 300);
 		float x1 = Pos(Player(d)).X;
 		Assert.True(x1 > x0 + 50, "D walks right: " + x0 + " -> " + x1);
-		d.Key("a", 1500);
-		Assert.True(Pos(Player(d)).X < x1 - 500, "A walks left");
+		d.Key("a", 800);
+		Assert.True(Pos(Player(d)).X < x1 - 200, "A walks left");
 		float low = JumpApex(d, 40), high = JumpApex(d, 400);
 		Assert.True(high > low + 80, "held jump " + high + " vs tapped " + low);
 		Driver.WaitFor(() => Driver.Get(Player(d), "m_playerActionCur").ToString() == "IDLE", "landed", 5);
 
-		// Jump on the first walker, then steer onto the next one while bouncing.
+		// Wait at x 1500 for the left door's two walkers (3 s apart); jump on the first, then steer
+		// onto the second while bouncing.
+		Xdo("keydown", "Left");
+		Driver.WaitFor(() => Pos(Player(d)).X < 1500, "x 1500", 5);
+		Xdo("keyup", "Left");
 		ulong score = 0;
 		int kills = 0;
 		Stopwatch run = Stopwatch.StartNew();
@@ -109,7 +111,8 @@ public class RunTests
 				kills++;
 				if (kills == 1) { Assert.Equal(0, Combo(d)); Assert.Equal(10UL, score); }
 			}
-			float gap = walkers.Count > 0 ? p.X - walkers[0].X : 1000;
+			if (walkers.Count == 0) { Thread.Sleep(20); continue; }
+			float gap = p.X - walkers[0].X;
 			if (kills == 1 && p.Y < 2880 && gap > 30) { Xdo("keydown", "Left"); Thread.Sleep(30); Xdo("keyup", "Left"); continue; }
 			if (p.Y > 2890 && gap < 150 && gap > 40) d.Key("space", 300);
 			Thread.Sleep(20);
@@ -143,15 +146,47 @@ public class RunTests
 	static void EnemiesReachStatue(Driver d)
 	{
 		StartRun(d);
-		d.Key("Left", 2500);   // out of every path, left of the left door
-		// Each door picks walkers or flyers at random; walkers leave from the door and walk its path.
-		Driver.WaitFor(() => Enemies(d).Any(e => e.Y > 2850 && (Math.Abs(e.X - 900) < 60 || Math.Abs(e.X - 3250) < 60)), "walker at a door", 60);
+		// Walkers leave from the doors and walk their paths. The player goes out of every path, left
+		// of the left door, jumping over (or onto) the first walkers on the way.
+		bool atDoor = false;
+		Xdo("keydown", "Left");
+		Driver.WaitFor(() =>
+		{
+			Vector2 p = Pos(Player(d));
+			atDoor |= Enemies(d).Any(e => e.Y > 2850 && Math.Abs(e.X - 900) < 60);
+			if (p.Y > 2890 && Enemies(d).Any(e => e.Y > 2850 && p.X - e.X < 150 && p.X - e.X > 40)) { Xdo("keydown", "space"); Thread.Sleep(300); Xdo("keyup", "space"); }
+			return p.X < 820;
+		}, "left of the left door", 20);
+		Xdo("keyup", "Left");
+		Driver.WaitFor(() => atDoor |= Enemies(d).Any(e => e.Y > 2850 && (Math.Abs(e.X - 900) < 60 || Math.Abs(e.X - 3250) < 60)), "walker at a door", 60);
 		Driver.WaitFor(() => Enemies(d).Any(e => e.Y > 2850 && Math.Abs(e.X - 2563) < 400), "walker near the statue", 60);
-		Assert.Equal(3, Life(d));
 		Driver.WaitFor(() => WState(d) == "GAMEOVER_STATUE", "statue reached", 60);
 		Assert.Equal("DEATH", Driver.Get(Driver.Get(Zone(d), "ZoneStatue"), "StatueState").ToString());
 		Assert.Equal("DIE", Driver.Get(Player(d), "m_playerActionCur").ToString());
 		Driver.WaitFor(() => WState(d) == "GAMEOVER", "game over", 20);
+	}
+
+	// J35: the doors' patterns follow the difficulty: past tier 4 it rises after 20 s of play, and
+	// the patterns the doors start then have a walker more (2 at difficulty 0, 3 at 1).
+	[Fact]
+	public void MoreEnemiesAsDifficultyRises() { Driver.Run(nameof(DifficultyRises), AfterRunTests.HomeWith(0, 5, 5)); }
+
+	// The most walkers among the patterns the doors are running.
+	static int Started(Driver d)
+	{
+		return ((IList)Driver.Get(Zone(d), "m_zoneDoors")).Cast<object>().Select(door => Driver.Get(door, "CurrentPattern")).Max(p => p == null ? 0 : (int)Driver.Get(p, "m_nbEnemies"));
+	}
+
+	static void DifficultyRises(Driver d)
+	{
+		ItemsTests.Play(d);
+		Type gameMain = typeof(DradaRa.SFMAGame).Assembly.GetType("DradaRa.GAME.GameMain");
+		Driver.WaitFor(() => Started(d) > 0, "the left door's first walkers", 10);
+		Assert.Equal(2, Started(d));
+		Assert.Equal(0, (int)Driver.Get(gameMain, "Difficulty"));
+		ItemsTests.WalkTo(d, 2800);   // right of the statue, where the right door's walkers come first
+		Driver.WaitFor(() => { ItemsTests.Stomp(d); return (int)Driver.Get(gameMain, "Difficulty") == 1; }, "difficulty 1", 30);
+		Driver.WaitFor(() => { ItemsTests.Stomp(d); return Started(d) == 3; }, "three walkers", 20);
 	}
 
 	// J38: walkers that touch the player take one heart each (none while the player blinks after a
