@@ -279,7 +279,7 @@ public class AfterRunTests
 		Assert.Equal("#3", Text(Driver.Get(end, "m_fntWorldRank")));
 		d.Key("space");
 		object menus = SFMAGame.s_singleton.MenuManager;
-		Driver.WaitFor(() => Driver.Get(menus, "m_currentMenu").ToString() == "LEADERBOARDS", "the leaderboards");
+		Driver.WaitFor(() => Driver.Get(menus, "m_currentMenu").ToString() == "LEADERBOARDS" && Driver.Get(menus, "m_state").ToString() == "IN_MENU", "the leaderboards");
 		object board = ((System.Collections.IDictionary)Driver.Get(menus, "m_menus"))[(int)DradaRa.MENUS.MENU_NAME.LEADERBOARDS];
 		object[] tags = (object[])Driver.Get(board, "m_fntGamertag");
 		Driver.WaitFor(() => Text(tags[0]) == "alice" && Text(tags[1]) == "bob" && Text(tags[2]) != "", "the rows", 30);

@@ -131,6 +131,39 @@ public class RunTests
 		Assert.Equal("INGAME", WState(d));
 	}
 
+	// J37: a hit breaks the combo at once, before its timer runs out: the player stomps the first
+	// walker of a pair, lands, and walks into the second.
+	[Fact]
+	public void HitResetsCombo() { Driver.Run(nameof(HitCombo)); }
+
+	static bool ComboArmed(Driver d) { return !(bool)Driver.Get(World(d), "m_firstComboEnemy"); }
+
+	static void HitCombo(Driver d)
+	{
+		StartRun(d);
+		Xdo("keydown", "Left");
+		Driver.WaitFor(() => Pos(Player(d)).X < 1500, "x 1500", 5);
+		Xdo("keyup", "Left");
+		Driver.WaitFor(() =>
+		{
+			Vector2 p = Pos(Player(d));
+			List<Vector2> walkers = Enemies(d).Where(e => e.Y > 2850 && e.X < p.X + 20).OrderByDescending(e => e.X).ToList();
+			if (walkers.Count > 0 && p.Y > 2890 && p.X - walkers[0].X < 150 && p.X - walkers[0].X > 40) d.Key("space", 300);
+			return Score(d) > 0;
+		}, "a stomp", 40);
+		Stopwatch sinceStomp = Stopwatch.StartNew();
+		Assert.True(ComboArmed(d));
+		int life = Life(d);
+		Driver.WaitFor(() => Pos(Player(d)).Y > 2890, "landed", 3);
+		bool armed = true;
+		Xdo("keydown", "Left");
+		try { Driver.WaitFor(() => { if (Life(d) < life) return true; armed = ComboArmed(d); return false; }, "a hit", 3); }
+		finally { Xdo("keyup", "Left"); }
+		Assert.True(armed, "the combo ran out before the hit, " + sinceStomp.Elapsed + " after the stomp");
+		Assert.False(ComboArmed(d));
+		Assert.Equal(1, Combo(d));
+	}
+
 	static ulong HudNumber(object hud, string font)
 	{
 		object f = Driver.Get(hud, font);
