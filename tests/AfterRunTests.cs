@@ -104,7 +104,7 @@ public class AfterRunTests
 	}
 
 	static string Text(object fnt) { return (Driver.Get(fnt, "m_fntText") ?? "").ToString(); }
-	static Type GameMainType { get { return typeof(SFMAGame).Assembly.GetType("DradaRa.GAME.GameMain"); } }
+	internal static Type GameMainType { get { return typeof(SFMAGame).Assembly.GetType("DradaRa.GAME.GameMain"); } }
 	static object Tree { get { return Driver.Get(Driver.Get(GameMainType, "ProgressionTree"), "m_hud"); } }
 	static string TreeState { get { return Driver.Get(Tree, "m_state").ToString(); } }
 
@@ -278,8 +278,8 @@ public class AfterRunTests
 		Assert.Same(Driver.Get(end, score > 0 ? "m_sprNewRecordToken" : "m_sprTombToken"), Driver.Get(end, "m_sprCurToken")); // saved best is 0
 		Assert.Equal("#3", Text(Driver.Get(end, "m_fntWorldRank")));
 		d.Key("space");
+		RunTests.WaitMenu(d, "LEADERBOARDS");
 		object menus = SFMAGame.s_singleton.MenuManager;
-		Driver.WaitFor(() => Driver.Get(menus, "m_currentMenu").ToString() == "LEADERBOARDS" && Driver.Get(menus, "m_state").ToString() == "IN_MENU", "the leaderboards");
 		object board = ((System.Collections.IDictionary)Driver.Get(menus, "m_menus"))[(int)DradaRa.MENUS.MENU_NAME.LEADERBOARDS];
 		object[] tags = (object[])Driver.Get(board, "m_fntGamertag");
 		Driver.WaitFor(() => Text(tags[0]) == "alice" && Text(tags[1]) == "bob" && Text(tags[2]) != "", "the rows", 30);
@@ -320,11 +320,8 @@ public class AfterRunTests
 		ItemsTests.Play(d);
 		Assert.Equal(1.31f, DradaRa.GAME.Progression.Upgrade.PercentUpgrade, 3);
 		d.Key("Escape");
-		object menus = SFMAGame.s_singleton.MenuManager;
-		Driver.WaitFor(() => Driver.Get(menus, "m_currentMenu").ToString() == "PAUSE", "the pause menu");
-		Thread.Sleep(1500);
-		for (int i = 0; i < 3; i++) d.Key("Down", 300);
-		d.Key("Return", 300);
+		RunTests.WaitMenu(d, "PAUSE");
+		RunTests.Choose(d, 3);	// Exit to main menu
 		ItemsTests.Play(d);
 		Assert.Equal(1.31f, DradaRa.GAME.Progression.Upgrade.PercentUpgrade, 3);
 	}
@@ -362,8 +359,8 @@ public class AfterRunTests
 		Driver.WaitFor(() => (bool)Driver.Get(hud, "MissionsAvailable"), "the mission cartouche");
 		Assert.Equal(new[] { false, true, false }, new[] { (bool)Driver.Get(hud, "Mission1Complete"), (bool)Driver.Get(hud, "Mission2Complete"), (bool)Driver.Get(hud, "Mission3Complete") });
 		d.Key("Escape");
+		RunTests.WaitMenu(d, "PAUSE");
 		object menus = SFMAGame.s_singleton.MenuManager;
-		Driver.WaitFor(() => Driver.Get(menus, "m_currentMenu").ToString() == "PAUSE", "the pause menu");
 		object pause = ((System.Collections.IDictionary)Driver.Get(menus, "m_menus"))[(int)DradaRa.MENUS.MENU_NAME.PAUSE];
 		object[] recap = (object[])Driver.Get(pause, "m_fntMissionRecap");
 		Driver.WaitFor(() => Text(recap[2]) == "Survive 30 seconds", "the mission texts");

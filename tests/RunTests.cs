@@ -22,10 +22,25 @@ public class RunTests
 	static List<Vector2> Enemies(Driver d) { return ((IList)Driver.Get(Zone(d), "m_updatedEnemies")).Cast<object>().Where(e => (bool)Driver.Get(e, "IsAlive")).Select(Pos).ToList(); }
 	static string Menu(Driver d) { return Driver.Get(Driver.Get(d.Game, "MenuManager"), "m_currentMenu").ToString(); }
 	// Waits until that menu has loaded and takes input.
-	static void WaitMenu(Driver d, string menu)
+	internal static void WaitMenu(Driver d, string menu)
 	{
 		Driver.WaitFor(() => Menu(d) == menu && Driver.Get(Driver.Get(d.Game, "MenuManager"), "m_state").ToString() == (menu == "NONE" ? "NONE" : "IN_MENU"), "menu " + menu, 20);
 		Thread.Sleep(300);
+	}
+
+	// Gap from the player to the nearest live walker on the ground at its left (infinite when none).
+	static float WalkerGap(Driver d)
+	{
+		float px = Pos(Player(d)).X;
+		List<float> xs = Enemies(d).Where(e => e.Y > 2850 && e.X < px + 20).Select(e => e.X).ToList();
+		return xs.Count > 0 ? px - xs.Max() : float.PositiveInfinity;
+	}
+
+	// Standing, jumps when that walker is 40 to 150 px away, to land on it.
+	static void JumpOnWalker(Driver d)
+	{
+		float gap = WalkerGap(d);
+		if (Pos(Player(d)).Y > 2890 && gap < 150 && gap > 40) d.Key("space", 300);
 	}
 
 	// Presses or releases a key without waiting (d.Key always holds and pauses).
@@ -99,24 +114,25 @@ public class RunTests
 		Xdo("keyup", "Left");
 		ulong score = 0;
 		int kills = 0;
+		bool steering = false;
 		Stopwatch run = Stopwatch.StartNew();
 		while (kills < 2)
 		{
 			Assert.True(run.Elapsed.TotalSeconds < 40 && WState(d) == "INGAME" && Life(d) > 0, "no two stomps: kills " + kills + ", life " + Life(d) + ", " + WState(d) + ", " + run.Elapsed + ", player " + Pos(Player(d)) + ", enemies " + string.Join(" ", Enemies(d)));
-			Vector2 p = Pos(Player(d));
-			List<Vector2> walkers = Enemies(d).Where(e => e.Y > 2850 && e.X < p.X + 20).OrderByDescending(e => e.X).ToList();
 			if (Score(d) != score)
 			{
 				score = Score(d);
 				kills++;
 				if (kills == 1) { Assert.Equal(0, Combo(d)); Assert.Equal(10UL, score); }
 			}
-			if (walkers.Count == 0) { Thread.Sleep(20); continue; }
-			float gap = p.X - walkers[0].X;
-			if (kills == 1 && p.Y < 2880 && gap > 30) { Xdo("keydown", "Left"); Thread.Sleep(30); Xdo("keyup", "Left"); continue; }
-			if (p.Y > 2890 && gap < 150 && gap > 40) d.Key("space", 300);
+			float gap = WalkerGap(d);
+			bool steer = kills == 1 && Pos(Player(d)).Y < 2880 && gap > 30 && !float.IsPositiveInfinity(gap);
+			if (steer != steering) Xdo((steering = steer) ? "keydown" : "keyup", "Left");
+			if (steer) continue;
+			JumpOnWalker(d);
 			Thread.Sleep(20);
 		}
+		if (steering) Xdo("keyup", "Left");
 		Assert.Equal(2, Combo(d));
 		Assert.Equal(30UL, Score(d));
 		Thread.Sleep(200);
@@ -126,7 +142,10 @@ public class RunTests
 		Assert.Equal(life, (int)Driver.Get(hudParams, "Life"));
 		Assert.Equal(30UL, HudNumber(hud, "m_fntBicolorScore"));
 		Assert.Equal(30UL, HudNumber(hud, "m_fntBicolorHiScore"));
-		Driver.WaitFor(() => Combo(d) == 1 || Life(d) < life, "combo timer", 6);
+		// Walks right, away from the left door's next walkers, while the combo runs out.
+		Xdo("keydown", "Right");
+		try { Driver.WaitFor(() => Combo(d) == 1 || Life(d) < life, "combo timer", 6); }
+		finally { Xdo("keyup", "Right"); }
 		Assert.Equal(life, Life(d));
 		Assert.Equal("INGAME", WState(d));
 	}
@@ -144,13 +163,7 @@ public class RunTests
 		Xdo("keydown", "Left");
 		Driver.WaitFor(() => Pos(Player(d)).X < 1500, "x 1500", 5);
 		Xdo("keyup", "Left");
-		Driver.WaitFor(() =>
-		{
-			Vector2 p = Pos(Player(d));
-			List<Vector2> walkers = Enemies(d).Where(e => e.Y > 2850 && e.X < p.X + 20).OrderByDescending(e => e.X).ToList();
-			if (walkers.Count > 0 && p.Y > 2890 && p.X - walkers[0].X < 150 && p.X - walkers[0].X > 40) d.Key("space", 300);
-			return Score(d) > 0;
-		}, "a stomp", 40);
+		Driver.WaitFor(() => { JumpOnWalker(d); return Score(d) > 0; }, "a stomp", 40);
 		Stopwatch sinceStomp = Stopwatch.StartNew();
 		Assert.True(ComboArmed(d));
 		int life = Life(d);
@@ -185,10 +198,9 @@ public class RunTests
 		Xdo("keydown", "Left");
 		Driver.WaitFor(() =>
 		{
-			Vector2 p = Pos(Player(d));
 			atDoor |= Enemies(d).Any(e => e.Y > 2850 && Math.Abs(e.X - 900) < 60);
-			if (p.Y > 2890 && Enemies(d).Any(e => e.Y > 2850 && p.X - e.X < 150 && p.X - e.X > 40)) { Xdo("keydown", "space"); Thread.Sleep(300); Xdo("keyup", "space"); }
-			return p.X < 820;
+			JumpOnWalker(d);
+			return Pos(Player(d)).X < 820;
 		}, "left of the left door", 20);
 		Xdo("keyup", "Left");
 		Driver.WaitFor(() => atDoor |= Enemies(d).Any(e => e.Y > 2850 && (Math.Abs(e.X - 900) < 60 || Math.Abs(e.X - 3250) < 60)), "walker at a door", 60);
@@ -213,7 +225,7 @@ public class RunTests
 	static void DifficultyRises(Driver d)
 	{
 		ItemsTests.Play(d);
-		Type gameMain = typeof(DradaRa.SFMAGame).Assembly.GetType("DradaRa.GAME.GameMain");
+		Type gameMain = AfterRunTests.GameMainType;
 		Driver.WaitFor(() => Started(d) > 0, "the left door's first walkers", 10);
 		Assert.Equal(2, Started(d));
 		Assert.Equal(0, (int)Driver.Get(gameMain, "Difficulty"));
@@ -247,7 +259,7 @@ public class RunTests
 	public void PauseMenuEntriesDoWhatTheySay() { Driver.Run(nameof(PauseMenu), null, 420); }
 
 	// Holds each key a little longer than d.Key: a loaded machine draws few frames a second.
-	static void Choose(Driver d, int downs) { for (int i = 0; i < downs; i++) d.Key("Down", 300); d.Key("Return", 300); Thread.Sleep(1500); }
+	internal static void Choose(Driver d, int downs) { for (int i = 0; i < downs; i++) d.Key("Down", 300); d.Key("Return", 300); Thread.Sleep(1500); }
 
 	static void PauseMenu(Driver d)
 	{
