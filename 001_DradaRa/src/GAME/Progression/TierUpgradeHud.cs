@@ -394,10 +394,10 @@ namespace DradaRa.GAME.Progression
         {
           for (int i = 0; i < m_sprChoices.Count; ++i)
           {
-            // The hit box uses the unscaled frame size, so it is larger than the icon drawn at 2/3
+            // The hit box uses the scaled frame size, so it matches the icon drawn at 2/3
             // scale.
-            if (CLASS_TOOLS.Ark_ToolsValueInRange(mousex, (m_sprChoices[i].m_sprX - m_sprChoices[i].m_sprFrmWidth / 2), (m_sprChoices[i].m_sprX + m_sprChoices[i].m_sprFrmWidth / 2)) &&
-              CLASS_TOOLS.Ark_ToolsValueInRange(mousey, (m_sprChoices[i].m_sprY - m_sprChoices[i].m_sprFrmHeight / 2), (m_sprChoices[i].m_sprY + m_sprChoices[i].m_sprFrmHeight / 2)))
+            if (CLASS_TOOLS.Ark_ToolsValueInRange(mousex, (m_sprChoices[i].m_sprX - m_sprChoices[i].m_sprFrmWidth * m_sprChoices[i].m_sprScaleX / 2), (m_sprChoices[i].m_sprX + m_sprChoices[i].m_sprFrmWidth * m_sprChoices[i].m_sprScaleX / 2)) &&
+              CLASS_TOOLS.Ark_ToolsValueInRange(mousey, (m_sprChoices[i].m_sprY - m_sprChoices[i].m_sprFrmHeight * m_sprChoices[i].m_sprScaleY / 2), (m_sprChoices[i].m_sprY + m_sprChoices[i].m_sprFrmHeight * m_sprChoices[i].m_sprScaleY / 2)))
             {
               // Returns the first matching index in list order.
               return i;
