@@ -64,7 +64,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
             clone.m_nbRequiredConseqTrig = m_nbRequiredConseqTrig;
             clone.m_nbConsecutiveTriggers = m_nbConsecutiveTriggers;
 
-            // The enemy action name is not copied here; the clone is left with the default value.
+            clone.m_enemyActionName = m_enemyActionName;
             clone.m_playerActionName = m_playerActionName;
 
             clone.m_isUnderControl = m_isUnderControl;
