@@ -38,6 +38,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         private void Initialize()
         {
             m_trapActionName = TRAP_ACTION.WARNING;
+            m_timerBeforeWarning = TIMER_BEFORE_WARNING;
         }
 
         public override object Clone(Actor _actor)
