@@ -140,6 +140,11 @@ namespace DradaRa.GAME.WorldObjects.Actors.Player
         /// </summary>
         public override void Dispose()
         {
+            if (m_soundHeartOn)
+            {
+                SFMAGame.AudioBank.StopSound(m_HeartIdxSound);
+                m_soundHeartOn = false;
+            }
             m_playerContent.Unload();
             m_playerContent.Dispose();
             m_playerContent = null;
