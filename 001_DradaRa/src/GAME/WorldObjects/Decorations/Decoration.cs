@@ -40,6 +40,8 @@ namespace DradaRa.GAME.WorldObjects.Decorations
 
         private Rectangle m_rect;
 
+        private DECORATION_LOAD m_loadParam;
+
         //--------------------------------------------------------------------
         //--------------------------------------------------------------------
         #region Accessors/Mutators
@@ -94,6 +96,7 @@ namespace DradaRa.GAME.WorldObjects.Decorations
 
             // Runs after the sprite is chosen, because Initialize applies scale, flip and rotation
             // to m_sprite and measures its texture.
+            m_loadParam = _loadParam;
             Initialize(_loadParam);
         }
 
@@ -140,7 +143,7 @@ namespace DradaRa.GAME.WorldObjects.Decorations
                 if (_loadParam.m_isFlipped)
                     m_sprite.m_sprFlg |= FLG_GPH.FLIPH;
 
-                if (_loadParam.m_rotation != 0)
+                if (_loadParam.m_rotation != 0 && m_sprite.GetEffect(EFFECT_TYPE.ROTATION) == null)
                 {
                     // A nonzero load-data rotation adds a running rotation effect. This is
                     // separate from the fixed orientation angle copied into m_rotation.
@@ -158,8 +161,9 @@ namespace DradaRa.GAME.WorldObjects.Decorations
             m_partDecoDec.Y = _loadParam.m_partDecoDecY;
 
             // The base Initialize runs after every field above is filled, so it sees the final
-            // position, scale and Z.
-            Initialize();
+            // position, scale and Z. A ReInit keeps the particle deco already started.
+            if (m_partDeco == null)
+                Initialize();
 
             if (m_sprite != null)
             {
@@ -250,12 +254,12 @@ namespace DradaRa.GAME.WorldObjects.Decorations
         //--------------------------------------------------------------------
         public override void ReInit()
         {
-            // Picks a fresh random variant for background pieces only. m_rect is not recomputed
-            // here, so the bounds stay those of the variant measured in Initialize.
+            // Picks a fresh random variant for background pieces only, then reapplies the load
+            // data to it and recomputes m_rect for the new variant.
             if (m_spritesVariations != null)
             {
                 m_sprite = m_spritesVariations[World.RandomDeco];
-                SetSpriteParams();
+                Initialize(m_loadParam);
             }
         }
 
