@@ -207,6 +207,9 @@ namespace DradaRa.GAME.WorldObjects.Decorations
         /// </summary>
         public override void ReInit()
         {
+            if (!s_wallsSegments.Contains(m_wallSegment))
+                s_wallsSegments.Add(m_wallSegment);
+            m_isAlive = true;
             PostInit();
         }
 
