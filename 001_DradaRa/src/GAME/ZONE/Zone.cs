@@ -853,9 +853,9 @@ namespace DradaRa.GAME.ZONE
                     if (m_zoneDecorations[i].DiffFactor != 0.0f)
                     {
                         Vector2 v = m_zoneDecorations[i].Position;
-                        camX = v.X + _camera.Position.X - width;
+                        camX = _camera.Position.X - v.X - width;
                         camX *= m_zoneDecorations[i].DiffFactor;
-                        camY = v.Y + _camera.Position.Y - height;
+                        camY = _camera.Position.Y - v.Y - height;
                         camY *= m_zoneDecorations[i].DiffFactor;
                         m_zoneDecorations[i].Sprite.m_gphX = v.X + camX;
                         m_zoneDecorations[i].Sprite.m_gphY = v.Y + camY;
