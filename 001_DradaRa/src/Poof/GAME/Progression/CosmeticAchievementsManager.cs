@@ -725,6 +725,8 @@ namespace Poof.GAME.Progression
                         }
 
                         //text and bar value are increasing at the same time 
+                        m_currentXPPercentage = Math.Min(1f, (float)SFMAGame.WorldSave.m_curXP / (float)(m_xpPerLevel[SFMAGame.WorldSave.m_curLevel] * c_xpMultFactor));
+                        m_sprAchGaugeFull.Ark_SprAdjustEffectScissor(m_currentXPPercentage);
                         for (int i = m_curTxtToReward; i < m_curNbItemsPerSource.Length; i++)
                         {
                             m_futureXPPercentage = (float)(SFMAGame.WorldSave.m_curXP + m_curXPPerSource[i])/ (float)(m_xpPerLevel[SFMAGame.WorldSave.m_curLevel] * c_xpMultFactor);
