@@ -123,9 +123,9 @@ namespace DradaRa
 				m_curXP					= _data.m_curXP;
 				m_nbDeaths				= _data.m_nbDeaths;
 				m_nbTotalPoints			= _data.m_nbTotalPoints;
-				// This shares _data's array rather than copying it, so the loop below copies the
-				// array onto itself.
-				m_nbEnemiesKilled		= _data.m_nbEnemiesKilled;
+				// This allocates a separate array of the same length, which the loop below fills
+				// from _data.
+				m_nbEnemiesKilled		= new int[_data.m_nbEnemiesKilled.Length];
 				m_nbTotalRodeoAttack	= _data.m_nbTotalRodeoAttack;
 
 
@@ -145,7 +145,7 @@ namespace DradaRa
 				{
 					for(int j = 0; j < _data.m_missionCompleted[i].Count; ++j)
 					{
-						if(m_missionCompleted[i].Count < _data.m_missionCompleted[i].Count)
+						if(m_missionCompleted[i].Count <= j)
 						{
 							m_missionCompleted[i].Add(_data.m_missionCompleted[i][j]);
 						}
@@ -160,7 +160,7 @@ namespace DradaRa
 				{
 					for(int j = 0; j < _data.m_upgradesUnlocked[i].Count; ++j)
 					{
-						if(m_upgradesUnlocked[i].Count < _data.m_upgradesUnlocked[i].Count)
+						if(m_upgradesUnlocked[i].Count <= j)
 						{
 							m_upgradesUnlocked[i].Add(_data.m_upgradesUnlocked[i][j]);
 						}
