@@ -101,7 +101,8 @@ namespace DradaRa
                         fixed (byte* cbSteam = m_buffer)
                         {
                             IntPtr _pBuffer = (IntPtr)cbSteam;
-                            SteamWrapper.ArkCloudFileRead(_path, _pBuffer, _fileSize);
+                            if (!SteamWrapper.ArkCloudFileRead(_path, _pBuffer, _fileSize))
+                                return;
                         }
                     }
 
