@@ -667,13 +667,15 @@ namespace DradaRa.GUI
                 m_fntTitle = null;
             }
 
-            // The callback is cleared after it runs, so a second Close does not fire it again.
+            // The callback is cleared before it runs, so a second Close does not fire it again and a
+            // popup opened by the callback keeps its own.
             m_result = result;
             m_visible = false;
             if (m_closeCallback != null)
             {
-                m_closeCallback(m_result);
+                TYPE_POPUP_CALLBACK callback = m_closeCallback;
                 m_closeCallback = null;
+                callback(m_result);
             }
         }
 
