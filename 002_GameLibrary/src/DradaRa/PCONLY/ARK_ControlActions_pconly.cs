@@ -295,9 +295,9 @@ namespace DradaRa.PCONLY
                         }
                     }
 
-                     // Unlike the short form, this uses the raw m_code with no localization
+                     // Like the short form, the printable-char fallback uses the localized
                      // mapping.
-                     return GetPrintableChar(m_code, false);  
+                     return GetPrintableChar((int)RalteRel.Helper.LocalizedKeyboardState.FRFrenchToLocal((Keys)m_code), false);  
                 }
                 else
                 {
@@ -570,7 +570,7 @@ namespace DradaRa.PCONLY
             if(m_actionInputs[actionId].m_type == ARKActionInput.TYPE_CODE_KEYBOARD)
             {
                    // Key codes go through the French-to-local mapping before polling. An alt code
-                   // of -1 means unused, but ResetDefault leaves unset alt codes at 0, not -1.
+                   // of -1 means unused; ResetDefault sets unset alt codes to -1.
                    if( GameLibrary.LowLevel.CLASS_GAMEPAD.IsKeyDown(
                         RalteRel.Helper.LocalizedKeyboardState.FRFrenchToLocal(
                           (Microsoft.Xna.Framework.Input.Keys)m_actionInputs[actionId].m_code)) || 
@@ -821,10 +821,12 @@ namespace DradaRa.PCONLY
             // Reset all inputs
             for (int i = 0; i < MAX_ACTIONS; i++)
             {
-                // Clears type and pad index only; m_code and the alternative codes keep their old
-                // values until set below.
+                // Clears type, pad index and alternative codes; m_code keeps its old value until
+                // set below.
                 m_actionInputs[i].m_type = ARKActionInput.TYPE_CODE_NONE;
                 m_actionInputs[i].m_gamepadIndex = -1;
+                m_actionInputs[i].m_altCode = -1;
+                m_actionInputs[i].m_altCode2 = -1;
             }
 
             //Default keyboard inputs
