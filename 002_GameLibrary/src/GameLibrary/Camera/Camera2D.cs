@@ -515,6 +515,7 @@ namespace GameLibrary.Camera
             m_camItemFocussedDuration = 0.0f;
             m_camItemFocussedScaleInc = 0.0f;
             m_camItemFocussedScaleTo = 0.0f;
+            m_camItemFocussedScaleDiff = 0.0f;
 
             m_camItemFocussedPosLast = m_camItemFocussedPosStart;
             m_camItemFocussedScaleLast = m_camItemFocussedInitScale;
