@@ -179,7 +179,12 @@ namespace GameLibrary.LowLevel
         /// </summary>
         public void Reload(byte[] _buffer, int _idx)
         {
-            if (m_description != _buffer[_idx])
+            byte desc = _buffer[_idx];
+            if ((byte)(desc & 0x0F) != 0 && (byte)(desc & 0x0F) < 0x08)
+            {
+                desc |= 0x80;
+            }
+            if (m_description != desc)
             {
                 m_description = _buffer[_idx];
                 if ((byte)(m_description & 0x0F) != 0 && (byte)(m_description & 0x0F) < 0x08)
