@@ -474,8 +474,10 @@ namespace GameLibrary.LowLevel
                 if (_generateur.m_genRecStartIdx >= 0)
                     m_boulGen.m_genPartParent.Ark_GenAddRecursiveToStack(_generateur, _generateur.m_genRecStart, this, _generateur.m_genRecStartMask, a, _elapsed);
             }
-            if (_generateur.m_genRecInterIdx>0)
+            if (_generateur.m_genRecInterIdx>=0)
                 m_boulRecInterNbCur = _generateur.m_genRecInterNb;
+            else
+                m_boulRecInterNbCur = 0;
 
             // Old and new positions are made equal, so the first collision segment has zero length
             // and the tile test reports no hit.
@@ -1657,8 +1659,8 @@ namespace GameLibrary.LowLevel
                     _oldx, _oldy,
                     objectBounds.X - _vlOffset,
                     objectBounds.Y - _vlOffset,
-                    objectBounds.Right + _vlOffset * 2,
-                    objectBounds.Bottom + _vlOffset * 2,
+                    objectBounds.Right + _vlOffset,
+                    objectBounds.Bottom + _vlOffset,
                     _vlOffset,
                      0);
                 }
