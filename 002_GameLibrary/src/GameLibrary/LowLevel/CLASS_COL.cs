@@ -112,6 +112,7 @@ namespace GameLibrary.LowLevel
             m_metadata.Y = _radius;
             m_position = _position;
             m_displacement = _displacement;
+            m_scale = 1f;
             m_type = CollisionType.CIRCLE;
 
             m_rect = new Rectangle((int)(_position.X - _radius), (int)(_position.Y - _radius), (int)(_radius) * 2, (int)(_radius) * 2);
@@ -133,6 +134,7 @@ namespace GameLibrary.LowLevel
             m_metadata.Z = (int)_facing;
             m_position = _position;
             m_displacement = _displacement;
+            m_scale = 1f;
             m_type = CollisionType.TRIANGLE;
 
             // The bounds are centered on _position. Width and height are truncated to whole units.
@@ -323,8 +325,8 @@ namespace GameLibrary.LowLevel
         public void SetNewRectCollision(Vector2 _newPos, int _newWidth, int _newHeight)
         {
             m_position = _newPos;
-            m_metadata.X = _newWidth * m_scale;
-            m_metadata.Y = _newHeight * m_scale;
+            m_metadata.X = _newWidth;
+            m_metadata.Y = _newHeight;
             UpdateRectangle();
         }
         /// <summary>
@@ -794,7 +796,7 @@ namespace GameLibrary.LowLevel
                     {
                         for (int k = 0; k < _objects.m_mapPtrColList[mapValue].m_mcoNbColObject; k++)
                         {
-                            switch (CLASS_PARTICULE.m_partTiles.m_mapPtrColList[mapValue].m_mcoList[k].m_mooType)
+                            switch (_objects.m_mapPtrColList[mapValue].m_mcoList[k].m_mooType)
                             {
                                 // These two types keep the stored point order. The order decides
                                 // which side the segment normal faces.
