@@ -24,6 +24,7 @@ namespace GameLibrary.LowLevel
         public static int[] m_DebValueMs = new int[30];
 
         private static string[] m_DebText = new string[30];
+        private static bool[] m_DebIsTotal = new bool[30];
 
         private static GraphicsDevice m_debGraphicsDevice;
         private static Microsoft.Xna.Framework.Content.ContentManager m_debContent;
@@ -183,6 +184,7 @@ namespace GameLibrary.LowLevel
                     m_DebValueMs[m_DebCurIdxText] = 999999;
 
                 m_DebText[m_DebCurIdxText] = _txt;
+                m_DebIsTotal[m_DebCurIdxText] = false;
 
                 m_DebCurIdxText++;
             }
@@ -232,6 +234,7 @@ namespace GameLibrary.LowLevel
                 // Zeroing this row keeps a later total that spans it from counting the subtotal
                 // twice.
                 m_DebValueMs[m_DebCurIdxText] = 0;
+                m_DebIsTotal[m_DebCurIdxText] = true;
                 CLASS_TOOLS.Ark_ToolsToCharArray(tot, passe1);
                 m_DebFontMs[m_DebCurIdxText].Ark_FntSetText(passe1);
                 m_DebFontTxt[m_DebCurIdxText].Ark_FntSetText(_txt);
@@ -253,8 +256,11 @@ namespace GameLibrary.LowLevel
             // Rows accumulate until Ark_DebReInitIdxText resets the index.
             for (int i = 0; i < m_DebCurIdxText; i++)
             {
-                CLASS_TOOLS.Ark_ToolsToCharArray(m_DebValueMs[i], TimeString);
-                m_DebFontMs[i].Ark_FntSetText(TimeString);
+                if (!m_DebIsTotal[i])
+                {
+                    CLASS_TOOLS.Ark_ToolsToCharArray(m_DebValueMs[i], TimeString);
+                    m_DebFontMs[i].Ark_FntSetText(TimeString);
+                }
 
                 CLASS_TOOLS.Ark_ToolsToCharArray(m_DebValue[i], TimeString2);
                 m_DebFont[i].Ark_FntSetText(TimeString2);
