@@ -117,7 +117,7 @@ namespace GameLibrary.LowLevel
             // zero.
             if (m_timerLimit != -1f)
                 if ((m_timer % 180f) >= 90f)
-                    m_timer = (float)Math.Floor(m_timer / 180f) + 180f - (m_timer % 180f);
+                    m_timer = (float)Math.Floor(m_timer / 180f) * 180f + 180f - (m_timer % 180f);
         }
         public override void Reset()
         {
