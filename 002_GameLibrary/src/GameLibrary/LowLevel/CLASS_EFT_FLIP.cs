@@ -93,10 +93,11 @@ namespace GameLibrary.LowLevel
             if (m_effectOn)
             {
                 m_timer += m_timerInc * _elapsed;
-                // The effect stops but still writes this frame's scale, using a timer a little
-                // past 180, so the final scale can overshoot the maximum slightly.
+                // The effect stops but still writes this frame's scale, with the timer held at
+                // 180 so the final scale equals the maximum.
                 if (m_timer > 180f)
                 {
+                    m_timer = 180f;
                     m_effectOn = false;
                 }
 
