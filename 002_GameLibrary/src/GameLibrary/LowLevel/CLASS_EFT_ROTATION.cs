@@ -95,10 +95,13 @@ namespace GameLibrary.LowLevel
                 m_timer += m_timerInc * _elapsed;
                 if (m_timerLimit != -1f)
                 {
-                    // On the frame the limit is passed the rotation is not advanced, so the last
-                    // fraction of a cycle is dropped.
+                    // On the frame the limit is passed the rotation is advanced only up to the
+                    // limit, so the last fraction of a cycle is kept.
                     if (m_timer > m_timerLimit)
+                    {
+                        m_graph.m_gphDecRotation += m_rotationSpeed * _elapsed - Math.Sign(m_rotationSpeed) * (m_timer - m_timerLimit);
                         m_effectOn = false;
+                    }
                     else
                         m_graph.m_gphDecRotation += m_rotationSpeed * _elapsed;
                 }
