@@ -99,31 +99,19 @@ namespace GameLibrary.LowLevel
                 m_graph.m_gphScaleX += m_scaleIncX * _elapsed;
                 m_graph.m_gphScaleY += m_scaleIncY * _elapsed;
 
-                // The direction is taken from the X increment only; Y is assumed to move the same
-                // way.
-                if (m_scaleIncX < 0)
+                // Each axis is tested in its own direction; an axis with no increment is done.
+                bool doneX = m_scaleIncX < 0 ? m_graph.m_gphScaleX <= m_scaleToX : (m_scaleIncX == 0 || m_graph.m_gphScaleX >= m_scaleToX);
+                bool doneY = m_scaleIncY < 0 ? m_graph.m_gphScaleY <= m_scaleToY : (m_scaleIncY == 0 || m_graph.m_gphScaleY >= m_scaleToY);
+                if (doneX) m_graph.m_gphScaleX = m_scaleToX;
+                if (doneY) m_graph.m_gphScaleY = m_scaleToY;
+                // The effect ends once both axes have reached their targets.
+                if (doneX && doneY)
                 {
-                    // The first axis to reach its target ends the effect and both axes snap to
-                    // their targets.
-                    if (m_graph.m_gphScaleX <= m_scaleToX || m_graph.m_gphScaleY <= m_scaleToY)
-                    {
-                        m_graph.m_gphScaleX = m_scaleToX;
-                        m_graph.m_gphScaleY = m_scaleToY;
-                        m_scaleIncX = 0;
-                        m_scaleIncY = 0;
-                        m_effectOn = false;
-                    }
-                }
-                else
-                {
-                    if (m_graph.m_gphScaleX >= m_scaleToX || m_graph.m_gphScaleY >= m_scaleToY)
-                    {
-                        m_graph.m_gphScaleX = m_scaleToX;
-                        m_graph.m_gphScaleY = m_scaleToY;
-                        m_scaleIncX = 0;
-                        m_scaleIncY = 0;
-                        m_effectOn = false;
-                    }
+                    m_graph.m_gphScaleX = m_scaleToX;
+                    m_graph.m_gphScaleY = m_scaleToY;
+                    m_scaleIncX = 0;
+                    m_scaleIncY = 0;
+                    m_effectOn = false;
                 }
             }
         }
