@@ -306,11 +306,12 @@ namespace GameLibrary.LowLevel
                 m_fntText.Append(_font.m_fntText[i]);
             }
 
+            m_fntStringSizeMulty = _font.m_fntStringSizeMulty;
             m_fntTextMulti = new StringBuilder[_font.m_fntTextMulti.Length];
             for(i = 0; i < m_fntTextMulti.Length; i++)
             {
                 m_fntTextMulti[i] = new StringBuilder(m_fntStringSizeMulty, m_fntStringSizeMulty);
-                for (j = 0; j < m_fntTextMulti[i].Length; j++)
+                for (j = 0; j < _font.m_fntTextMulti[i].Length; j++)
                 {
                     m_fntTextMulti[i].Append(_font.m_fntTextMulti[i][j]);
                 }
@@ -966,7 +967,7 @@ namespace GameLibrary.LowLevel
             {
                 if (_text[i] == '[')
                 {
-                    if (_text[i + 2] == ']')
+                    if (i + 2 < _text.Length && _text[i + 2] == ']')
                     {
                         if (_text[i + 1] == 'X' ||
                             _text[i + 1] == 'Y' ||
@@ -975,7 +976,7 @@ namespace GameLibrary.LowLevel
                             _text[i + 1] == '!')
                             return true;
                     }
-                    else if (_text[i + 3] == ']')
+                    else if (i + 3 < _text.Length && _text[i + 3] == ']')
                     {
                         if (_text[i + 1] == 'L')
                         {
@@ -996,7 +997,7 @@ namespace GameLibrary.LowLevel
                         else if (_text[i + 1] == 'S' && _text[i + 2] == 'T')
                             return true;
                     }
-                    else if (_text[i + 4] == ']')
+                    else if (i + 4 < _text.Length && _text[i + 4] == ']')
                     {
                         if (_text[i + 1] == 'R')
                         {
@@ -1019,7 +1020,7 @@ namespace GameLibrary.LowLevel
                         else if ((_text[i + 1] == 'N' && _text[i + 2] == 'E' && _text[i + 3] == 'W'))
                             return true;
                     }
-                    else if (_text[i + 5] == ']' && 
+                    else if (i + 5 < _text.Length && _text[i + 5] == ']' && 
                              _text[i + 1] == 'S' && _text[i + 2] == 'N' && _text[i + 3] == 'I' && _text[i + 4] == 'F')
                         return true;
                 }
@@ -1624,7 +1625,7 @@ namespace GameLibrary.LowLevel
             {
                 if (_text[i] == '[')
                 {
-                    if (_text[i + 2] == ']')
+                    if (i + 2 < _text.Length && _text[i + 2] == ']')
                     {
                         if (_text[i + 1] == 'X' ||
                             _text[i + 1] == 'Y' ||
@@ -1633,7 +1634,7 @@ namespace GameLibrary.LowLevel
                             _text[i + 1] == '!')
                             return true;
                     }
-                    else if (_text[i + 3] == ']')
+                    else if (i + 3 < _text.Length && _text[i + 3] == ']')
                     {
                         if (_text[i + 1] == 'L')
                         {
@@ -1654,7 +1655,7 @@ namespace GameLibrary.LowLevel
                         else if (_text[i + 1] == 'S' && _text[i + 2] == 'T')
                             return true;
                     }
-                    else if (_text[i + 4] == ']')
+                    else if (i + 4 < _text.Length && _text[i + 4] == ']')
                     {
                         if (_text[i + 1] == 'R')
                         {
@@ -1677,7 +1678,7 @@ namespace GameLibrary.LowLevel
                         else if ((_text[i + 1] == 'N' && _text[i + 2] == 'E' && _text[i + 3] == 'W'))
                             return true;
                     }
-                    else if (_text[i + 5] == ']' &&
+                    else if (i + 5 < _text.Length && _text[i + 5] == ']' &&
                              _text[i + 1] == 'S' && _text[i + 2] == 'N' && _text[i + 3] == 'I' && _text[i + 4] == 'F')
                         return true;
                 }
@@ -1689,7 +1690,7 @@ namespace GameLibrary.LowLevel
         /// <summary>
         /// Same layout as the string overload, except that m_fntText takes only the characters
         /// before the first '\0'. This lets a reused buffer hold shorter text. The line split and
-        /// tag parsing below still walk the full array length.
+        /// tag parsing below stop there as well.
         /// </summary>
         public void Ark_FntSetText(char[] _text)
         {
@@ -1740,7 +1741,7 @@ namespace GameLibrary.LowLevel
 
             // Unlike the string overload, this ignores m_canContainInput, so tags in char arrays
             // always become icons.
-            isSymbolLine = Ark_FntGetExistSymbol(_text);
+            isSymbolLine = Ark_FntGetExistSymbol(new string(_text, 0, specialsymbIndx));
 
             if (!isMultyLine && !isSymbolLine)
             {
@@ -1776,7 +1777,7 @@ namespace GameLibrary.LowLevel
                     if (isSymbolLine)
                     {
                         j = 0;
-                        for (int tmpX1 = 0; tmpX1 < _text.Length; tmpX1++)
+                        for (int tmpX1 = 0; tmpX1 < specialsymbIndx; tmpX1++)
                         {
                             if (_text[tmpX1] == (char)'\n')
                             {
@@ -1796,9 +1797,9 @@ namespace GameLibrary.LowLevel
                                 ++i;
                                 sizeline.X = 0f;
                             }
-                            else if (tmpX1 == (_text.Length - 1))
+                            else if (tmpX1 == (specialsymbIndx - 1))
                             {
-                                Ark_FntSetTextSymbol(_text, i, j, _text.Length);
+                                Ark_FntSetTextSymbol(_text, i, j, specialsymbIndx);
                                 sizelinesymbol = Ark_FntMeasureLineWithSymbol(i);
                                 if (sizelinesymbol.X > sizeline.X)
                                     sizeline.X = sizelinesymbol.X;
@@ -1814,7 +1815,7 @@ namespace GameLibrary.LowLevel
                     else
                     {
 
-                        for (int tmpX1 = 0; tmpX1 < _text.Length; tmpX1++)
+                        for (int tmpX1 = 0; tmpX1 < specialsymbIndx; tmpX1++)
                         {
                             if (_text[tmpX1] == (char)'\n')
                                 i++;
@@ -1830,7 +1831,7 @@ namespace GameLibrary.LowLevel
                     //Texte comporte aucun \n et textec ontient des pad
                     //*************************************************
 
-                    Ark_FntSetTextSymbol(_text, i, 0, _text.Length);
+                    Ark_FntSetTextSymbol(_text, i, 0, specialsymbIndx);
 
                     sizeline = Ark_FntMeasureLineWithSymbol(0);
                     m_fntSizeSymbolLine[0] = sizeline;
@@ -2261,7 +2262,7 @@ namespace GameLibrary.LowLevel
             {
                 if (_text[i] == '[')
                 {
-                    if (_text[i + 2] == ']')
+                    if (i + 2 < _text.Length && _text[i + 2] == ']')
                     {
                         if (_text[i + 1] == 'X' ||
                             _text[i + 1] == 'Y' ||
@@ -2270,7 +2271,7 @@ namespace GameLibrary.LowLevel
                             _text[i + 1] == '!')
                             return true;
                     }
-                    else if (_text[i + 3] == ']')
+                    else if (i + 3 < _text.Length && _text[i + 3] == ']')
                     {
                         if (_text[i + 1] == 'L')
                         {
@@ -2291,7 +2292,7 @@ namespace GameLibrary.LowLevel
                         else if (_text[i + 1] == 'S' && _text[i + 2] == 'T')
                             return true;
                     }
-                    else if (_text[i + 4] == ']')
+                    else if (i + 4 < _text.Length && _text[i + 4] == ']')
                     {
                         if (_text[i + 1] == 'R')
                         {
@@ -2314,7 +2315,7 @@ namespace GameLibrary.LowLevel
                         else if ((_text[i + 1] == 'N' && _text[i + 2] == 'E' && _text[i + 3] == 'W'))
                             return true;
                     }
-                    else if (_text[i + 5] == ']' &&
+                    else if (i + 5 < _text.Length && _text[i + 5] == ']' &&
                              _text[i + 1] == 'S' && _text[i + 2] == 'N' && _text[i + 3] == 'I' && _text[i + 4] == 'F')
                         return true;
                 }
@@ -3147,9 +3148,9 @@ namespace GameLibrary.LowLevel
 
 
                                 // The lowest byte of the hexa colour is cleared and the text's
-                                // hexa colour is OR-ed in, so the icon follows the text's fading.
+                                // alpha byte is OR-ed in, so the icon follows the text's fading.
                                 m_fntSegmentSpr[i + idxTextMulti].m_sprRGBAHexa &= 0xffffff00;
-                                m_fntSegmentSpr[i + idxTextMulti].m_sprRGBAHexa |= this.m_fntRGBAHexa;
+                                m_fntSegmentSpr[i + idxTextMulti].m_sprRGBAHexa |= (this.m_fntRGBAHexa & 0x000000ff);
 
                                 m_fntSegmentSpr[i + idxTextMulti].Ark_SprDisplay(_elapsed);
 
