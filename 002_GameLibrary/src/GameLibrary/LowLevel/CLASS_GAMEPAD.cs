@@ -968,7 +968,7 @@ public class CLASS_GAMEPAD : Microsoft.Xna.Framework.GameComponent
         }
 
         // Any button not claimed by some source this frame is released here, and its timer goes
-        // back to -1. GPAD_MENU_CONFIRM and GPAD_PC_X_2 are not in this list.
+        // back to -1. GPAD_MENU_CONFIRM and GPAD_PC_X_2 are in this list too.
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_MENU_LEFT, menuLeft);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_MENU_RIGHT, menuRight);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_MENU_UP, menuUp);
@@ -981,6 +981,7 @@ public class CLASS_GAMEPAD : Microsoft.Xna.Framework.GameComponent
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_MENU_PREV_PAGE, menuPrevPage);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_MENU_NEXT_PAGE, menuNextPage);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_MENU_SKIP, menuSkip);
+        EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_MENU_CONFIRM, menuConfirm);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_PC_A, customA);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_PC_B, customB);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_PC_RT, customRT);
@@ -1002,6 +1003,7 @@ public class CLASS_GAMEPAD : Microsoft.Xna.Framework.GameComponent
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_PC_B_2, customB2);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_PC_B_1, customB1);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_PC_X_1, customX1);
+        EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_PC_X_2, customX2);
         EndCheckGPadButton((int)GAMEPAD_BUTTONS.GPAD_PC_RS, customRS);
 
         // The generic directions and face buttons mirror their source buttons after release, so
