@@ -1013,7 +1013,7 @@ public class CLASS_GEN : IDisposable
 			}
 			else if((m_genFlg & FLG_GEN.HOLD) != 0)
 			{
-				m_genFlg &= ~FLG_GEN.HOLD_BOUL;
+				m_genFlg &= ~FLG_GEN.HOLD;
 				// ReStart generator Callback
 				if( m_genCallback != null )
 				{
