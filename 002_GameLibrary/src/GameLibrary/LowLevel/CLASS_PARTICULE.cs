@@ -499,6 +499,8 @@ namespace GameLibrary.LowLevel {
 			if (_idx < 0 || _idx >= m_partGeneratorNb)
 				return null;
 			CLASS_GEN gen = Ark_PartStartGenerator( m_partGenerator[_idx]);
+			if (gen == null)
+				return null;
 			gen.m_genCoordX = _x;
 			gen.m_genCoordY = _y;
 			return gen;
@@ -727,8 +729,8 @@ namespace GameLibrary.LowLevel {
 			if (_startRange < 0)
 				_startRange = 0;
 
-			if (_stopRange > m_partGeneratorCloneNb || _stopRange == -1)
-				_stopRange = m_partGeneratorCloneNb;
+			if (_stopRange > m_partGeneratorNb || _stopRange == -1)
+				_stopRange = m_partGeneratorNb;
 
 			for (int i = _startRange; i < _stopRange; i++)
 			{
