@@ -130,7 +130,7 @@ namespace GameLibrary.LowLevel
                 return;
 
             if (_duree > 0)
-                m_fadeInc = -_volumeMin / _duree;
+                m_fadeInc = -(float)_volumeMin / _duree;
             else
                 m_fadeInc = -_volumeMin;
 
