@@ -274,8 +274,8 @@ namespace GameLibrary.LowLevel
             for (int j = 0; j < m_snkMaxBody; j++)
             {
                 _circle.Radius = m_snkSpriteBody[j].m_sprColCircle[0].m_colBCircleR;
-                _circle.Center.X = m_snkSpriteBody[j].m_sprX + (m_snkSpriteBody[j].m_texWidth - m_snkSpriteBody[j].m_sprColCircle[0].m_colBCircleX);
-                _circle.Center.Y = m_snkSpriteBody[j].m_sprY + (m_snkSpriteBody[j].m_texHeight - m_snkSpriteBody[j].m_sprColCircle[0].m_colBCircleY);
+                _circle.Center.X = m_snkSpriteBody[j].m_sprX + (m_snkSpriteBody[j].m_sprColCircle[0].m_colBCircleX - m_snkSpriteBody[j].m_sprOriginX);
+                _circle.Center.Y = m_snkSpriteBody[j].m_sprY + (m_snkSpriteBody[j].m_sprColCircle[0].m_colBCircleY - m_snkSpriteBody[j].m_sprOriginY);
 
                 CLASS_PARTICULE.Ark_PartColGenPointToCircleAllGroups(_CB, _circle, _Type, _param);
             }
