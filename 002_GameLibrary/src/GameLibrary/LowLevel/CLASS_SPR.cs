@@ -356,8 +356,8 @@ namespace GameLibrary.LowLevel
             m_sprScaleX = _sprite.m_sprScaleX;
             m_sprScaleY = _sprite.m_sprScaleY;
             m_sprRotation = _sprite.m_sprRotation;
-            m_sprRGBAHexa = _sprite.m_sprRGBAHexa;
             m_sprRGBAPreMult = Microsoft.Xna.Framework.Color.White;
+            m_sprRGBAHexa = _sprite.m_sprRGBAHexa;
             m_sprFlg = _sprite.m_sprFlg;
             m_sprAdditive = _sprite.m_sprAdditive;
             m_sprTexRepeat = _sprite.m_sprTexRepeat;
@@ -1776,7 +1776,7 @@ namespace GameLibrary.LowLevel
             // The rectangle is centred on the sprite position and scaled. Half the frame size uses
             // integer division, so odd widths round down before scaling.
             get { return new Rectangle((int)(m_sprX - (m_sprFrmWidth / 2) *m_sprScaleX), (int)(m_sprY - (m_sprFrmHeight / 2) * m_sprScaleY), (int)(m_sprFrmWidth * m_sprScaleX), (int)(m_sprFrmHeight * m_sprScaleY)); }
-            set { m_gphRect = value; }
+            set { m_sprScaleX = (float)value.Width / m_sprFrmWidth; m_sprScaleY = (float)value.Height / m_sprFrmHeight; m_sprX = value.X + (m_sprFrmWidth / 2) * m_sprScaleX; m_sprY = value.Y + (m_sprFrmHeight / 2) * m_sprScaleY; }
         }
         public override Rectangle m_gphRectWithTexRepeat
         {
