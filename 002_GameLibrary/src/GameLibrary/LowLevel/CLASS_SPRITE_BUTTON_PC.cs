@@ -248,8 +248,10 @@ namespace GameLibrary.LowLevel
 			case 9:
 				return 0;
 			case 10:
-				return 16;
+				return 2;
 			case 11:
+				return 16;
+			case 12:
 				return 18;
 			case 13:
 				return 10;
