@@ -285,7 +285,7 @@ namespace GameLibrary.LowLevel
             vertexBuffer = null;
             m_basicEffect = null;
             m_vertexData = null;
-            for (int i = 0; i < m_MapData.GetLength(0); i++)
+            for (int i = 0; m_MapData != null && i < m_MapData.GetLength(0); i++)
             {
                 m_MapData[i].Dispose();
             }
