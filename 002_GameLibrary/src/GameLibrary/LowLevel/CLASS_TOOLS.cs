@@ -199,7 +199,7 @@ namespace GameLibrary.LowLevel
             }
             for (int b = prefix; b < _nbSpace + prefix; b++)
             {
-                _char[b + prefix] = ' ';
+                _char[b] = ' ';
             }
             for (int b = prefix; b < (_nbZero - powerFinal) - 1 + prefix; b++)
             {
@@ -276,7 +276,7 @@ namespace GameLibrary.LowLevel
             }
             for (int b = prefix; b < _nbSpace + prefix; b++)
             {
-                _char[b + prefix] = ' ';
+                _char[b] = ' ';
             }
             for (int b = prefix; b < (_nbZero - powerFinal) - 1 + prefix; b++)
             {
