@@ -256,6 +256,16 @@ namespace RalteRel.Effects
             m_redFilterEffect = null;
             m_madWorldEffect.Dispose();
             m_madWorldEffect = null;
+            m_renderTarget1.Dispose();
+            m_renderTarget1 = null;
+            m_renderTarget2.Dispose();
+            m_renderTarget2 = null;
+            m_renderTarget3.Dispose();
+            m_renderTarget3 = null;
+            m_renderTarget1Mort.Dispose();
+            m_renderTarget1Mort = null;
+            m_renderTarget2Mort.Dispose();
+            m_renderTarget2Mort = null;
             m_drawBasicFunction = null;
             m_settings = null;
         }
@@ -303,13 +313,13 @@ namespace RalteRel.Effects
         {
             m_spriteBatch = new SpriteBatch(m_game.GraphicsDevice);
 
-            m_baseEffect = m_game.Content.Load<Effect>("Shaders/Empty");
-            m_bloomExtractEffect = m_game.Content.Load<Effect>(@"Shaders/BloomExtract");
-            m_bloomCombineEffect = m_game.Content.Load<Effect>(@"Shaders/BloomCombine");
-            m_gaussianBlurEffect = m_game.Content.Load<Effect>(@"Shaders/GaussianBlur");
-            m_distortionEffect = m_game.Content.Load<Effect>(@"Shaders/Distortion");
-            m_madWorldEffect = m_game.Content.Load<Effect>(@"Shaders/ColorEffects");
-            m_redFilterEffect = m_game.Content.Load<Effect>(@"Shaders/RedFilter");
+            m_baseEffect = m_game.Content.Load<Effect>("Shaders/Empty").Clone();
+            m_bloomExtractEffect = m_game.Content.Load<Effect>(@"Shaders/BloomExtract").Clone();
+            m_bloomCombineEffect = m_game.Content.Load<Effect>(@"Shaders/BloomCombine").Clone();
+            m_gaussianBlurEffect = m_game.Content.Load<Effect>(@"Shaders/GaussianBlur").Clone();
+            m_distortionEffect = m_game.Content.Load<Effect>(@"Shaders/Distortion").Clone();
+            m_madWorldEffect = m_game.Content.Load<Effect>(@"Shaders/ColorEffects").Clone();
+            m_redFilterEffect = m_game.Content.Load<Effect>(@"Shaders/RedFilter").Clone();
 
             int width = m_resolveTarget.Width;
             int height = m_resolveTarget.Height;
@@ -618,6 +628,7 @@ namespace RalteRel.Effects
                         DrawRedFilter(_distortionMap);
                         break;
                     default:
+                        DrawBasic(_distortionMap);
                         break;
                 }
             }
