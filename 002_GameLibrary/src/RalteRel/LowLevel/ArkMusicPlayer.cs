@@ -128,7 +128,7 @@ namespace RalteRel.LowLevel
                     m_isFadingOut = true;
                 }
             }
-            else if (m_currentSong.Alias != _songName)
+            else if (m_currentSong.Alias != _songName && GetSong(_songName) != null)
             {
                 m_nextSong = _songName;
                 m_isFadingIn = true;
