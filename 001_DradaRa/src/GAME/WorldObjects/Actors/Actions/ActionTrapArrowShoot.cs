@@ -54,6 +54,7 @@ namespace DradaRa.GAME.WorldObjects.Actors.Actions
         private void Initialize()
         {
             m_trapActionName = TRAP_ACTION.SHOOT;
+            m_timerBeforeShoot = TIMER_BEFORE_SHOOT;
         }
 
         //--------------------------------------------------------------------
