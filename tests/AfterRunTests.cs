@@ -231,6 +231,22 @@ public class AfterRunTests
 		Driver.WaitFor(() => SFMAGame.SpeedFactorIndex == 0, "slow motion", 5);
 	}
 
+	// J41: the icons stand at 2/3 of their size one under the other; the pointer on the top of the
+	// second icon selects that one, not the one above it.
+	[Fact]
+	public void TreeSelectsTheIconUnderThePointer() { Driver.Run(nameof(HoverSecondIcon), HomeWith(1, 0, 0)); }
+
+	static void HoverSecondIcon(Driver d)
+	{
+		NewGame(d);
+		PlayUntil(d, "PROGRESSION");
+		Driver.WaitFor(() => TreeState == "SELECT_SKILLS", "the skills", 60);
+		Thread.Sleep(1500);
+		object spr = ((System.Collections.IList)Driver.Get(TierHud(0), "Choices"))[1];
+		MouseAt(d, (float)Driver.Get(spr, "m_sprX"), (float)Driver.Get(spr, "m_sprY") - 32, false);
+		Driver.WaitFor(() => (int)Driver.Get(Tree, "m_selectionItemPosition") == 1, "the second icon selected", 5);
+	}
+
 	// J43: buying the last tier's upgrade completes the game: the end screen waits for Enter, saves,
 	// and the program ends.
 	[Fact]
