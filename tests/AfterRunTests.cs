@@ -1,4 +1,4 @@
-// Issue 13: what follows a run and what lasts between runs (JOBS J39-J45c, J40).
+// What follows a run and what lasts between runs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,7 +108,7 @@ public class AfterRunTests
 	static object Tree { get { return Driver.Get(Driver.Get(GameMainType, "ProgressionTree"), "m_hud"); } }
 	static string TreeState { get { return Driver.Get(Tree, "m_state").ToString(); } }
 
-	// J39, J44: after game over the XP screen adds the run's XP by source; the gauge fills, and a full
+	// After game over the XP screen adds the run's XP by source; the gauge fills, and a full
 	// gauge raises the rank and pops its cosmetic reward; confirmed, the run goes on to the retry
 	// prompt (no token, mission set not done).
 	[Fact]
@@ -131,7 +131,7 @@ public class AfterRunTests
 		WaitWorld(d, "ASK_RETRY");
 	}
 
-	// J39: "FAST RETRY" starts a new run from zero; "GO TO PROGRESSION TREE" opens the tree.
+	// "FAST RETRY" starts a new run from zero; "GO TO PROGRESSION TREE" opens the tree.
 	[Fact]
 	public void RetryStartsNewRunAndTreeButtonOpensTree() { Driver.Run(nameof(Retry)); }
 
@@ -153,7 +153,7 @@ public class AfterRunTests
 		WaitWorld(d, "PROGRESSION");
 	}
 
-	// J40: the save is written at game over through the save device, and the title reads it back on
+	// The save is written at game over through the save device, and the title reads it back on
 	// the next start.
 	[Fact]
 	public void SaveWrittenAtGameOverIsReadAtNextStart()
@@ -193,7 +193,7 @@ public class AfterRunTests
 		MouseAt(d, (float)Driver.Get(spr, "m_sprX"), (float)Driver.Get(spr, "m_sprY"));
 	}
 
-	// J41, J42: with a token, game over leads to the tree; an upgrade bought with the mouse costs the
+	// With a token, game over leads to the tree; an upgrade bought with the mouse costs the
 	// token, shows its unlock screen (closed with Enter), is saved, and back in play the game has the
 	// flag Upgrade.Unlock sets for it.
 	[Fact]
@@ -231,7 +231,7 @@ public class AfterRunTests
 		Driver.WaitFor(() => SFMAGame.SpeedFactorIndex == 0, "slow motion", 5);
 	}
 
-	// J41: the icons stand at 2/3 of their size one under the other; the pointer on the top of the
+	// The icons stand at 2/3 of their size one under the other; the pointer on the top of the
 	// second icon selects that one, not the one above it.
 	[Fact]
 	public void TreeSelectsTheIconUnderThePointer() { Driver.Run(nameof(HoverSecondIcon), HomeWith(1, 0, 0)); }
@@ -247,7 +247,7 @@ public class AfterRunTests
 		Driver.WaitFor(() => (int)Driver.Get(Tree, "m_selectionItemPosition") == 1, "the second icon selected", 5);
 	}
 
-	// J43: buying the last tier's upgrade completes the game: the end screen waits for Enter, saves,
+	// Buying the last tier's upgrade completes the game: the end screen waits for Enter, saves,
 	// and the program ends.
 	[Fact]
 	public void LastTierEndsTheGame()
@@ -273,7 +273,7 @@ public class AfterRunTests
 		throw new Exception("the game did not end: " + Driver.Get(Tree, "m_gameCompleteState"));
 	}
 
-	// J45c, J45b: with the 25 % upgrade, game over shows the score frame, the tomb or the new record (saved best 0), the
+	// With the 25 % upgrade, game over shows the score frame, the tomb or the new record (saved best 0), the
 	// world rank from the leaderboard (two better players, so third), and "go to leaderboards" (Space) opens the leaderboards, where
 	// the score sent at game over shows among the others.
 	[Fact]
@@ -302,7 +302,7 @@ public class AfterRunTests
 		Assert.Equal(score, ulong.Parse(Text(((object[])Driver.Get(board, "m_fntScore"))[2])));
 	}
 
-	// J39b: the set's last mission done in a run (survive 30 seconds) completes the set: the box
+	// The set's last mission done in a run (survive 30 seconds) completes the set: the box
 	// offers to skip to the upgrades (Start), the run ends with a token, saved, and the tree opens.
 	[Fact]
 	public void CompleteMissionSetGivesToken()
@@ -326,7 +326,7 @@ public class AfterRunTests
 		Assert.Equal(1, SFMAGame.WorldSave.m_nbSkillPoints);
 	}
 
-	// J42: the score upgrades bought (25 % and twice 3 %) give the same multiplier at each entry
+	// The score upgrades bought (25 % and twice 3 %) give the same multiplier at each entry
 	// into the game.
 	[Fact]
 	public void ScoreMultiplierSameOnReentry() { Driver.Run(nameof(Reentry), ItemsTests.Home("UPGRADE_25_PERCENT", "UPGRADE_3_PERCENT")); }
@@ -342,7 +342,7 @@ public class AfterRunTests
 		Assert.Equal(1.31f, DradaRa.GAME.Progression.Upgrade.PercentUpgrade, 3);
 	}
 
-	// J45a: past their thresholds, achievements reach the Steam stand-in: "games on" at a new game,
+	// Past their thresholds, achievements reach the Steam stand-in: "games on" at a new game,
 	// the 16th death, the 16th rolling attack.
 	[Fact]
 	public void AchievementsReachSteamPastThresholds()
@@ -362,7 +362,7 @@ public class AfterRunTests
 		PlayUntil(d, "GAMEOVER");
 	}
 
-	// J39b: the current set's three missions show in the HUD cartouche and in the pause menu (Escape),
+	// The current set's three missions show in the HUD cartouche and in the pause menu (Escape),
 	// the one done ticked.
 	[Fact]
 	public void MissionsShowInHudAndPauseMenu() { Driver.Run(nameof(Missions), HomeWith(0, 0, 0, curSet: new[] { false, true, false })); }

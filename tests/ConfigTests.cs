@@ -8,11 +8,11 @@ using Microsoft.Xna.Framework.Input;
 using RalteRel.Helper;
 using Xunit;
 
-// Config.ini (J3-J5): read at start, written back, Alt+Enter recorded. Under the test display the
+// Config.ini: read at start, written back, Alt+Enter recorded. Under the test display the
 // only display mode is the screen's own, so it is the only size the config can ask for.
 public class ConfigTests
 {
-	// J3/J4: no Config.ini: the defaults (desktop size, fullscreen, keys) are in force and written.
+	// No Config.ini: the defaults (desktop size, fullscreen, keys) are in force and written.
 	[Fact]
 	public void NoConfigStartsWithDefaultsAndWritesThem() { Driver.Run(nameof(DefaultsWritten)); }
 
@@ -26,7 +26,7 @@ public class ConfigTests
 		Assert.Contains("JUMP_KEY = " + (int)Keys.Z, ini);
 	}
 
-	// J4 + controls: a windowed size, KEYBOARD=1 and a rebound jump key are read and drive the game.
+	// A windowed size, KEYBOARD=1 and a rebound jump key are read and drive the game.
 	[Fact]
 	public void ConfigIsReadAndItsKeysDriveThePlayer()
 	{
@@ -42,7 +42,7 @@ public class ConfigTests
 		Assert.True(Drives(d, LocalizedKeyboardState.FRFrenchToLocal(Keys.A), GAMEPAD_BUTTONS.GPAD_LEFT_STICK_LEFT), "swapped left key");
 	}
 
-	// J5: Alt+Enter goes to a window and back, and each change is written to Config.ini.
+	// Alt+Enter goes to a window and back, and each change is written to Config.ini.
 	[Fact]
 	public void AltEnterTogglesFullscreenAndSavesIt() { Driver.Run(nameof(AltEnter)); }
 

@@ -1,4 +1,4 @@
-// Items, turrets and powers during a run (issue 12): pick-ups, carried items, turrets, speed, egg, rooms.
+// Items, turrets and powers during a run: pick-ups, carried items, turrets, speed, egg, rooms.
 // Upgrades come from a save written into the scenario's HOME before the game reads it at the title.
 using System;
 using System.Collections;
@@ -96,7 +96,7 @@ public class ItemsTests
 		Assert.Equal(reward, Top(d));
 	}
 
-	// J30: a pick-up within reach is carried, trails behind the player and shows on the HUD.
+	// A pick-up within reach is carried, trails behind the player and shows on the HUD.
 	[Fact]
 	public void PickUpTrailsAndShowsOnHud() { Driver.Run(nameof(PickUpScenario), Home("UPGRADE_FREEZE_1")); }
 
@@ -112,7 +112,7 @@ public class ItemsTests
 		Assert.Equal(3, (int)Driver.Get(Driver.Get(World(d), "m_hudParams"), "Bonus"));
 	});}
 
-	// J31: freeze: a carried ice item, used, stops the enemies a second later.
+	// Freeze: a carried ice item, used, stops the enemies a second later.
 	[Fact]
 	public void FreezeStopsEnemies() { Driver.Run(nameof(FreezeScenario), Home("UPGRADE_FREEZE_1")); }
 
@@ -126,7 +126,7 @@ public class ItemsTests
 		Assert.Equal(0, Carried(d));
 	});}
 
-	// J31: the sword is thrown ahead and kills the enemy it meets.
+	// The sword is thrown ahead and kills the enemy it meets.
 	[Fact]
 	public void SwordThrownKills() { Driver.Run(nameof(SwordScenario), Home("UPGRADE_SWORD_1")); }
 
@@ -141,7 +141,7 @@ public class ItemsTests
 		Assert.True((int)Driver.Get(Log(), "NbEnemiesKilledWithSwords") > 0);
 	});}
 
-	// J31: the bomb explodes where the player stands and kills the enemies around.
+	// The bomb explodes where the player stands and kills the enemies around.
 	[Fact]
 	public void BombExplodes() { Driver.Run(nameof(BombScenario), Home("UPGRADE_TNT")); }
 
@@ -156,7 +156,7 @@ public class ItemsTests
 		Assert.Equal(0, Carried(d));
 	});}
 
-	// J31: heal gives back the heart an enemy took.
+	// Heal gives back the heart an enemy took.
 	[Fact]
 	public void HealGivesHeartBack() { Driver.Run(nameof(HealScenario), Home()); }
 
@@ -172,7 +172,7 @@ public class ItemsTests
 		Assert.Equal(0, Carried(d));
 	});}
 
-	// J32: with the poo upgrade, poo discards the top item without using it.
+	// With the poo upgrade, poo discards the top item without using it.
 	[Fact]
 	public void PooDiscardsTopItem() { Driver.Run(nameof(PooScenario), Home("UPGRADE_POO")); }
 
@@ -186,7 +186,7 @@ public class ItemsTests
 		Assert.Equal(0, SFMAGame.WorldSave.m_nbUseItems[(int)HELLYEAH_Shared.COLLECTIBLE_REWARD_TYPE.LIFE]);
 	});}
 
-	// J31/J35b: a turret item used near a free slot builds a turret that shoots enemies in range.
+	// A turret item used near a free slot builds a turret that shoots enemies in range.
 	[Fact]
 	public void TurretBuiltOnSlotShoots() { Driver.Run(nameof(TurretScenario), Home("UPGRADE_LIGHTNING_1")); }
 
@@ -223,7 +223,7 @@ public class ItemsTests
 		WalkTo(d, 1750, () => Stomp(d));
 	}
 
-	// J34: the pipe fills, the statue drops the egg, and touching it wipes the enemies on screen.
+	// The pipe fills, the statue drops the egg, and touching it wipes the enemies on screen.
 	[Fact]
 	public void EggWipesEnemies() { Driver.Run(nameof(EggScenario), Home(), 240); }
 
@@ -237,7 +237,7 @@ public class ItemsTests
 
 	static void Wheel(Driver d, bool up) { d.Click(640, 400, up ? 4 : 5); }
 
-	// J33: the speed steps and slow motion, with their upgrades: 1-second lock-out between changes;
+	// The speed steps and slow motion, with their upgrades: 1-second lock-out between changes;
 	// the slow-motion gauge drains, brings the speed back when empty, then refills.
 	[Fact]
 	public void SpeedStepsAndSlowMotion() { Driver.Run(nameof(SpeedScenario), Home("UPGRADE_SLOWMO", "UPGRADE_SPEED_X2", "UPGRADE_SPEED_X3")); }
@@ -268,7 +268,7 @@ public class ItemsTests
 		Assert.InRange(SFMAGame.SlowMoTimer - empty, 1f, 1.5f);	// refills 1.25 times as fast
 	});}
 
-	// J33: without their upgrades neither faster steps nor slow motion are reached.
+	// Without their upgrades neither faster steps nor slow motion are reached.
 	[Fact]
 	public void SpeedNeedsUpgrades() { Driver.Run(nameof(NoSpeedScenario), Home()); }
 
@@ -281,7 +281,7 @@ public class ItemsTests
 		Assert.Equal(1, SFMAGame.SpeedFactorIndex);
 	});}
 
-	// J35c: a room upgrade opens its wall (the player walks through) and zooms the camera out.
+	// A room upgrade opens its wall (the player walks through) and zooms the camera out.
 	[Fact]
 	public void RoomOpensWallAndZoomsOut() { Driver.Run(nameof(RoomScenario), Home("UPGRADE_ROOM_1")); }
 
@@ -292,7 +292,7 @@ public class ItemsTests
 		WalkTo(d, 700);
 	});}
 
-	// J35c: without it the wall stays and the camera keeps its zoom.
+	// Without it the wall stays and the camera keeps its zoom.
 	[Fact]
 	public void NoRoomKeepsWall() { Driver.Run(nameof(NoRoomScenario), Home()); }
 

@@ -1,4 +1,4 @@
-// Issue 11: a whole run in zone 0, from New game on the title to game over, and the pause menu.
+// A whole run in zone 0, from New game on the title to game over, and the pause menu.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,7 +60,7 @@ public class RunTests
 		Driver.WaitFor(() => WState(d) == "INGAME", "play", 10);
 	}
 
-	// J14/J25: New game loads zone 0 (the first run, with no save), the intro and tutorial screens
+	// New game loads zone 0 (the first run, with no save), the intro and tutorial screens
 	// go on a button, play starts with one of the run's tracks.
 	[Fact]
 	public void NewGameLoadsZoneThenPlays() { Driver.Run(nameof(NewGameLoadsZone)); }
@@ -73,7 +73,7 @@ public class RunTests
 			&& MediaPlayer.State == MediaState.Playing, "music", 10);
 	}
 
-	// J26-J28, J37: walk both ways (D/A under a non-French layout, arrows), jump higher the longer
+	// Walk both ways (D/A under a non-French layout, arrows), jump higher the longer
 	// jump is held, stomp two walkers in a row: the first scores and arms the combo, the second
 	// grows it; the HUD shows score, high score, combo and hearts; the combo runs out on its timer.
 	[Fact]
@@ -150,7 +150,7 @@ public class RunTests
 		Assert.Equal("INGAME", WState(d));
 	}
 
-	// J37: a hit breaks the combo at once, before its timer runs out: the player stomps the first
+	// A hit breaks the combo at once, before its timer runs out: the player stomps the first
 	// walker of a pair, lands, and walks into the second.
 	[Fact]
 	public void HitResetsCombo() { Driver.Run(nameof(HitCombo)); }
@@ -184,7 +184,7 @@ public class RunTests
 		return ulong.Parse(s.Replace("\0", ""));
 	}
 
-	// J35/J36: walkers come out of both doors (900 and 3250) and walk their paths to the cat
+	// Walkers come out of both doors (900 and 3250) and walk their paths to the cat
 	// statue; the first one to reach it ends the run: the statue dies, the player dies, game over.
 	[Fact]
 	public void EnemiesFromDoorsReachStatueGameOver() { Driver.Run(nameof(EnemiesReachStatue)); }
@@ -211,7 +211,7 @@ public class RunTests
 		Driver.WaitFor(() => WState(d) == "GAMEOVER", "game over", 20);
 	}
 
-	// J35: the doors' patterns follow the difficulty: past tier 4 it rises after 20 s of play, and
+	// The doors' patterns follow the difficulty: past tier 4 it rises after 20 s of play, and
 	// the patterns the doors start then have a walker more (2 at difficulty 0, 3 at 1).
 	[Fact]
 	public void MoreEnemiesAsDifficultyRises() { Driver.Run(nameof(DifficultyRises), AfterRunTests.HomeWith(0, 5, 5)); }
@@ -234,7 +234,7 @@ public class RunTests
 		Driver.WaitFor(() => { ItemsTests.Stomp(d); return Started(d) == 3; }, "three walkers", 20);
 	}
 
-	// J38: walkers that touch the player take one heart each (none while the player blinks after a
+	// Walkers that touch the player take one heart each (none while the player blinks after a
 	// hit); the last heart plays the death and ends the run.
 	[Fact]
 	public void LosingLastHeartEndsRun() { Driver.Run(nameof(LastHeart)); }
@@ -252,7 +252,7 @@ public class RunTests
 		Driver.WaitFor(() => WState(d) == "GAMEOVER", "game over", 20);
 	}
 
-	// J15-J19 from the pause menu: Escape stops the world; Resume; Help & options opens How to
+	// From the pause menu: Escape stops the world; Resume; Help & options opens How to
 	// play, Protips and Credits (each closed by its back button, Enter); Leaderboards (closed by
 	// Escape); Exit to main menu reaches the title; a new run then ends the program by Exit game.
 	[Fact]

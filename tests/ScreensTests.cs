@@ -9,31 +9,31 @@ using GameLibrary.LowLevel;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
-// The title and the menus it opens (issue 10). The test display is 1280x800: the game's
+// The title and the menus it opens. The test display is 1280x800: the game's
 // 1280x720 picture fills its width with 40-pixel bands above and below, so a game point (x, y)
 // is the window point (x, y + 40). Title entries are 30 apart from y 360: 0 Mission mode,
 // 1 How to play, 2 Leaderboards, 3 Protips, 4 Credits, 5 Exit game.
 public class ScreensTests
 {
-	// J9-J13b: arrows move with wrap-around both ways, the mouse hovers, Enter validates.
+	// Arrows move with wrap-around both ways, the mouse hovers, Enter validates.
 	[Fact]
 	public void TitleMenuMovesWithWrapAndValidates() { Driver.Run(nameof(TitleMoves)); }
 
-	// J10, J12, J13: each help screen opens on a click and its back key (Enter, the fixed
+	// Each help screen opens on a click and its back key (Enter, the fixed
 	// GPAD_MENU_BACK key) returns to the title, which takes input again; a screen unloaded on the
 	// way back opens again.
 	[Fact]
 	public void HelpScreensOpenAndReturnToTitle() { Driver.Run(nameof(HelpScreens)); }
 
-	// J11/J20: the scores the Steam stand-in holds, 6 a page, best first, the player's row marked.
+	// The scores the Steam stand-in holds, 6 a page, best first, the player's row marked.
 	[Fact]
 	public void LeaderboardsShowStoredScoresByPage() { Driver.Run(nameof(LeaderboardPages)); }
 
-	// J20 paging limits: with exactly one full page neither arrow moves the page.
+	// Paging limits: with exactly one full page neither arrow moves the page.
 	[Fact]
 	public void LeaderboardOnePageDoesNotPage() { Driver.Run(nameof(LeaderboardOnePage)); }
 
-	// J13b: Exit game ends the program by itself.
+	// Exit game ends the program by itself.
 	[Fact]
 	public void ExitGameClosesProgram() { Driver.Run(nameof(ExitGame)); }
 

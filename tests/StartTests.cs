@@ -4,7 +4,7 @@ using Xunit;
 
 public class StartTests
 {
-	// J8: the logo plays and hands over to the title.
+	// The logo plays and hands over to the title.
 	[Fact]
 	public void StartShowsLogoThenTitle() { Driver.Run(nameof(LogoThenTitle)); }
 
@@ -14,7 +14,7 @@ public class StartTests
 		d.WaitState("MAIN_MENU");
 	}
 
-	// J1: without the store's licence the program ends at the gate, before a window opens.
+	// Without the store's licence the program ends at the gate, before a window opens.
 	[Fact]
 	public void StartWithoutLicenceEndsAtGate()
 	{
