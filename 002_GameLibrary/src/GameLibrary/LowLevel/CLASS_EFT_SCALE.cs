@@ -107,8 +107,6 @@ namespace GameLibrary.LowLevel
                 // The effect ends once both axes have reached their targets.
                 if (doneX && doneY)
                 {
-                    m_graph.m_gphScaleX = m_scaleToX;
-                    m_graph.m_gphScaleY = m_scaleToY;
                     m_scaleIncX = 0;
                     m_scaleIncY = 0;
                     m_effectOn = false;
