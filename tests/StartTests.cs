@@ -4,13 +4,16 @@ using Xunit;
 
 public class StartTests
 {
-	// The logo plays and hands over to the title.
+	// The logo is shown, then hands over to the title.
 	[Fact]
 	public void StartShowsLogoThenTitle() { Driver.Run(nameof(LogoThenTitle)); }
 
 	static void LogoThenTitle(Driver d)
 	{
 		d.WaitState("LOGO");
+		// Once loaded, the logo itself is shown (state FENDEVIA) before it fades out.
+		Driver.WaitFor(() => d.Component?.GetType().Name != "LogoMain" || (int)Driver.Get(d.Component, "m_state") == 3, "the logo shown", 30);
+		Assert.Equal("LogoMain", d.Component?.GetType().Name);
 		d.WaitState("MAIN_MENU");
 	}
 

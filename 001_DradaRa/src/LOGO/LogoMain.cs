@@ -182,7 +182,7 @@ namespace DradaRa.LOGO
              if( m_sprLoading.m_sprRotation < 0.0f ) { m_sprLoading.m_sprRotation += 360.0f; }
 
              // Allow logo to end pause
-             if( loaded ) { m_newState = (int)LOGO_STATE.FENDEVIA_FADE; isLoading = false; }       
+             if( loaded ) { m_newState = (int)LOGO_STATE.FENDEVIA; isLoading = false; }       
              break; }
 
          // FENDEVIA: Display logo on screen
@@ -203,9 +203,8 @@ namespace DradaRa.LOGO
                 // Update timers
                 m_logoTimer -= (float)_gameTime.ElapsedGameTime.TotalSeconds;
             
-                // FADE_IN has no case in this Update or in Display, so leaving the logo only
-                // happens through m_retour.
-                if( m_logoTimer <= 0.0f ) { m_newState = (int)LOGO_STATE.FADE_IN; }
+                // Once the timer is over the logo fades out before handing over.
+                if( m_logoTimer <= 0.0f ) { m_newState = (int)LOGO_STATE.FENDEVIA_FADE; }
              }
              break; }
 
