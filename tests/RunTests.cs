@@ -285,6 +285,8 @@ public class RunTests
 			WaitMenu(d, help[i]);
 			d.Key("Return");
 			WaitMenu(d, "PAUSE");
+			// Back in the pause menu, it is set up again: the song is lowered as on opening.
+			Assert.Equal(0.1f, (float)Driver.Get(Driver.Get(Driver.Get(typeof(DradaRa.SFMAGame), "AudioBank"), "m_musicPlayer"), "m_destVolume"));
 			Thread.Sleep(1000);
 			d.Key("Escape");   // from the help list back to the main list
 			Thread.Sleep(1000);
@@ -295,8 +297,8 @@ public class RunTests
 		Thread.Sleep(1000);
 		d.Key("Escape");
 		WaitMenu(d, "PAUSE");
-		// Back from the leaderboards the cursor still stands on Leaderboards: one down is Exit to main menu.
-		Choose(d, 1);
+		// Back from the leaderboards the pause menu opens again on Resume: three down is Exit to main menu.
+		Choose(d, 3);
 		d.WaitState("MAIN_MENU");
 
 		StartRun(d);

@@ -109,10 +109,14 @@ namespace DradaRa.MENUS
                 SFMAGame.s_displayParticules = m_menus[(int)m_currentMenu].IsDisplayingParts;
             }
 
-            // Returning to a menu that was unloaded reloads it and shows the loading screen.
+            // Returning to a menu that was unloaded reloads it. Like GoToMenu, it always passes
+            // through LOADING, so Initialize and the fade-in run again.
             if (m_currentMenu != MENU_NAME.NONE && m_menus[(int)m_currentMenu].Loaded == false)
             {
                 LoadMenu(m_currentMenu);
+            }
+            if (m_currentMenu != MENU_NAME.NONE)
+            {
                 m_state = MENU_MANAGER_STATE.LOADING;
             }
             // Going back to NONE (the title or the game) hands control out of the manager.
