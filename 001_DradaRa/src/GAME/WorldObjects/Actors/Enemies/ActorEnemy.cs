@@ -288,19 +288,19 @@ namespace DradaRa.GAME.WorldObjects.Actors.Enemies
 						break;
 						
 					default:
-						break;
+						continue;
 
 				}
-				// Reads m_actionList[i], which lines up with the loaded actions only while every
-				// action is WALK or FLY; any other value adds nothing to the list.
-				if (_loadParam.m_rotationSpeed != 0f && m_actionList[i].Sprite != null)
+				// Reads the action just added; any value other than WALK or FLY adds nothing and
+				// skips this part.
+				if (_loadParam.m_rotationSpeed != 0f && m_actionList[m_actionList.Count - 1].Sprite != null)
 				{
-					m_actionList[i].Sprite.AddEffect(new GameLibrary.LowLevel.CLASS_EFT_ROTATION(m_actionList[i].Sprite, _loadParam.m_rotationSpeed));
-					m_actionList[i].Sprite.StartEffect(EFFECT_TYPE.ROTATION);
+					m_actionList[m_actionList.Count - 1].Sprite.AddEffect(new GameLibrary.LowLevel.CLASS_EFT_ROTATION(m_actionList[m_actionList.Count - 1].Sprite, _loadParam.m_rotationSpeed));
+					m_actionList[m_actionList.Count - 1].Sprite.StartEffect(EFFECT_TYPE.ROTATION);
 				}
-				if (m_actionList[i].Sprite != null)
+				if (m_actionList[m_actionList.Count - 1].Sprite != null)
 				{
-					m_actionList[i].Sprite.AddEffect(m_effectShader);
+					m_actionList[m_actionList.Count - 1].Sprite.AddEffect(m_effectShader);
 				}
 			}
 

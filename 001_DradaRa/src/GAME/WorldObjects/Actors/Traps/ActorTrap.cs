@@ -179,18 +179,18 @@ namespace DradaRa.GAME.WorldObjects.Actors.Traps
 						break;
 
 					default:
-						break;
+						continue;
 				}
 
 				//Rotation
-				if( (_loadParam.m_rotationSpeed != 0.0f) && (m_actionList[l_idx].Sprite != null))
+				if( (_loadParam.m_rotationSpeed != 0.0f) && (m_actionList[m_actionList.Count - 1].Sprite != null))
 				{
-					m_actionList[l_idx].Sprite.AddEffect(new CLASS_EFT_ROTATION(m_actionList[l_idx].Sprite, _loadParam.m_rotationSpeed));
-					m_actionList[l_idx].Sprite.StartEffect(EFFECT_TYPE.ROTATION);
+					m_actionList[m_actionList.Count - 1].Sprite.AddEffect(new CLASS_EFT_ROTATION(m_actionList[m_actionList.Count - 1].Sprite, _loadParam.m_rotationSpeed));
+					m_actionList[m_actionList.Count - 1].Sprite.StartEffect(EFFECT_TYPE.ROTATION);
 				}
 
 				//Hit flash.
-				if(m_actionList[l_idx].Sprite != null) m_actionList[l_idx].Sprite.AddEffect(m_effectShader);
+				if(m_actionList[m_actionList.Count - 1].Sprite != null) m_actionList[m_actionList.Count - 1].Sprite.AddEffect(m_effectShader);
 			}
 		
 			//FOOT COLLISION - This collision is used by the player. This is not the same as the polygon collision of the actor that is evaluate for hit by weapons.
