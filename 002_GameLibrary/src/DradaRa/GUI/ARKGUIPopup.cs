@@ -498,9 +498,13 @@ namespace DradaRa.GUI
 							m_softKeys.InitApplyCancel("[B] " + labelCancel, null, "[X] " + labelApply, null, "FONTS/UI/UI_(arial)", 0);
 						}
 					}
-					else
+					else if(labelOk != null)
 					{
                         m_softKeys.InitOkCancel(labelOk + " [A]", null, "[B] " + labelCancel, null, "FONTS/UI/UI_(arial)", 0);
+					}
+					else
+					{
+						m_softKeys.InitCancel("[B] " + labelCancel, null, "FONTS/UI/UI_(arial)", 0);
 					}
 				}
 				else
